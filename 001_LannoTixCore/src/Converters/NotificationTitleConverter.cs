@@ -1,0 +1,16 @@
+using LannoTix.Core.Helpers;
+using LannoTix.Core.Models.Db;
+
+namespace LannoTix.Core.Converters;
+
+/// <summary>
+/// Title lookup by notification type; unlisted types fall back to the default text.
+/// </summary>
+public class NotificationTitleConverter : DictionaryConverters<NotificationType>
+{
+    public NotificationTitleConverter()
+    {
+        DisplayValues = Dictionaries.NotificationTypeToTitle;
+        DefaultValue = "Notification inconnue";
+    }
+}

@@ -1,0 +1,108 @@
+namespace LannoTix.Core.Helpers.Billing.Assertions.cryptoki.Internal;
+
+/// <summary>
+/// Return codes from the PKCS #11 (Cryptoki) interface, kept as uint so native results can be cast
+/// to this enum without loss. Values must match the standard exactly, since native calls return
+/// them as raw numbers.
+/// </summary>
+public enum CK_RV:uint
+{
+    /// <summary>
+    /// Only CKR_OK means success; every other value is a failure the caller must check before
+    /// reading output arguments.
+    /// </summary>
+    CKR_OK = 0x0,
+    CKR_CANCEL = 0x1,
+    CKR_HOST_MEMORY = 0x2,
+    CKR_SLOT_ID_INVALID = 0x3,
+    CKR_GENERAL_ERROR = 0x5,
+    CKR_FUNCTION_FAILED = 0x6,
+    CKR_ARGUMENTS_BAD = 0x7,
+    CKR_NO_EVENT = 0x8,
+    CKR_NEED_TO_CREATE_THREADS = 0x9,
+    CKR_CANT_LOCK = 0xA,
+    CKR_ATTRIBUTE_READ_ONLY= 0x10,
+    CKR_ATTRIBUTE_SENSITIVE= 0x11,
+    CKR_ATTRIBUTE_TYPE_INVALID= 0x12,
+    CKR_ATTRIBUTE_VALUE_INVALID= 0x13,
+    CKR_DATA_INVALID= 0x20,
+    CKR_DATA_LEN_RANGE= 0x21,
+    CKR_DEVICE_ERROR= 0x30,
+    CKR_DEVICE_MEMORY= 0x31,
+    CKR_DEVICE_REMOVED= 0x32,
+    CKR_ENCRYPTED_DATA_INVALID= 0x40,
+    CKR_ENCRYPTED_DATA_LEN_RANGE= 0x41,
+    CKR_FUNCTION_CANCELED= 0x50,
+    CKR_FUNCTION_NOT_PARALLEL= 0x51,
+    CKR_FUNCTION_NOT_SUPPORTED= 0x54,
+    CKR_KEY_HANDLE_INVALID= 0x60,
+    CKR_KEY_SIZE_RANGE= 0x62,
+    CKR_KEY_TYPE_INCONSISTENT= 0x63,
+    CKR_KEY_NOT_NEEDED= 0x64,
+    CKR_KEY_CHANGED= 0x65,
+    CKR_KEY_NEEDED= 0x66,
+    CKR_KEY_INDIGESTIBLE= 0x67,
+    CKR_KEY_FUNCTION_NOT_PERMITTED= 0x68,
+    CKR_KEY_NOT_WRAPPABLE= 0x69,
+    CKR_KEY_UNEXTRACTABLE= 0x6A,
+    CKR_MECHANISM_INVALID= 0x70,
+    CKR_MECHANISM_PARAM_INVALID= 0x71,
+    CKR_OBJECT_HANDLE_INVALID= 0x82,
+    CKR_OPERATION_ACTIVE= 0x90,
+    CKR_OPERATION_NOT_INITIALIZED= 0x91,
+    CKR_PIN_INCORRECT= 0xA0,
+    CKR_PIN_INVALID= 0xA1,
+    CKR_PIN_LEN_RANGE= 0xA2,
+    CKR_PIN_EXPIRED= 0xA3,
+    CKR_PIN_LOCKED= 0XA4,
+    CKR_SESSION_CLOSED= 0xB0,
+    CKR_SESSION_COUNT= 0xB1,
+    CKR_SESSION_HANDLE_INVALID= 0xB3,
+    CKR_SESSION_PARALLEL_NOT_SUPPORTED= 0xB4,
+    CKR_SESSION_READ_ONLY= 0xB5,
+    CKR_SESSION_EXISTS= 0XB6,
+    CKR_SESSION_READ_ONLY_EXISTS= 0xB7,
+    CKR_SESSION_READ_WRITE_SO_EXISTS= 0xB8,
+    CKR_SIGNATURE_INVALID= 0xC0,
+    CKR_SIGNATURE_LEN_RANGE= 0xC1,
+    CKR_TEMPLATE_INCOMPLETE= 0xD0,
+    CKR_TEMPLATE_INCONSISTENT= 0xD1,
+    CKR_TOKEN_NOT_PRESENT= 0xE0,
+    CKR_TOKEN_NOT_RECOGNIZED= 0xE1,
+    CKR_TOKEN_WRITE_PROTECTED= 0xE2,
+    CKR_UNWRAPPING_KEY_HANDLE_INVALID= 0xF0,
+    CKR_UNWRAPPING_KEY_SIZE_RANGE= 0xF1,
+    CKR_UNWRAPPING_KEY_TYPE_INCONSISTENT= 0xF2,
+    CKR_USER_ALREADY_LOGGED_IN= 0x100,
+    CKR_USER_NOT_LOGGED_IN= 0x101,
+    CKR_USER_PIN_NOT_INITIALIZED= 0x102,
+    CKR_USER_TYPE_INVALID= 0x103,
+    CKR_USER_ANOTHER_ALREADY_LOGGED_IN= 0x104,
+    CKR_USER_TOO_MANY_TYPES= 0x105,
+    CKR_WRAPPED_KEY_INVALID= 0x110,
+    CKR_WRAPPED_KEY_LEN_RANGE= 0x112,
+    CKR_WRAPPING_KEY_HANDLE_INVALID= 0x113,
+    CKR_WRAPPING_KEY_SIZE_RANGE= 0x114,
+    CKR_WRAPPING_KEY_TYPE_INCONSISTENT= 0x115,
+    CKR_RANDOM_SEED_NOT_SUPPORTED= 0x120,
+    CKR_RANDOM_NO_RNG= 0x121,
+    CKR_DOMAIN_PARAMS_INVALID= 0x130,
+    /// <summary>
+    /// Returned when a caller-supplied output buffer is shorter than the result; the usual pattern
+    /// is to query the length first, then call again with a buffer that size.
+    /// </summary>
+    CKR_BUFFER_TOO_SMALL= 0x150,
+    CKR_SAVED_STATE_INVALID= 0x160,
+    CKR_INFORMATION_SENSITIVE= 0x170,
+    CKR_STATE_UNSAVEABLE= 0x180,
+    CKR_CRYPTOKI_NOT_INITIALIZED= 0x190,
+    CKR_CRYPTOKI_ALREADY_INITIALIZED= 0x191,
+    CKR_MUTEX_BAD= 0x1A0,
+    CKR_MUTEX_NOT_LOCKED= 0x1A1,
+    CKR_FUNCTION_REJECTED= 0x200,
+    /// <summary>
+    /// Values from this bit upward belong to the token vendor, so any code at or above it may not
+    /// be named here, and casting it yields an unnamed enum value.
+    /// </summary>
+    CKR_VENDOR_DEFINED=0x80000000
+}

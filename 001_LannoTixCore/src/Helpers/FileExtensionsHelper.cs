@@ -1,0 +1,166 @@
+using LannoTix.Core.Models.Db;
+
+namespace LannoTix.Core.Helpers
+{
+    /// <summary>
+    /// Maps a lowercase extension without its leading dot to a document kind. Lookups use the
+    /// default ordinal comparer, so "PDF" or ".pdf" find no entry and the caller must normalise
+    /// first. Keys must stay unique: a duplicate key makes the collection initializer throw when
+    /// the type is first touched, which fails every use of the class. Some text-like formats are
+    /// grouped with spreadsheets rather than text, so moving one changes which kind a file is shown
+    /// as.
+    /// </summary>
+    public class FileExtensionsHelper
+    {
+        //https://developer.mozilla.org/fr/docs/Web/HTTP/Basics_of_HTTP/MIME_types/Complete_list_of_MIME_types
+        public static readonly Dictionary<string, FileType> ToType
+            = new()
+            {
+                {"gtar", FileType.Archive},
+                {"rar", FileType.Archive},
+                {"tar", FileType.Archive},
+                {"ustar", FileType.Archive},
+                {"zip", FileType.Archive},
+
+                {"aif", FileType.Audio},
+                {"aifc", FileType.Audio},
+                {"aiff", FileType.Audio},
+                {"au", FileType.Audio},
+                {"kar", FileType.Audio},
+                {"m3u", FileType.Audio},
+                {"m4a", FileType.Audio},
+                {"m4b", FileType.Audio},
+                {"mid", FileType.Audio},
+                {"midi", FileType.Audio},
+                {"mp2", FileType.Audio},
+                {"mp3", FileType.Audio},
+                {"mpga", FileType.Audio},
+                {"ogg", FileType.Audio},
+                {"oga", FileType.Audio},
+                {"ra", FileType.Audio},
+                {"ram", FileType.Audio},
+                {"snd", FileType.Audio},
+                {"wav", FileType.Audio},
+
+                {"ifb", FileType.Calendar},
+                {"ics", FileType.Calendar},
+
+                {"atom", FileType.Code},
+                {"grxml", FileType.Code},
+                {"htm", FileType.Code},
+                {"html", FileType.Code},
+                {"xht", FileType.Code},
+                {"xhtml", FileType.Code},
+                {"xul", FileType.Code},
+
+                {"ods", FileType.Excel},
+                {"ots", FileType.Excel},
+                {"csv", FileType.Excel},
+                {"rdf", FileType.Excel},
+                {"xsl", FileType.Excel},
+                {"xlsx", FileType.Excel},
+                {"xltx", FileType.Excel},
+                {"xlsm", FileType.Excel},
+                {"xltm", FileType.Excel},
+                {"xlam", FileType.Excel},
+                {"xlsb", FileType.Excel},
+                {"xslt", FileType.Excel},
+                {"xls", FileType.Excel},
+                {"xml", FileType.Excel},
+            
+                {"bmp", FileType.Image},
+                {"cgm", FileType.Image},
+                {"djv", FileType.Image},
+                {"djvu", FileType.Image},
+                {"gif", FileType.Image},
+                {"ico", FileType.Image},
+                {"ief", FileType.Image},
+                {"jp2", FileType.Image},
+                {"jpe", FileType.Image},
+                {"jpeg", FileType.Image},
+                {"jpg", FileType.Image},
+                {"mac", FileType.Image},
+                {"pbm", FileType.Image},
+                {"pct", FileType.Image},
+                {"pgm", FileType.Image},
+                {"pic", FileType.Image},
+                {"pict", FileType.Image},
+                {"png", FileType.Image},
+                {"pnm", FileType.Image},
+                {"pnt", FileType.Image},
+                {"pntg", FileType.Image},
+                {"ppm", FileType.Image},
+                {"qti", FileType.Image},
+                {"qtif", FileType.Image},
+                {"ras", FileType.Image},
+                {"rgb", FileType.Image},
+                {"svg", FileType.Image},
+                {"tif", FileType.Image},
+                {"tiff", FileType.Image},
+                {"wbmp", FileType.Image},
+                {"xbm", FileType.Image},
+                {"xpm", FileType.Image},
+                {"xwd", FileType.Image},
+
+                {"odp", FileType.PowerPoint},
+                {"otp", FileType.PowerPoint},
+                {"odg", FileType.PowerPoint},
+                {"ppt", FileType.PowerPoint},
+                {"pptx", FileType.PowerPoint},
+                {"potx", FileType.PowerPoint},
+                {"ppsx", FileType.PowerPoint},
+                {"ppam", FileType.PowerPoint},
+                {"pptm", FileType.PowerPoint},
+                {"potm", FileType.PowerPoint},
+                {"ppsm", FileType.PowerPoint},
+
+                {"pdf", FileType.Pdf},
+
+                {"asc", FileType.Text},
+                {"css", FileType.Text},
+                {"etx", FileType.Text},
+                {"rtf", FileType.Text},
+                {"rtx", FileType.Text},
+                {"sgm", FileType.Text},
+                {"sgml", FileType.Text},
+                {"tsv", FileType.Text},
+                {"txt", FileType.Text},
+                {"wml", FileType.Text},
+                {"wmls", FileType.Text},
+
+                {"3gp", FileType.Video},
+                {"3g2", FileType.Video},
+                {"avi", FileType.Video},
+                {"dif", FileType.Video},
+                {"dv", FileType.Video},
+                {"flv", FileType.Video},
+                {"f4v", FileType.Video},
+                {"f4p", FileType.Video},
+                {"f4a", FileType.Video},
+                {"f4b", FileType.Video},
+                {"m4u", FileType.Video},
+                {"m4p", FileType.Video},
+                {"m2v", FileType.Video},
+                {"m4v", FileType.Video},
+                {"mkv", FileType.Video},
+                {"mov", FileType.Video},
+                {"movie", FileType.Video},
+                {"mp4", FileType.Video},
+                {"mpe", FileType.Video},
+                {"mpv", FileType.Video},
+                {"mpeg", FileType.Video},
+                {"mpg", FileType.Video},
+                {"mxu", FileType.Video},
+                {"qt", FileType.Video},
+                {"wmv", FileType.Video},
+
+                {"doc", FileType.Word},
+                {"odt", FileType.Word},
+                {"ott", FileType.Word},
+                {"docx", FileType.Word},
+                {"dotx", FileType.Word},
+                {"docm", FileType.Word},
+                {"dotm", FileType.Word}
+            };
+    }
+}

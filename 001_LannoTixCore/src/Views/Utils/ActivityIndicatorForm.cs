@@ -1,0 +1,16 @@
+using Microsoft.Maui.Controls;
+
+namespace LannoTix.Core.Views.Utils;
+
+public class ActivityIndicatorForm : ActivityIndicator
+{
+    public ActivityIndicatorForm()
+    {
+        HeightRequest = 24;
+
+        // Both running and visible follow the binding context's WorkInProgress, so the indicator
+        // takes no space when idle.
+        SetBinding(IsRunningProperty, "WorkInProgress");
+        SetBinding(IsVisibleProperty, "WorkInProgress");
+    }
+}

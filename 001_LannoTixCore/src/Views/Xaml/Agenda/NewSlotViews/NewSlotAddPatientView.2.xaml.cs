@@ -1,0 +1,40 @@
+using LannoTix.Core.Draw;
+using LannoTix.Core.Services;
+using LannoTix.Core.Services.InternetManagement;
+using LannoTix.Core.Services.RestServices.RDV;
+using LannoTix.Core.ViewModels.Agenda.NewSlot;
+using LumenWorks.Framework.IO.Csv;
+using Microsoft.Maui.Controls;
+using LannoTix.Core.Views.PagesBase;
+using LannoTix.Core.Views.Xaml.AppointmentViews;
+using LannoTix.Core.Views.Xaml.SynchroDataView;
+using LannoTix.Core.Views.Xaml.UIUtilities;
+using LannoTix.Core.ViewModels.SynchroFicheData;
+using LannoTix.Core.Resources.Strings;
+using LannoTix.Core.Services.BillingService;
+using AppGlobalize = LannoTix.Core.Services.Globalization.Globalize;
+using LannoTix.Core.BillingData.Business.SituationAndConsequenceTreatment;
+using LannoTix.Core.Resources.BillingStrings;
+
+namespace LannoTix.Core.Views.Xaml.Agenda.NewSlotViews
+{
+    public partial class NewSlotAddPatientView : ContentPageBase
+    {
+        #region constructors
+
+        #endregion
+
+        #region templates
+
+        // Modèle d'affichage d'un rendez-vous
+        private static DataTemplate CreateAppointmentCheckTemplate()
+        {
+            // The factory lambda runs each time the template creates content, so every displayed
+            // appointment gets its own AppointmentCheckView and no view instance is shared between
+            // items. Each call to this method also returns a new DataTemplate.
+            return new DataTemplate(() => new AppointmentCheckView());
+        }
+
+        #endregion
+    } // fin class NewSlotAddPatientView
+} // fin namespace LannoTix.Core.Views.Xaml.Agenda.NewSlotViews

@@ -1,0 +1,16 @@
+using CommunityToolkit.Maui.Core;
+using CommunityToolkit.Mvvm.Messaging;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Devices;
+using LannoTix.Core.Services;
+using LannoTix.Core.Services.Billing;
+using LannoTix.Core.Singletons.Billing;
+using Newtonsoft.Json.Linq;
+using System.Text.Json;
+
+namespace LannoTix.Core.Views.Xaml.Billing;
+
+public partial class ReadVitaleView : ContentView, LannoTix.Core.Interfaces.Billing.IContentPage
+{
+
+}

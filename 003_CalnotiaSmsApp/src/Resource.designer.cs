@@ -1,0 +1,7 @@
+namespace Calnotia.SmsApp;
+
+public class Resource : _Microsoft.Android.Resource.Designer.ResourceConstant
+{
+	public Resource()
+	{ }
+}
