@@ -25,7 +25,7 @@ public interface IPrescriber
     string? PhysicianId { get; set; }
     DateTime CreationDate { get; set; }
     /// <summary>
-    /// NoDefined fails validation for salaried or volunteer prescribers.
+    /// Aucune fails validation for salaried or volunteer prescribers.
     /// </summary>
     CodeSpecialite CodeSpecialiteSalarie { get; set; }
     string? IdentificationStructureSalarie { get; set; }

@@ -185,7 +185,7 @@ class RGInformationPrestation
         // Only salaried or volunteer prescribers must give a specialty.
         if (prescriber.CodeExercicePrescripteur is CodeExercice.S or CodeExercice.B)
         {
-            if (prescriber.CodeSpecialiteSalarie == CodeSpecialite.NoDefined)
+            if (prescriber.CodeSpecialiteSalarie == CodeSpecialite.Aucune)
             {
                 errors.Add("Précisez la spécialité du prescripteur");
             }
