@@ -1,5 +1,3 @@
-using CommunityToolkit.Maui.Alerts;
-using CommunityToolkit.Maui.Core;
 using LannoTix.Core.DataAccessLayer;
 using Microsoft.Maui.Controls;
 using LannoTix.Core.Helpers;
@@ -11,7 +9,6 @@ using LannoTix.Core.Interfaces;
 using LannoTix.Core.Interfaces.WebServices;
 using LannoTix.Core.Models.Api.Push;
 using LannoTix.Core.Models.Local;
-using LannoTix.Core.Resources.Localize.Texts;
 using LannoTix.Core.Repositories;
 using LannoTix.Core.Services;
 using LannoTix.Core.WebServices;

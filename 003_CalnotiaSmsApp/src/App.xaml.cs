@@ -8,7 +8,6 @@ using Calnotia.SmsApp.Platforms.Android;
 using Microsoft.Maui.ApplicationModel;
 using System.Threading;
 using Calnotia.SmsApp.Platforms.Android.Services;
-using LannoTix.Core.Resources.Strings;
 using LannoTix.Core.Services;
 
 // ReSharper disable once CheckNamespace
@@ -100,7 +99,7 @@ public partial class App : Application
         {
             if (appAction.Id == "launch_sms_reminders")
             {
-                await SyncService.BackgroundTask().ConfigureAwait(false);
+                await SyncService.BackgroundTask(CancellationToken.None).ConfigureAwait(false);
             }
         });
     }

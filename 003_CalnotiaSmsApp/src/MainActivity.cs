@@ -18,6 +18,7 @@ using Mobile.Core.Helpers;
 using Mobile.Core.Interfaces;
 using Mobile.Core.Services;
 using LannoTix.Core.Models.Api;
+using Calnotia.SmsApp.Platforms.Android;
 using Calnotia.SmsApp.Platforms.Android.Models;
 using Calnotia.SmsApp.Platforms.Android.Services;
 using Environment = System.Environment;
@@ -182,7 +183,7 @@ public class MainActivity : MauiAppCompatActivity
 
             MobileUnity.RegisterInstance<IAppLocalInfo>(new AppConfigMobile
             {
-                AppType = AppType.MobileBtoB, 
+                AppType = AppType.PhysicianAndroidSms, 
                 VersionName = version,
                 DeviceInfo = $"{Build.Model}:{genericModelName}",
                 DeviceUserName = mails,

@@ -12,6 +12,7 @@ using LannoTix.Core.Helpers;
 using LannoTix.Core.Models.Db;
 using LannoTix.Core.Models.Enums;
 using LannoTix.Core.Views.UserControls;
+using Theme = LannoTix.Core.Views.Theme;
 using Color = Microsoft.Maui.Graphics.Color;
 
 namespace LannoTix.Core.Converters

@@ -4,6 +4,7 @@ using System.Globalization;
 using Microsoft.Maui.Controls;
 using LannoTix.Core.Models.Db;
 using LannoTix.Core.Views.UserControls;
+using Theme = LannoTix.Core.Views.Theme;
 
 namespace LannoTix.Core.Converters;
 

@@ -5,7 +5,6 @@ using LannoTix.Core.Models.Agenda;
 using LannoTix.Core.Models.Db;
 using LannoTix.Core.Models.Enums;
 using LannoTix.Core.Models.Local;
-using LannoTix.Core.ModelsPresentation;
 
 namespace LannoTix.Core.Helpers;
 

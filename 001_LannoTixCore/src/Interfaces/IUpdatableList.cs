@@ -1,4 +1,4 @@
-using LannoTix.Core.Models.EventHandlers;
+using static LannoTix.Core.Models.EventHandlers;
 namespace LannoTix.Core.Interfaces;
 
 public interface IUpdatableList{

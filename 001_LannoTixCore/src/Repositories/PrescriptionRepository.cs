@@ -3,7 +3,6 @@ using Mobile.Core.Helpers;
 using Mobile.Core.Http;
 using Mobile.Core.Interfaces;
 using Mobile.Core.Statics;
-using LannoTix.Core.Constants;
 using LannoTix.Core.DataAccessLayer;
 using LannoTix.Core.Helpers;
 using LannoTix.Core.Interfaces;
@@ -15,7 +14,6 @@ using System.Threading.Tasks;
 using LannoTix.Core.Models.Api;
 using LannoTix.Core.Interfaces.WebServices;
 using LannoTix.Core.Interfaces.Api;
-using LannoTix.Core.ViewModel;
 
 namespace LannoTix.Core.Repositories
 {

@@ -1,4 +1,3 @@
-using LannoTix.Core.Interfaces.Db;
 using LannoTix.Core.Models.Enums;
 using System;
 

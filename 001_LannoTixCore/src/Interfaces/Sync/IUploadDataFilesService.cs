@@ -1,6 +1,5 @@
 using Mobile.Core.Models.Enums;
 using LannoTix.Core.Models.Api;
-using LannoTix.Core.Models.Login;
 using System;
 using System.Threading.Tasks;
 

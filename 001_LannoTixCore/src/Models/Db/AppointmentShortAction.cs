@@ -21,4 +21,5 @@ public enum AppointmentShortAction
     AtOffice,
     ToBill,
     RemoveToBill,
+    Free,
 }

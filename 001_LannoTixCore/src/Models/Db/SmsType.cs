@@ -8,5 +8,6 @@ public enum SmsType
     Reminder,
     ByDay,
     AllPatients,
-    Summary
+    Summary,
+    Unknown
 }

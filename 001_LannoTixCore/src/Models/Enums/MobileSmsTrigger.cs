@@ -1,7 +1,7 @@
 namespace LannoTix.Core.Models.Enums;
 
 /// <summary>
-/// Value 2 is skipped, so Today is 3 and the members after it are 4 and 5.
+/// Value 2 is skipped, so Today is 3 and the members after it are 4 to 7.
 /// </summary>
 public enum MobileSmsTrigger
 {
@@ -10,4 +10,6 @@ public enum MobileSmsTrigger
     Today = 3,
     LaunchTheDayBeforeFrom8,
     LaunchThe3DaysBeforeAt19,
+    OnNewRdv,
+    Daily10And17,
 }

@@ -1,5 +1,5 @@
 using LannoTix.Core.Interfaces;
-using LannoTix.Core.Models.EventHandlers;
+using static LannoTix.Core.Models.EventHandlers;
 using LannoTix.Core.ViewModels;
 using LannoTix.Core.Views;
 

@@ -2,7 +2,6 @@ using System.Collections.Concurrent;
 using Microsoft.Maui;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
-using LannoTix.Core.Constants;
 using LannoTix.Core.Extensions;
 using LannoTix.Core.Helpers;
 using LannoTix.Core.Interfaces.WebServices;

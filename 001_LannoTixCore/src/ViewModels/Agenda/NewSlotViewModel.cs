@@ -4,7 +4,6 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using CommunityToolkit.Mvvm.ComponentModel;
-using LannoTix.Core.Annotations;
 using LannoTix.Core.Helpers;
 using LannoTix.Core.Interfaces.WebServices;
 using LannoTix.Core.Models.Api.Agenda;

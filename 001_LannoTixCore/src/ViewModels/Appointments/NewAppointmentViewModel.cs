@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Mobile.Core.Helpers;
 using Mobile.Core.Models.Api;
-using LannoTix.Core.Enums;
 using LannoTix.Core.Helpers;
 using LannoTix.Core.Interfaces;
 using LannoTix.Core.Interfaces.Views;
@@ -13,7 +12,6 @@ using LannoTix.Core.Models.Api.Appointments;
 using LannoTix.Core.Models.Db;
 using LannoTix.Core.Models.Ui;
 using LannoTix.Core.Repositories;
-using LannoTix.Core.ViewModels.InformationForms;
 using LannoTix.Core.Views;
 
 namespace LannoTix.Core.ViewModels.Appointments;

@@ -12,8 +12,6 @@ using LannoTix.Core.Extensions;
 using LannoTix.Core.Interfaces;
 using LannoTix.Core.Models.Db;
 using LannoTix.Core.Repositories;
-using LannoTix.Core.Utils;
-using LannoTix.Core.ViewModels.DataManagers;
 using LannoTix.Core.ViewModels.Patients;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Devices;

@@ -14,7 +14,6 @@ using LannoTix.Core.Interfaces.Views;
 using LannoTix.Core.Models.Db;
 using LannoTix.Core.Models.Local;
 using LannoTix.Core.Repositories;
-using LannoTix.Core.Utils;
 using LannoTix.Core.ViewModels.Patients;
 using Microsoft.Maui.Devices;
 using Microsoft.Maui.Storage;

@@ -6,8 +6,6 @@ using Mobile.Core.Models.Api;
 using LannoTix.Core.Interfaces.WebServices;
 using LannoTix.Core.Models.Db;
 using LannoTix.Core.Repositories;
-using LannoTix.Core.Schedulers.Job;
-using LannoTix.Core.Utils;
 
 namespace LannoTix.Core.ViewModels.Documents
 {

@@ -9,8 +9,6 @@ using LannoTix.Core.Models.Db;
 using LannoTix.Core.Models.Enums;
 using LannoTix.Core.Models.Local;
 using LannoTix.Core.Repositories;
-using LannoTix.Core.Servers;
-using LannoTix.Core.Views.Patients;
 using SkiaSharp;
 using SQLite;
 using System.Windows.Input;

@@ -1,7 +1,6 @@
 using LannoTix.Core.Models.Db;
 using LannoTix.Core.Models.Local;
 using LannoTix.Core.Resources;
-using LannoTix.Core.Services.Gateway.Api;
 using System;
 
 namespace LannoTix.Core.ViewModels.Patients

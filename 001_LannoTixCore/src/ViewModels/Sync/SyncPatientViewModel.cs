@@ -2,7 +2,6 @@ using Mobile.Core.Extensions;
 using Mobile.Core.Helpers;
 using Mobile.Core.Models;
 using Mobile.Core.Services;
-using LannoTix.Core.Commands;
 using LannoTix.Core.Interfaces.Sync;
 using LannoTix.Core.Interfaces.WebServices;
 using LannoTix.Core.Models.Api.Bulk;

@@ -1,10 +1,8 @@
 using Mobile.Core.Models;
 using Mobile.Core.Services;
-using LannoTix.Core.Commands;
 using LannoTix.Core.Helpers;
 using LannoTix.Core.Models.Local;
 using LannoTix.Core.Models.Sync;
-using LannoTix.Core.ViewModels.Administration;
 
 namespace LannoTix.Core.ViewModels.Sync
 {

@@ -338,7 +338,7 @@ namespace LannoTix.Core.ViewModels.Sync
                     break;
                 // The combined value sets no message, so SoftwareMessage keeps whatever it held
                 // before.
-                case SoftwareSource.VegaOrKine4000:
+                case SoftwareSource.Vega | SoftwareSource.Kine4000:
                     break;
             }
         }

@@ -7,9 +7,7 @@ using Microsoft.Maui.Controls;
 using Mobile.Core.Views.AwesomeV6;
 using Color = Microsoft.Maui.Graphics.Color;
 using LannoTix.Core.Helpers;
-using Mobile.Maui.Helpers;
 using LannoTix.Core;
-using static LannoTix.Core.Helpers.ApplicationStyleHelper;
 
 namespace LannoTix.Core.Views.UserControls
 {

@@ -6,9 +6,7 @@ namespace LannoTix.Core.Views.UserControls
     using Microsoft.Maui.Graphics;
     using System.Windows.Input;
     using LannoTix.Core.Interfaces;
-    using LannoTix.Core.Models.EventHandlers;
     using Views.Utils;
-    using Controls.Cell;
     using Converters;
 
 

@@ -2,7 +2,6 @@
 
 namespace LannoTix.Core.Views.UserControls;
 
-using Materials;
 using Mobile.Core.Views.AwesomeV6;
 using MarkupExtensions;
 

@@ -71,7 +71,7 @@ public class Calendar : Grid
 	private IEnumerable<DayStatistic> _statistics;
 	private Color _badgeColor;
 
-	private static readonly Color CalendarBackgroundColor = UserControls.Theme.BackgroundColor;
+	private static readonly Color CalendarBackgroundColor = Theme.BackgroundColor;
 	protected static readonly Color BorderColor = Color.FromArgb("#cccccc");
 	private static readonly Color OtherMonthColor = Color.FromArgb("#ebf9fd");
 	private static readonly Color SundayTextColor = Color.FromArgb("#0b6a89");
@@ -416,7 +416,7 @@ public class Calendar : Grid
 		var actionButton = new AwesomeButtonV6
 		{
 			Icon = icon,
-			TextColor = UserControls.Theme.TitleColor,
+			TextColor = Theme.TitleColor,
 			FontSize = 20,
 		};
 
@@ -487,7 +487,7 @@ public class Calendar : Grid
 			HorizontalOptions = LayoutOptions.Center,
 			VerticalOptions = LayoutOptions.Center,
 			BackgroundColor = Colors.Transparent,
-			TextColor = UserControls.Theme.TitleColor,
+			TextColor = Theme.TitleColor,
 			FontSize = 20
 		};
 

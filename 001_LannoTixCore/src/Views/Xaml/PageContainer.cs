@@ -1,5 +1,4 @@
 using System;
-using LannoTix.Core.Hacks.Extensions;
 using LannoTix.Core.Interfaces.Billing;
 using LannoTix.Core.Views.PagesBase;
 using Microsoft.Maui.Controls;

@@ -58,7 +58,7 @@ namespace LannoTix.Core.Models.Api.Agenda
             {
                 var mobile = model.Phone.ToPhone();
                 // The type decision uses the normalised number from ToPhone, not the raw input.
-                var type = mobile.IsMobilePhone() ? PhoneNumberType.Mobile : PhoneNumberType.PhoneNumber1;
+                var type = mobile.IsMobilePhone() ? PhoneNumberType.Mobile : PhoneNumberType.Main;
 
                 PhoneNumber = new PhoneNumber
                 {
@@ -84,7 +84,7 @@ namespace LannoTix.Core.Models.Api.Agenda
             IsRdvConfirmed = model.IsRdvConfirmed;
             RecurrenceCheck = model.AppointmentCheckDtos;
             // The private flag switches the action between a private slot and an appointment.
-            NewSlotAction = model.IsPrivate ? NewSlotAction.PrivateSlot : NewSlotAction.Appointment;
+            NewSlotAction = model.IsPrivate ? NewSlotAction.AddPrivate : NewSlotAction.AddPatient;
             Subject = model.Subject;
             BirthDate = model.BirthDate;
             Icons = model.Icons;

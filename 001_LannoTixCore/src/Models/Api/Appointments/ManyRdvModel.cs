@@ -1,7 +1,6 @@
 using Mobile.Core.Helpers;
 using Mobile.Core.Interfaces;
 using Mobile.Core.Views;
-using LannoTix.Core.Constantes;
 using LannoTix.Core.Interfaces.Api;
 using LannoTix.Core.Models.Api.Agenda;
 using LannoTix.Core.Models.Db;
@@ -9,8 +8,6 @@ using LannoTix.Core.Services;
 using LannoTix.Core.ViewModels;
 using Newtonsoft.Json;
 using SkiaSharp;
-using SkiaSharp.Views.Maui;
-using SkiaSharp.Views.Maui.Controls;
 
 namespace LannoTix.Core.Models.Api.Appointments
 {

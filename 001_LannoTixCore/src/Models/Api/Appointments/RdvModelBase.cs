@@ -1,12 +1,9 @@
 using Mobile.Core.Interfaces;
 using Mobile.Core.Views;
-using LannoTix.Core.Constantes;
 using LannoTix.Core.Models.Db;
 using LannoTix.Core.ViewModels;
 using Newtonsoft.Json;
 using SkiaSharp;
-using SkiaSharp.Views.Maui;
-using SkiaSharp.Views.Maui.Controls;
 
 namespace LannoTix.Core.Models.Api.Appointments
 {

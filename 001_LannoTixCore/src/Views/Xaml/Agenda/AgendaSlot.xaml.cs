@@ -45,7 +45,7 @@ namespace LannoTix.Core.Views.Xaml.Agenda
         {
             PositionBox();
             var appointment = _slotModel.Appointment;
-            Stroke = MaterialHelper.EnumToColor(appointment.Status == AppointmentStatus.Pending
+            Stroke = MaterialHelper.EnumToColor(appointment.Status == AppointmentStatus.ToBeConfirmed
                 ? MaterialColorEnum.Grey400
                 : MaterialColorEnum.Grey50);
             SubjectLabel.Text = appointment.Subject;

@@ -529,7 +529,7 @@ public partial class AgendaViewV2 : ContentPageBase
             {
                 return;
             }
-            if (e.Status != TimeAppointmentStatus.Free)
+            if (e.Status != AppointmentStatus.Available)
             {
                 await AnimationHelper.FocusAnimation(SerieLabel);
                 return;

@@ -1,23 +1,16 @@
 using System.Collections.Concurrent;
-using CommunityToolkit.Maui.Views;
 using CommunityToolkit.Mvvm.Messaging;
-using LannoTix.Core.Constants;
 using LannoTix.Core.Converters;
 using LannoTix.Core.Extensions;
 using LannoTix.Core.Helpers;
-using LannoTix.Core.Helpers.Storage;
 using LannoTix.Core.Models;
 using LannoTix.Core.Models.Agenda;
 using LannoTix.Core.Models.Api;
 using LannoTix.Core.Models.Db;
 using LannoTix.Core.Models.Local;
-using LannoTix.Core.Models.Messages;
 using LannoTix.Core.Models.Ui;
 using LannoTix.Core.Repositories;
 using LannoTix.Core.Services;
-using LannoTix.Core.Services.Api.Appointment;
-using LannoTix.Core.Services.Api.Slots;
-using LannoTix.Core.Services.Notification;
 using LannoTix.Core.Views.UserControls;
 using Mobile.Core.Views;
 using Mobile.Core.Views.AwesomeV6;
@@ -175,8 +168,8 @@ public partial class CalendarView : ContentView
         var appointmentStatus = UserSettings.Current.AgendaNavigationBarStats;
         SelectedStatisticType = Dictionaries.CalendarStatisticLabels.First(x => x.AppointmentStatus == appointmentStatus);
         var office = UserSettings.Current.OfficePhysicians?.GetCurrent();
-        // When no current office is known, the region falls back to MainLand.
-        _region = (HolidayRegion)(office != null ? (int)HolidaysHelper.GetRegions(office.CountryEnum, office.Zipcode) : (int)HolidayRegion.MainLand);
+        // When no current office is known, the region falls back to France.
+        _region = (HolidayRegion)(office != null ? (int)HolidaysHelper.GetRegions(office.CountryEnum, office.Zipcode) : (int)HolidayRegion.France);
     }
     private void BuildCalendar()
     {

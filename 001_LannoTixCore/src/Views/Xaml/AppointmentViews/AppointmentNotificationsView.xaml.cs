@@ -1,16 +1,8 @@
-using CommunityToolkit.Maui.Views;
 using Microsoft.Maui.Controls.Xaml;
 using Mobile.Core.Views.AwesomeV6;
 using LannoTix.Core.Models.Db;
-using LannoTix.Core.Quixant;
 using LannoTix.Core.ViewModels.Appointments;
-using LannoTix.Core.ViewModels.Knows;
-using LannoTix.Core.ViewModels.Notifications;
-using LannoTix.Core.ViewModels.Pdf;
-using LannoTix.Core.ViewModels.Xamarin;
 using LannoTix.Core.Views.PagesBase;
-using LannoTix.Core.Views.Popups.ActionPopups;
-using LannoTix.Core.Views.Popups.Forms;
 
 namespace LannoTix.Core.Views.Xaml.AppointmentViews;
 

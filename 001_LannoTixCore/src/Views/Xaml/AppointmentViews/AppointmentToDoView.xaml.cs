@@ -1,6 +1,4 @@
 using LannoTix.Core.ViewModels.Appointments;
-using LannoTix.Core.ViewModels.Base;
-using LannoTix.Core.Enums;
 using LannoTix.Core.Views.PagesBase;
 
 namespace LannoTix.Core.Views.Xaml.AppointmentViews;

@@ -6,8 +6,6 @@ using System;
 using Microsoft.Maui;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Xaml;
-using LannoTix.Core.Templates;
-using CommunityToolkit.Maui.Extensions;
 using Mobile.Core.Views.AwesomeV6;
 namespace LannoTix.Core.Views.Xaml.AppointmentViews;
 

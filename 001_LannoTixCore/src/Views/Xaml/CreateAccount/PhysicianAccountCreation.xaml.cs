@@ -4,8 +4,6 @@ using LannoTix.Core.Helpers;
 using LannoTix.Core.Services;
 using Mobile.Core.Views.AwesomeV6;
 using LannoTix.Core.Models.Ui;
-using LannoTix.Core.Helpers.AppInformation;
-using LannoTix.Core.Services.Api;
 using LannoTix.Core.Views.Xaml.Login;
 
 namespace LannoTix.Core.Views.Xaml.CreateAccount;
@@ -18,7 +16,7 @@ public partial class PhysicianAccountCreation : ContentPage
     private readonly SemaphoreSlim _animationSemaphoreSlim = new(1);
     public PhysicianAccountCreation()
     {
-        SetHasNavigationBar(this, false);
+        NavigationPage.SetHasNavigationBar(this, false);
 
         InitializeComponent();
 

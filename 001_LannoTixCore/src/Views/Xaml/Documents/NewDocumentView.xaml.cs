@@ -5,9 +5,6 @@ using CommunityToolkit.Mvvm.Input;
 using LannoTix.Core.Extensions;
 using LannoTix.Core.Helpers;
 using LannoTix.Core.Resources;
-using LannoTix.Core.Resources.Strings;
-using LannoTix.Core.Services.Interfaces;
-using LannoTix.Core.Utils;
 using LannoTix.Core.ViewModels.Documents;
 using LannoTix.Core.Views.UserControls;
 using System.Threading.Tasks;
@@ -15,8 +12,6 @@ using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Xaml;
 using Microsoft.Maui.Layouts;
-using LannoTix.Core.Models.Document;
-using LannoTix.Core.Services.DataServices;
 
 namespace LannoTix.Core.Views.Xaml.Documents;
 

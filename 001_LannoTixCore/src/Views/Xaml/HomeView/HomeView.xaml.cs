@@ -1,4 +1,3 @@
-using CommunityToolkit.Maui.Core;
 
 using Microsoft.Maui.Platform;
 
@@ -28,7 +27,6 @@ using LannoTix.Core.Views.Xaml.Videos;
 using Mobile.Core.Helpers;
 using Mobile.Core.Interfaces;
 
-using FileResult = LannoTix.Core.Models.Db.FileResult;
 
 namespace LannoTix.Core.Views.Xaml.HomeView;
 

@@ -14,7 +14,6 @@ using LannoTix.Core.Resources;
 using LannoTix.Core.Services;
 using LannoTix.Core.Views.PagesBase;
 using LannoTix.Core.Views.UserControls;
-using LannoTix.Core.Views.Xaml.Appointment;
 using LannoTix.Core.Views.Xaml.CreateAccount;
 
 namespace LannoTix.Core.Views.Xaml.Login

@@ -1,6 +1,5 @@
 namespace LannoTix.Core.Views.Xaml.PatientViews;
 
-using Models.View.HolidaysTicket;
 using ViewModels.Patients;
 
 [XamlCompilation(XamlCompilationOptions.Compile)]

@@ -1,14 +1,10 @@
 using System;
 using LannoTix.Core.Extensions;
 using LannoTix.Core.Models.Db;
-using LannoTix.Core.Services.Navigation;
-using LannoTix.Core.Services.Patients;
 using LannoTix.Core.ViewModels.Patients;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Xaml;
 using System.Threading.Tasks;
-using CommunityToolkit.Maui.Core;
-using CommunityToolkit.Maui.Views;
 using LannoTix.Core.Views.UserControls;
 
 

@@ -1,6 +1,5 @@
 using LannoTix.Core.Helpers;
 using LannoTix.Core.Models.Db;
-using LannoTix.Core.Services.Patients;
 using LannoTix.Core.ViewModels.Patients;
 
 namespace LannoTix.Core.Views.Xaml.PatientsView;

@@ -115,7 +115,7 @@ public class AndroidNotificationService : ILocalNotifications
         // Zero means no custom sound, so the channel keeps the system default.
         if (soundResourceId > 0)
         {
-            var soundUri = global::Android.Net.Uri.Parse($"{global::Android.Content.ContentResolver.SchemeAndroidResource}://{Platform.AppContext.PackageName}/{soundResourceId}");
+            var soundUri = global::Android.Net.Uri.Parse($"{(global::Android.Content.ContentResolver.SchemeAndroidResource)}://{Platform.AppContext.PackageName}/{soundResourceId}");
             var audioAttributes = new AudioAttributes.Builder()
                 .SetContentType(AudioContentType.Sonification)
                 .SetUsage(AudioUsageKind.Notification)

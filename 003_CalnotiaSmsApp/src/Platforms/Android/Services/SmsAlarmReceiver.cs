@@ -7,7 +7,6 @@ using LannoTix.Core.Models.Local;
 using LannoTix.Core.Services;
 using Calnotia.SmsApp.Platforms.Android.Helpers;
 using LannoTix.Core.Models.Enums;
-using Calnotia.SmsApp.Services;
 namespace Calnotia.SmsApp.Platforms.Android.Services;
 
 [BroadcastReceiver(Enabled = true, Exported = false)]

@@ -82,7 +82,7 @@ public static class SyncService
         try
         {
             var settings = GlobalSettings.Current;
-            var syncTrace = settings.AddSyncTrace(SyncType.MobileBackground);
+            var syncTrace = settings.AddSyncTrace(SyncType.BackgroundData);
             syncTrace.StartTimer();
             
             MainActivity.RegisterServices();
@@ -131,7 +131,7 @@ public static class SyncService
             // Saved before the SMS step so the sync trace is kept even if sending SMS fails later.
             GlobalSettings.Save();
             
-            syncTrace = GlobalSettings.Current.AddSyncTrace(SyncType.SmsBackground);
+            syncTrace = GlobalSettings.Current.AddSyncTrace(SyncType.Sms);
             syncTrace.StartTimer();
 
             try

@@ -71,7 +71,7 @@ public partial class AgendaHeaderView
     public void SetInfo(AgendaDayModel model)
     {
         _model = model;
-        AvailableCount = model.Appointments.Count(x => x.Status == AppointmentStatus.Free && x.IsPrivate == false);
+        AvailableCount = model.Appointments.Count(x => x.Status == AppointmentStatus.Available && x.IsPrivate == false);
         // Slots awaiting cancellation are counted with those awaiting confirmation, so the four
         // counts never overlap and a private slot is never counted.
         ToBeConfirmedCount = model.Appointments.Count(x => (x.Status == AppointmentStatus.ToBeConfirmed || x.Status == AppointmentStatus.ToBeCancelled) && x.IsPrivate == false);

@@ -1,11 +1,8 @@
 using CommunityToolkit.Mvvm.Messaging;
 using Microsoft.Maui.Controls.Xaml;
 using LannoTix.Core.Helpers;
-using LannoTix.Core.Models.Entities;
-using LannoTix.Core.Services.Interfaces;
 using LannoTix.Core.ViewModels;
 using LannoTix.Core.Views.PagesBase;
-using LannoTix.Core.Views.Templates;
 using System;
 
 namespace LannoTix.Core.Views.Xaml.Agenda.NewSlotViews;
