@@ -1,7 +1,6 @@
 using Microsoft.Maui;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Xaml;
-using CommunityToolkit.Maui.Behaviors;
 
 namespace LannoTix.Core.Resources.Styles;
 public partial class MobileSpecific : global::Microsoft.Maui.Controls.ResourceDictionary

@@ -10,7 +10,6 @@ using Mobile.Core.Helpers;
 using Mobile.Core.Interfaces;
 using System.Threading.Tasks;
 using LannoTix.Core.Interfaces.WebServices;
-using CommunityToolkit.Maui.Views;
 
 namespace LannoTix.Core.ViewModels.Documents
 {

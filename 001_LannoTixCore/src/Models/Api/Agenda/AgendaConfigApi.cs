@@ -1,7 +1,5 @@
 using Newtonsoft.Json;
 using SkiaSharp;
-using SkiaSharp.Views.Maui;
-using SkiaSharp.Views.Maui.Controls;
 
 namespace LannoTix.Core.Models.Api.Agenda
 {

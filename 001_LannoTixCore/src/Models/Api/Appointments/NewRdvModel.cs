@@ -5,8 +5,6 @@ using LannoTix.Core.Models.Db;
 using LannoTix.Core.ViewModels;
 using Newtonsoft.Json;
 using SkiaSharp;
-using SkiaSharp.Views.Maui;
-using SkiaSharp.Views.Maui.Controls;
 
 namespace LannoTix.Core.Models.Api.Appointments
 {

@@ -1,4 +1,3 @@
-using CommunityToolkit.Maui.Views;
 using Microsoft.Maui.Controls;
 using LannoTix.Core.Services;
 using LannoTix.Core.ViewModels;

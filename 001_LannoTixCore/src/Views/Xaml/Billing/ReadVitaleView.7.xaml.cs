@@ -1,9 +1,7 @@
-using CommunityToolkit.Maui.Core;
 using LannoTix.Core.Interfaces.Billing;
 using LannoTix.Core.Views.Xaml.Generic;
 using LannoTix.Core.Views.Xaml.RDV;
 using Calnotia.Billing;
-using Xamarin.Jetbrains.Annotations;
 
 namespace LannoTix.Core.Views.Xaml.Billing;
 

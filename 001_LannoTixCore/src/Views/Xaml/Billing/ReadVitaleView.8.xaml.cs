@@ -1,6 +1,3 @@
-using Alerte;
-using HCI.HCP.Global.Simple;
-using LbsModelsGenerator.loader;
 using Microsoft.Maui.Controls.Xaml;
 using Mobile.Core.Views.AwesomeV6;
 using LannoTix.Core;
@@ -20,7 +17,6 @@ using LannoTix.Mobile.Components;
 using LannoTix.Mobile.Views.OldViews;
 using LannoTix.Mobile.Views.Patients;
 using Newtonsoft.Json;
-using ServiceManager;
 using System.Threading.Channels;
 
 namespace LannoTix.Core.Views.Xaml.Billing;

@@ -1,4 +1,3 @@
-using CommunityToolkit.Maui.Alerts;
 using LannoTix.Core.Interfaces.Billing;
 using LannoTix.Core.Services;
 using LannoTix.Core.ViewModels.Billing;

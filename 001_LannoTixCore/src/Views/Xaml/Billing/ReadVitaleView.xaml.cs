@@ -13,8 +13,6 @@ using LannoTix.Core.ViewModels.Prescriptions;
 using LannoTix.Core.Views.PagesBase;
 using LannoTix.Core.Views.Xaml.PatientsView;
 using LannoTix.Core.Views.Xaml.PrescriptionViews;
-using SkiaSharp.Views.Maui;
-using SkiaSharp.Views.Maui.Controls;
 using Newtonsoft.Json;
 
 namespace LannoTix.Core.Views.Xaml.Billing;

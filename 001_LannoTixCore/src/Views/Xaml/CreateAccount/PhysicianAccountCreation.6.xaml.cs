@@ -1,6 +1,5 @@
 using LannoTix.Core.Domain;
 using LannoTix.Core.Views.Cs.CreateAccount;
-using WeltaTec.Core.Models;
 
 namespace LannoTix.Core.Views.Xaml.CreateAccount;
 

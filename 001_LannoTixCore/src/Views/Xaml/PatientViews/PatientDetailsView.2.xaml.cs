@@ -1,5 +1,4 @@
 using System.Timers;
-using CommunityProjectHelpers;
 using Microsoft.Maui.Layouts;
 using Mobile.Core.Views.AwesomeV6;
 using LannoTix.Core.Helpers;

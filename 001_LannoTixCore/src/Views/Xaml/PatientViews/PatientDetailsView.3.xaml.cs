@@ -1,4 +1,3 @@
-using CommunityToolkit.Maui.Core.Extensions;
 using LannoTix.Core.Extensions;
 using LannoTix.Core.Managers;
 using LannoTix.Core.Enums;

@@ -1,4 +1,3 @@
-using CommunityToolkit.Maui.Views;
 using LannoTix.Core.ViewModels.Tutorials;
 using LannoTix.Core.Models.Api;
 using LannoTix.Core.Interfaces;

@@ -3,7 +3,6 @@ using LannoTix.Core.Services;
 using LannoTix.Core.Services.InternetManagement;
 using LannoTix.Core.Services.RestServices.RDV;
 using LannoTix.Core.ViewModels.Agenda.NewSlot;
-using LumenWorks.Framework.IO.Csv;
 using Microsoft.Maui.Controls;
 using LannoTix.Core.Views.PagesBase;
 using LannoTix.Core.Views.Xaml.AppointmentViews;

@@ -1,4 +1,3 @@
-using CommunityToolkit.Maui.Core.Extensions;
 using LannoTix.Core.Helpers;
 using LannoTix.Core.Models.Local;
 using Mobile.Core.Helpers;
