@@ -1,0 +1,78 @@
+// Stands in for Android's activity manager: it delivers intents to the app's broadcast receivers
+// and services on the main thread, finding them as Android does from the manifest's intent filters.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using Android.App;
+using Android.Content;
+
+namespace AndroidStandIn
+{
+    public static class Delivery
+    {
+        private static int _startId;
+
+        /// <summary>
+        /// Delivers a broadcast to its receiver (the intent's component) or to every receiver whose
+        /// intent filter names its action. The task ends when each receiver is done: when OnReceive
+        /// returns, or, after GoAsync, when the receiver calls Finish.
+        /// </summary>
+        public static Task Broadcast(Intent intent, int resultCode = 0)
+        {
+            var types = intent.ComponentType != null
+                ? new[] { intent.ComponentType }
+                : Device.ComponentsFor(intent.Action, typeof(BroadcastReceiver)).ToArray();
+            var done = new List<Task>();
+            foreach (var type in types)
+            {
+                var finished = new TaskCompletionSource(TaskCreationOptions.RunContinuationsAsynchronously);
+                done.Add(finished.Task);
+                Device.MainLoop.Post(() =>
+                {
+                    var receiver = (BroadcastReceiver)Device.Create(type);
+                    receiver.ResultCode = (Result)resultCode;
+                    try
+                    {
+                        receiver.OnReceive(Device.AppContext, intent);
+                    }
+                    catch (Exception e)
+                    {
+                        finished.TrySetException(e);
+                        throw;
+                    }
+                    if (receiver.Pending == null)
+                        finished.TrySetResult();
+                    else
+                        receiver.Pending.Finished = finished;
+                });
+            }
+            return Task.WhenAll(done);
+        }
+
+        /// <summary>Starts the intent's service (its component, or the one whose intent filter names the action).</summary>
+        public static Task StartService(Intent intent)
+        {
+            var type = intent.ComponentType ?? Device.ComponentsFor(intent.Action, typeof(Service)).FirstOrDefault()
+                ?? throw new InvalidOperationException($"No service of the app handles {intent.Action}.");
+            var done = new TaskCompletionSource(TaskCreationOptions.RunContinuationsAsynchronously);
+            Device.MainLoop.Post(() =>
+            {
+                try
+                {
+                    var service = (Service)Device.Create(type);
+                    service.OnCreate();
+                    service.OnStartCommand(intent, 0, Interlocked.Increment(ref _startId));
+                    done.SetResult();
+                }
+                catch (Exception e)
+                {
+                    done.SetException(e);
+                    throw;
+                }
+            });
+            return done.Task;
+        }
+    }
+}
