@@ -1,5 +1,6 @@
 using LannoTix.Core.Helpers;
 using LannoTix.Core.Models.Db;
+using Mobile.Core.Extensions;
 
 namespace LannoTix.Core.Converters;
 

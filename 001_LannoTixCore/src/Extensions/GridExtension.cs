@@ -35,7 +35,7 @@ namespace LannoTix.Core.Extensions
             }
         }
 
-        public static void AddRow(this Grid grid, double value, GridUnitType unit)
+        public static void AddRow(this Grid grid, double value, GridUnitType unit = GridUnitType.Absolute)
         {
             grid.RowDefinitions.Add(new RowDefinition
             {
@@ -43,7 +43,7 @@ namespace LannoTix.Core.Extensions
             });
         }
 
-        public static void AddColumn(this Grid grid, double value, GridUnitType unit)
+        public static void AddColumn(this Grid grid, double value, GridUnitType unit = GridUnitType.Absolute)
         {
             grid.ColumnDefinitions.Add(new ColumnDefinition
             {

@@ -9,7 +9,7 @@ namespace LannoTix.Core.Helpers
 {
     public static class AnimationHelper
     {
-        public async static Task TapButtonAnimation(object sender)
+        public async static Task TapButtonAnimation(this object sender)
         {
             VisualElement button = (VisualElement)sender;
             try

@@ -13,6 +13,20 @@ namespace LannoTix.Core.Helpers
     static class AppointmentHelper
     {
         /// <summary>
+        /// Appointment.SetOfficeNames for each appointment of the list; a null list is ignored.
+        /// </summary>
+        public static void SetOfficeNames(this IEnumerable<Appointment> appointments)
+        {
+            if (appointments == null)
+                return;
+
+            foreach (var appointment in appointments)
+            {
+                appointment.SetOfficeNames();
+            }
+        }
+
+        /// <summary>
         /// All Assets of the department or all assets accross department filtered by department if the setting is activated.
         /// Status is colored.
         /// Text is sorted aplphabetically.

@@ -47,7 +47,7 @@ namespace LannoTix.Core.Helpers
         /// the TruckMedical glyph followed by the Brush glyph. Zero returns null rather than an
         /// empty string, and bits above the array length are ignored.
         /// </summary>
-        public static string? IntToIcon(int iconInt)
+        public static string? IntToIcon(this int iconInt)
         {
             if (iconInt == 0)
                 return null;
@@ -66,7 +66,7 @@ namespace LannoTix.Core.Helpers
         /// <summary>
         /// Returns each set bit as its own flag value, not as its index. Example: 5 gives [1, 4].
         /// </summary>
-        public static int[]? IntToIconArray(int iconInt)
+        public static int[]? IntToIconArray(this int iconInt)
         {
             if (iconInt == 0)
                 return null;

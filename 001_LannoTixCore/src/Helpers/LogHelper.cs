@@ -14,7 +14,7 @@ using Newtonsoft.Json;
 
 namespace LannoTix.Core.Helpers
 {
-    public class LogHelper
+    public static class LogHelper
     {
         /// <summary>
         /// This is never changed here, so the crash report is always saved.
@@ -85,7 +85,7 @@ namespace LannoTix.Core.Helpers
         /// <summary>
         ///     Message et exception avec type + version + smsUser ou resaUser
         /// </summary>
-        public static Task ReportErrorOrSave(Exception exception)
+        public static Task ReportErrorOrSave(this Exception exception)
         {
             var user = UserSettings.GetUserName();
             // The leading space separates the app name from the "MRK -" prefix in the report type.

@@ -8,7 +8,7 @@ namespace LannoTix.Core.Helpers
         /// <summary>
         /// Runs the tasks one after another under test, and concurrently otherwise.
         /// </summary>
-        public static Task<T[]> Run<T>(this Func<Task<T>>[] tasks)
+        public static Task<T[]> Run<T>(params Func<Task<T>>[] tasks)
         {
             if (!App.IsTesting)
             {

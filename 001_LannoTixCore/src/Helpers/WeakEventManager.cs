@@ -52,7 +52,7 @@ namespace LannoTix.Core.Helpers
             _listeners.Add(new Subscription(new WeakReference(target), methodInfo));
         }
 
-        public void HandleEvent(object sender, object[] parameters)
+        public void HandleEvent(object sender, params object[] parameters)
         {
             // Handlers are collected first and invoked after cleanup, so a handler that adds or
             // removes subscriptions does not change _listeners during the enumeration.

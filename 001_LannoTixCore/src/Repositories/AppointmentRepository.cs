@@ -302,7 +302,7 @@ public class AppointmentRepository(DbAccessor db,IAppointmentWebService appointm
 
     public async Task<HashSet<int?>> AllPatientIds(DateTime from)
     {
-        return await db.GetPatientIds<Appointment>(x => x.StartDateTime >= from);
+        return await db.GetPatientIds(x => x.StartDateTime >= from);
     }
     
     public async Task<AppointmentInfoViewModel?> Info(int id)

@@ -69,7 +69,7 @@ namespace LannoTix.Core.ViewModels
             try
             {
                 IsBusy = true;
-                await MobileUnity.Resolve<OfficeRepository>().Refresh(forceAll: true);
+                await MobileUnity.Resolve<OfficeRepository>().Refresh(force: true);
             }
             finally
             {

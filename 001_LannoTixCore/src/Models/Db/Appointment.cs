@@ -9,6 +9,7 @@ using Mobile.Core.Extensions;
 using LannoTix.Core.DataAccessLayer;
 using LannoTix.Core.Models.Api;
 using LannoTix.Core.Models.Enums;
+using LannoTix.Core.Models.Local;
 using Newtonsoft.Json;
 using SQLite;
 
@@ -633,6 +634,31 @@ namespace LannoTix.Core.Models.Db
         private bool _isNewSerie;
         private DateTime _newEndForSerie;
         private DateTime _oldEndForSerie;
+
+        /// <summary>
+        /// Fills OfficeName and OfficeAddress from the office list kept in UserSettings: among the
+        /// offices the physician has not left, the one whose timetable covers the day and hour of
+        /// the appointment, otherwise the first one. Without an office list, nothing changes.
+        /// </summary>
+        public void SetOfficeNames()
+        {
+            var officePhysicians = UserSettings.Current?.OfficePhysicians;
+            if (officePhysicians?.PhysicianOfficeRelations == null)
+                return;
+
+            var relations = officePhysicians.PhysicianOfficeRelations
+                .Where(x => x.PhysicianId == PhysicianId && !x.HasLeft)
+                .ToList();
+            var time = StartDateTime.TimeOfDay;
+            var relation = relations.FirstOrDefault(x => x.Filters?.Any(f => !f.IsDeleted
+                                   && f.IsDayFlagsSelected(StartDateTime.DayOfWeek)
+                                   && f.Start.TimeOfDay <= time && time < f.End.TimeOfDay) == true)
+                           ?? relations.FirstOrDefault();
+            var office = officePhysicians.AllOffices?.FirstOrDefault(x => x.Id == relation?.OfficeId);
+
+            OfficeName = office?.Name;
+            OfficeAddress = office == null ? null : $"{office.Address} {office.Zipcode} {office.City}".Trim();
+        }
 
         /// <summary>
         /// Sets ReminderPhone and HasPhone as a side effect and returns the chosen number, or null

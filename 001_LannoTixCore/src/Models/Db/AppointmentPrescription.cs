@@ -106,7 +106,7 @@ namespace LannoTix.Core.Models.Db
                 // The cast throws InvalidCastException if a different IPrescription implementation
                 // is assigned through the interface.
                 Prescription = (Prescription) value; 
-                RaisePropertyChanged(nameof(((IAppointmentPrescription)this).Prescription));
+                RaisePropertyChanged(nameof(IAppointmentPrescription.Prescription));
             }
         }
 
@@ -305,7 +305,7 @@ namespace LannoTix.Core.Models.Db
                 }
 
                 _prescription = value;
-                RaisePropertyChanged(nameof(((IAppointmentPrescription)this).Prescription));
+                RaisePropertyChanged(nameof(IAppointmentPrescription.Prescription));
                 RaisePropertyChanged();
             }
         }
@@ -456,20 +456,20 @@ namespace LannoTix.Core.Models.Db
         /// </summary>
         public void PrepareFormat()
         {
-            // IsNight maps to DIM_NUIT, so night takes priority even if IsOnSunday is also set.
+            // IsNight maps to N (nuit), so night takes priority even if IsOnSunday is also set.
             if (IsNight)
             {
-                Complement = CodeComplementPrestation.DIM_NUIT;
+                Complement = CodeComplementPrestation.N;
             }
             else if (IsOnSunday)
             {
                 // Uses IsOnSunday, not IsSunday, so a Sunday toggle made in the UI alone does not
-                // set DIM here.
-                Complement = CodeComplementPrestation.DIM;
+                // set U (dimanche) here.
+                Complement = CodeComplementPrestation.U;
             }
             else if (IsEmergency)
             {
-                Complement = CodeComplementPrestation.URG;
+                Complement = CodeComplementPrestation.F;
             }
             else
             {
@@ -495,13 +495,13 @@ namespace LannoTix.Core.Models.Db
             {
                 switch (Complement.Value)
                 {
-                    case CodeComplementPrestation.DIM:
+                    case CodeComplementPrestation.U:
                         IsSunday = true;
                         break;
-                    case CodeComplementPrestation.DIM_NUIT:
+                    case CodeComplementPrestation.N:
                         IsNight = true;
                         break;
-                    case CodeComplementPrestation.URG:
+                    case CodeComplementPrestation.F:
                         IsEmergency = true;
                         break;
                 }
@@ -520,9 +520,8 @@ namespace LannoTix.Core.Models.Db
             }
             else if (Appointment != null)
             {
-                // The indexer throws KeyNotFoundException if the status is missing from the
-                // dictionary; the ?? only covers a null title.
-                CountInfo = Dictionaries.AppointmentStatusTitle[Appointment.Status] ?? "";
+                // A status missing from the dictionary gives a null title, shown as empty.
+                CountInfo = (string)Dictionaries.AppointmentStatusTitle[Appointment.Status] ?? "";
             }
         }
 
@@ -538,7 +537,7 @@ namespace LannoTix.Core.Models.Db
                 return;
             }
 
-            string statusInfo = Dictionaries.AppointmentStatusTitle[Appointment.Status];
+            string statusInfo = (string)Dictionaries.AppointmentStatusTitle[Appointment.Status];
             StatusInfo = statusInfo;
         }
 

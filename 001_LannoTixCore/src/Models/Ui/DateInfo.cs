@@ -14,7 +14,7 @@ public class DateInfo : ViewModelBase
     private bool _isSelected;
     private bool _isHoliday;
 
-    public DateInfo(DateTime dateTime, bool isFromViewModel)
+    public DateInfo(DateTime dateTime, bool isFromViewModel = false)
     {
         this.DateTime = dateTime;
         this.IsFromViewModel = isFromViewModel;

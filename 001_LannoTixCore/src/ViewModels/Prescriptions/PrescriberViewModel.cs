@@ -83,7 +83,7 @@ namespace LannoTix.Core.ViewModels.Prescriptions
             Note = model.Note;
             PhysicianId = model.PhysicianId;
             CreationDate = model.CreationDate;
-            IsSalarie = model.IsSalarie;
+            IsSalarie = model.CodeExercicePrescripteur == CodeExercice.S;
             CodesSpecialites = EnumExtensions.ToListPicker<CodeSpecialite>();
             CodesExercice = EnumExtensions.ToListPickerWithNullable<CodeExercice>();
             // Matches the stored code to an item of the pick list just rebuilt. The picker's

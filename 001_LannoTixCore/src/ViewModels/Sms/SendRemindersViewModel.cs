@@ -393,7 +393,7 @@ namespace LannoTix.Core.ViewModels.Sms
             finally
             {
                 // Runs even when a refresh throws, so the progress bar is always updated.
-                ShowProgressBar();
+                ShowProgressBar(false);
 
             }
         }

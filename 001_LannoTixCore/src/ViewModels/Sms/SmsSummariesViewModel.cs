@@ -349,7 +349,7 @@ public class SmsSummariesViewModel : SmsSelectionViewModel<PatientAppointmentSum
     /// The send call is not awaited for a result, so the row is marked sent and logged as
     /// successful without confirmation.
     /// </summary>
-    public Task SendSms(SelectionViewModel<PatientAppointmentSummary> selectionViewModel, string physicianName, SmsBulkLog smsBulkLog = null)
+    public Task SendSms(SelectionViewModel<PatientAppointmentSummary> selectionViewModel, string physicianName = null, SmsBulkLog smsBulkLog = null)
     {
         var phoneNumber = selectionViewModel.ReminderPhone.ToPhone();
         var smsText = LannoTix.Core.Helpers.SmsService.FormatSmsText(selectionViewModel.Info.Appointments, Text);

@@ -105,9 +105,9 @@ public partial class SplitView : ContentPage
         this.SetSelectedItem(menuItemToSelect);
         IWrappedView? currentView = this._currentView;
         if (currentView != null)
-            ((Layout)this.RightPanel).Children.Remove((IView)(View)currentView);
+            ((Microsoft.Maui.Controls.Layout)this.RightPanel).Children.Remove((IView)(View)currentView);
         ((BindableObject)this.RightPanel).BindingContext = ((BindableObject)(View)view).BindingContext;
-        ((Layout)this.RightPanel).Children.Insert(0, (IView)(View)view);
+        ((Microsoft.Maui.Controls.Layout)this.RightPanel).Children.Insert(0, (IView)(View)view);
         this._currentView = (IWrappedView)view;
         Title = _currentView.Title;
         await this.PanelOnDisappearing(currentView);

@@ -1,4 +1,5 @@
 using LannoTix.Core.Models.Enums;
+using DeviceType = LannoTix.Core.Models.Enums.DeviceType;
 using Newtonsoft.Json;
 
 namespace LannoTix.Core.Models.Api.Push

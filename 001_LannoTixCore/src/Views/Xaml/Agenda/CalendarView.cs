@@ -14,6 +14,7 @@ using LannoTix.Core.Services;
 using LannoTix.Core.Views.UserControls;
 using Mobile.Core.Views;
 using Mobile.Core.Views.AwesomeV6;
+using Microsoft.Maui.Controls.Shapes;
 using static Microsoft.Maui.Controls.Grid;
 namespace LannoTix.Core.Views.Xaml.Agenda;
 public partial class CalendarView : ContentView

@@ -99,6 +99,7 @@ public partial class DateInfoView : Grid
     private void SetDayName(DateInfo dateInfo, ScreenFormat format)
     {
         var date = dateInfo.DateTime;
+        string week;
 
         switch (format)
         {
@@ -128,7 +129,7 @@ public partial class DateInfoView : Grid
                     Line2.Text = $"{date.Day}";
                     Line3.Text = null;
                 }
-                var week = $"{date:ddd}";
+                week = $"{date:ddd}";
                 // Compact layout keeps only the upper-cased first letter of the short weekday
                 // name.
                 week = char.ToUpper(week[0]).ToString();

@@ -297,7 +297,7 @@ public partial class AppointmentDetailsView : global::LannoTix.Core.Views.PagesB
         
         // A private appointment reuses the AddPatient edit flow, with privateEdition switching the
         // form.
-        await Navigation.PushAsync(new AppointmentEdit(_appointmentViewModel.Appointment.Id, AppointmentAction.AddPatient, privateEdition: true));
+        await Navigation.PushAsync(new AppointmentEdit(_appointmentViewModel.Appointment.Id, AppointmentAction.AddPatient, isPrivate: true));
     }
     
     private async void NavigateToCancel(object? sender, EventArgs e)

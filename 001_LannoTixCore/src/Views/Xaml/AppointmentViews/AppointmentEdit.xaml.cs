@@ -14,7 +14,7 @@ public partial class AppointmentEdit : ContentPage
     private readonly AppointmentAction _appointmentAction;
     private readonly bool _isPrivate;
 
-    public AppointmentEdit(int appointmentId, AppointmentAction appointmentAction, bool isPrivate)
+    public AppointmentEdit(int appointmentId, AppointmentAction appointmentAction, bool isPrivate = false)
     {
         _isPrivate = isPrivate;
         _appointmentAction = appointmentAction;

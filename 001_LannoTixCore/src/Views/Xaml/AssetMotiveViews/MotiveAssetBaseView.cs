@@ -62,7 +62,7 @@ namespace LannoTix.Core.Views.Xaml.AssetMotiveViews
         /// Stores the grids and builds both lists at once, since values bound before the grids
         /// existed were ignored by AddItems.
         /// </summary>
-        protected void SetPanels(GridCollection motivesGrid, GridCollection assetsGrid)
+        protected void SetPanels(GridCollection motivesGrid, GridCollection assetsGrid = null)
         {
             _assetsGrid = assetsGrid;
             _motivesGrid = motivesGrid;

@@ -1,7 +1,6 @@
 using LannoTix.Core.Extensions;
 using LannoTix.Core.Helpers;
 using LannoTix.Core.Models.Db;
-using LannoTix.Core.Models.Exposed;
 using LannoTix.Core.ViewModels;
 using LannoTix.Core.Views.Layout;
 using LannoTix.Core.Views.UserControls;

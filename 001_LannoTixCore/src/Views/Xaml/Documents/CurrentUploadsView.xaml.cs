@@ -19,7 +19,7 @@ public partial class CurrentUploadsView : ContentPage
     private readonly int? _patientId;
     private readonly UploadService _uploadService;
 
-    public CurrentUploadsView(int? patientId)
+    public CurrentUploadsView(int? patientId = null)
     {
         _patientId = patientId;
         InitializeComponent();

@@ -26,7 +26,7 @@ public partial class NewDocumentView
     List<string> _sharedFiles;
     private readonly NewDocumentAction _action;
     
-    public NewDocumentView(bool isFromUpload, int? patientId, List<string> sharedFiles = null, NewDocumentAction action = NewDocumentAction.None)
+    public NewDocumentView(bool isFromUpload, int? patientId = null, List<string> sharedFiles = null, NewDocumentAction action = NewDocumentAction.None)
     {
         _sharedFiles = sharedFiles;
         _patientId = patientId;
