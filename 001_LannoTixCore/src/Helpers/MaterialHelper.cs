@@ -592,6 +592,49 @@ namespace LannoTix.Core.Helpers
 
             { MaterialColorEnum.BlackForeground, "#000000" },
             { MaterialColorEnum.GreyForeground, "#000000" },
+
+            // Couleurs nommées hors palette : la teinte 500 pour un nom de couleur seul, la
+            // palette principale (bleu clair, celle de Theme.Primary) pour Main/Primary, et les
+            // couleurs de Theme pour les rôles (Secondary = Theme.Accent, erreur, texte).
+            { MaterialColorEnum.Blue, "#2196F3" },
+            { MaterialColorEnum.Cyan, "#00BCD4" },
+            { MaterialColorEnum.Green, "#4CAF50" },
+            { MaterialColorEnum.Indigo, "#3F51B5" },
+            { MaterialColorEnum.Red, "#F44336" },
+            { MaterialColorEnum.White, "#FFFFFF" },
+            { MaterialColorEnum.WhiteA700, "#FFFFFF" },
+            { MaterialColorEnum.Silver, "#C0C0C0" },
+            { MaterialColorEnum.Gray50, "#FAFAFA" },
+            { MaterialColorEnum.Grey_300, "#E0E0E0" },
+            { MaterialColorEnum.GrayDarken30Color, "#6F6F6F" },
+            { MaterialColorEnum.Orange_900, "#E65100" },
+            { MaterialColorEnum.MaterialOrange400, "#FFA726" },
+            { MaterialColorEnum.BlueA400_2, "#2979FF" },
+            { MaterialColorEnum.YellowA400_2, "#FFEA00" },
+            { MaterialColorEnum.Primary_Purple, "#9C27B0" },
+            { MaterialColorEnum._200, "#81D4FA" },
+            { MaterialColorEnum.Primary200, "#81D4FA" },
+            { MaterialColorEnum.Primary, "#03A9F4" },
+            { MaterialColorEnum.Primary500, "#03A9F4" },
+            { MaterialColorEnum.PrimaryVariant, "#0288D1" },
+            { MaterialColorEnum.M3_Primary_30, "#0277BD" },
+            { MaterialColorEnum.MaterialMain900, "#01579B" },
+            { MaterialColorEnum.OnPrimary, "#FFFFFF" },
+            { MaterialColorEnum.Secondary, "#8BC34A" },
+            { MaterialColorEnum.ButtonSecondary, "#8BC34A" },
+            { MaterialColorEnum.Secondary50, "#F1F8E9" },
+            { MaterialColorEnum.Success500, "#4CAF50" },
+            { MaterialColorEnum.Surface500, "#9E9E9E" },
+            { MaterialColorEnum.OnSurface, "#000000" },
+            { MaterialColorEnum.Body, "#212121" },
+            { MaterialColorEnum.Ui, "#757575" },
+            { MaterialColorEnum.Auxiliar, "#BDBDBD" },
+            { MaterialColorEnum.ColorError, "#BE1E2D" },
+            { MaterialColorEnum.ErrorDark, "#B71C1C" },
+            { MaterialColorEnum.RemoveColor, "#F44336" },
+            // Bleu foncé de Theme.FormTextColor, plein puis éclairci à 70 % sur fond blanc.
+            { MaterialColorEnum.DARK_BLUE_100, "#063A4A" },
+            { MaterialColorEnum.DARK_BLUE_70, "#517580" },
         };
 
         /// <summary>

@@ -9,6 +9,7 @@ using LannoTix.Core.Views;
 using LannoTix.Core.Views.UserControls;
 using Mobile.Core.Helpers;
 using Mobile.Core.Views.AwesomeV6;
+using AwesomeButtonV6 = LannoTix.Core.Views.AwesomeButtonV6;
 using Permissions = Microsoft.Maui.ApplicationModel.Permissions;
 
 namespace LannoTix.Core.Services;

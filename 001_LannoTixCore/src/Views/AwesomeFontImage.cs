@@ -12,7 +12,7 @@ namespace LannoTix.Core.Views
         public AwesomeFontImage(AwesomeCharV6 icon):this(icon,AwesomeStyleV6.Regular) { }
         public AwesomeFontImage(AwesomeCharV6 icon, AwesomeStyleV6 style)
         {
-            FontFamily = Helpers.FontHelper.GetFontFile(style);
+            FontFamily = FontHelper.GetFontFile(style);
             Glyph = AwesomeV6.Icons[icon].ToString();
         }
     }

@@ -43,7 +43,7 @@ namespace LannoTix.Core.Views
             else if (propertyName == nameof(Icons))
             {
                 var icons = Icons.GetValueOrDefault();
-                Text = icons.IntToIcon();
+                Text = IconsHelper.IntToIcon(icons);
                 var fileFont = FontHelper.GetFontFile(AwesomeStyle);
                 FontFamily = fileFont;
             }

@@ -33,7 +33,7 @@ namespace LannoTix.Core.Views
             // A new image source is built on every change, with the glyph size fixed at 20.
             IconImageSource = new FontImageSource
             {
-                FontFamily = Helpers.FontHelper.GetFontFile(AwesomeStyle),
+                FontFamily = FontHelper.GetFontFile(AwesomeStyle),
                 Glyph = AwesomeV6.Icons[Icon].ToString(),
                 Size = 20
             };

@@ -2,6 +2,7 @@ using Microsoft.Maui;
 using Microsoft.Maui.Controls;
 using Mobile.Core.Views.AwesomeV6;
 using LannoTix.Core.Views;
+using AwesomeLabelV6 = LannoTix.Core.Views.AwesomeLabelV6;
 
 namespace LannoTix.Core.Resources.Styles;
 
