@@ -50,14 +50,14 @@ namespace Android.App
     {
         public Application()
         {
-            Device.AppContext = this;
-            Device.AppAssembly = GetType().Assembly;
+            Phone.AppContext = this;
+            Phone.AppAssembly = GetType().Assembly;
         }
 
         public Application(IntPtr javaReference, JniHandleOwnership transfer) : this() { }
 
         /// <summary>The application's context, as soon as the app's Application exists.</summary>
-        public static Context Context => Device.AppContext;
+        public static Context Context => Phone.AppContext;
 
         public virtual void OnCreate() { }
     }
@@ -79,12 +79,12 @@ namespace Android.App
 
         protected internal virtual void OnCreate(Bundle savedInstanceState)
         {
-            Device.CurrentActivity = this;
+            Phone.CurrentActivity = this;
         }
 
         protected internal virtual void OnResume()
         {
-            Device.CurrentActivity = this;
+            Phone.CurrentActivity = this;
         }
 
         protected internal virtual void OnNewIntent(Intent intent) { }
@@ -95,13 +95,13 @@ namespace Android.App
     /// <summary>Android's test hook that drives an app's lifecycle; each call runs on the main thread.</summary>
     public class Instrumentation
     {
-        public void CallApplicationOnCreate(Application app) => Device.MainLoop.Invoke(app.OnCreate);
+        public void CallApplicationOnCreate(Application app) => Phone.MainLoop.Invoke(app.OnCreate);
 
-        public void CallActivityOnCreate(Activity activity, Bundle icicle) => Device.MainLoop.Invoke(() => activity.OnCreate(icicle));
+        public void CallActivityOnCreate(Activity activity, Bundle icicle) => Phone.MainLoop.Invoke(() => activity.OnCreate(icicle));
 
-        public void CallActivityOnResume(Activity activity) => Device.MainLoop.Invoke(activity.OnResume);
+        public void CallActivityOnResume(Activity activity) => Phone.MainLoop.Invoke(activity.OnResume);
 
-        public void CallActivityOnNewIntent(Activity activity, Intent intent) => Device.MainLoop.Invoke(() => activity.OnNewIntent(intent));
+        public void CallActivityOnNewIntent(Activity activity, Intent intent) => Phone.MainLoop.Invoke(() => activity.OnNewIntent(intent));
     }
 
     public enum StartCommandFlags
@@ -176,9 +176,9 @@ namespace Android.App
         }
 
         public bool CanScheduleExactAlarms() =>
-            Device.SdkInt < 31
-            || Device.IsGranted("android.permission.SCHEDULE_EXACT_ALARM")
-            || Device.IsGranted("android.permission.USE_EXACT_ALARM");
+            Phone.SdkInt < 31
+            || Phone.IsGranted("android.permission.SCHEDULE_EXACT_ALARM")
+            || Phone.IsGranted("android.permission.USE_EXACT_ALARM");
 
         public void Set(AlarmType type, long triggerAtMillis, PendingIntent operation) => Add(type, triggerAtMillis, operation, false);
 
@@ -237,7 +237,7 @@ namespace Android.App
 
             public AlertDialog Show()
             {
-                Device.Dialogs.Add((_title, _message));
+                Phone.Dialogs.Add((_title, _message));
                 return new AlertDialog();
             }
         }
@@ -358,9 +358,9 @@ namespace Android.App
         /// </summary>
         public void Notify(int id, Notification notification)
         {
-            if (Device.SdkInt >= 33 && !Device.IsGranted("android.permission.POST_NOTIFICATIONS"))
+            if (Phone.SdkInt >= 33 && !Phone.IsGranted("android.permission.POST_NOTIFICATIONS"))
                 return;
-            if (Device.SdkInt >= 26 && GetNotificationChannel(notification.ChannelId) == null)
+            if (Phone.SdkInt >= 26 && GetNotificationChannel(notification.ChannelId) == null)
                 return;
             lock (_active)
                 _active[id] = notification;
@@ -412,7 +412,7 @@ namespace Android.App
         private static PendingIntent Get(string kind, int requestCode, Intent intent, PendingIntentFlags flags)
         {
             // Depuis Android 12, la mutabilité doit être précisée.
-            if (Device.SdkInt >= 31 && (flags & (PendingIntentFlags.Mutable | PendingIntentFlags.Immutable)) == 0)
+            if (Phone.SdkInt >= 31 && (flags & (PendingIntentFlags.Mutable | PendingIntentFlags.Immutable)) == 0)
                 throw new Java.Lang.IllegalArgumentException("Targeting S+ requires that one of FLAG_IMMUTABLE or FLAG_MUTABLE be specified when creating a PendingIntent.");
             lock (Existing)
             {

@@ -24,9 +24,9 @@ namespace Android.Content
 
         private static readonly Dictionary<string, SharedPreferences> Preferences = new();
 
-        public string PackageName => Device.PackageName;
+        public string PackageName => Phone.PackageName;
 
-        public Context ApplicationContext => Device.AppContext;
+        public Context ApplicationContext => Phone.AppContext;
 
         public PackageManager PackageManager { get; } = new();
 
@@ -42,7 +42,7 @@ namespace Android.Content
 
         private static Java.IO.File Dir(string name)
         {
-            var path = Path.Combine(Device.DataDirectory, "data", Device.PackageName, name);
+            var path = Path.Combine(Phone.DataDirectory, "data", Phone.PackageName, name);
             Directory.CreateDirectory(path);
             return new Java.IO.File(path);
         }
@@ -50,12 +50,12 @@ namespace Android.Content
         public Java.Lang.Object GetSystemService(string name) => Services.Get(name);
 
         public Permission CheckSelfPermission(string permission) =>
-            Device.IsGranted(permission) ? Permission.Granted : Permission.Denied;
+            Phone.IsGranted(permission) ? Permission.Granted : Permission.Denied;
 
         /// <summary>The preferences file "name", kept as Android keeps it (shared_prefs/name.xml).</summary>
         public ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode)
         {
-            var path = Path.Combine(Device.DataDirectory, "data", Device.PackageName, "shared_prefs", name + ".xml");
+            var path = Path.Combine(Phone.DataDirectory, "data", Phone.PackageName, "shared_prefs", name + ".xml");
             lock (Preferences)
             {
                 if (!Preferences.TryGetValue(path, out var prefs))
@@ -67,8 +67,8 @@ namespace Android.Content
         /// <summary>Android starts another app's screen; the device records the request.</summary>
         public void StartActivity(Intent intent)
         {
-            lock (Device.StartedActivities)
-                Device.StartedActivities.Add(intent);
+            lock (Phone.StartedActivities)
+                Phone.StartedActivities.Add(intent);
         }
 
         public void SendBroadcast(Intent intent) => Delivery.Broadcast(intent);
@@ -422,7 +422,7 @@ namespace Android.Content.PM
         /// <summary>The app's own package info, from its manifest; any other package is not installed.</summary>
         public PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags)
         {
-            var manifest = Device.Manifest;
+            var manifest = Phone.Manifest;
             if (packageName != manifest.Package)
                 throw new NameNotFoundException(packageName);
             return new PackageInfo { PackageName = manifest.Package, VersionName = manifest.VersionName, LongVersionCode = manifest.VersionCode };
@@ -431,7 +431,7 @@ namespace Android.Content.PM
         /// <summary>No other app is installed on the stand-in device, so no activity answers an intent.</summary>
         public IList<ResolveInfo> QueryIntentActivities(Intent intent, PackageInfoFlags flags) => new List<ResolveInfo>();
 
-        public bool HasSystemFeature(string featureName) => featureName == FeatureTelephony && Device.HasTelephony;
+        public bool HasSystemFeature(string featureName) => featureName == FeatureTelephony && Phone.HasTelephony;
 
         public class NameNotFoundException : Android.Util.AndroidException
         {

@@ -117,15 +117,15 @@ namespace Android.Net
 
     public class NetworkInfo : Java.Lang.Object
     {
-        public bool IsConnected => Device.NetworkConnected;
+        public bool IsConnected => Phone.NetworkConnected;
     }
 
-    /// <summary>The device is on Wi-Fi while Device.NetworkConnected is true.</summary>
+    /// <summary>The device is on Wi-Fi while Phone.NetworkConnected is true.</summary>
     public class ConnectivityManager : Java.Lang.Object
     {
-        public Network ActiveNetwork => Device.NetworkConnected ? new Network() : null;
+        public Network ActiveNetwork => Phone.NetworkConnected ? new Network() : null;
 
-        public NetworkInfo ActiveNetworkInfo => Device.NetworkConnected ? new NetworkInfo() : null;
+        public NetworkInfo ActiveNetworkInfo => Phone.NetworkConnected ? new NetworkInfo() : null;
 
         public NetworkCapabilities GetNetworkCapabilities(Network network) => network == null ? null : new NetworkCapabilities();
     }
@@ -158,15 +158,15 @@ namespace Android.OS
 
     public static class Build
     {
-        public static string Brand => Device.Brand;
-        public static string Manufacturer => Device.Manufacturer;
-        public static string Model => Device.Model;
-        public static string Product => Device.Product;
+        public static string Brand => Phone.Brand;
+        public static string Manufacturer => Phone.Manufacturer;
+        public static string Model => Phone.Model;
+        public static string Product => Phone.Product;
 
         public static class VERSION
         {
-            public static BuildVersionCodes SdkInt => (BuildVersionCodes)Device.SdkInt;
-            public static string Release => Device.Release;
+            public static BuildVersionCodes SdkInt => (BuildVersionCodes)Phone.SdkInt;
+            public static string Release => Phone.Release;
         }
     }
 
@@ -185,7 +185,7 @@ namespace Android.OS
         /// <summary>A folder of the device's shared storage (DataDirectory/storage/emulated/0/type).</summary>
         public static Java.IO.File GetExternalStoragePublicDirectory(string type)
         {
-            var path = Path.Combine(Device.DataDirectory, "storage", "emulated", "0", type);
+            var path = Path.Combine(Phone.DataDirectory, "storage", "emulated", "0", type);
             Directory.CreateDirectory(path);
             return new Java.IO.File(path);
         }
@@ -194,7 +194,7 @@ namespace Android.OS
     public class PowerManager : Java.Lang.Object
     {
         public bool IsIgnoringBatteryOptimizations(string packageName) =>
-            packageName == Device.PackageName && Device.IgnoringBatteryOptimizations;
+            packageName == Phone.PackageName && Phone.IgnoringBatteryOptimizations;
     }
 
     public static class SystemClock
@@ -215,9 +215,9 @@ namespace Android.Provider
 
         private static string Value(string name) => name switch
         {
-            _ when Device.Settings.TryGetValue(name, out var v) => v,
+            _ when Phone.Settings.TryGetValue(name, out var v) => v,
             "airplane_mode_on" => "0",
-            "device_name" or "bluetooth_name" => Device.Model,
+            "device_name" or "bluetooth_name" => Phone.Model,
             _ => null,
         };
 
@@ -313,7 +313,7 @@ namespace Android.Telephony
 
     public class SignalStrength : Java.Lang.Object
     {
-        public int Level => Device.SignalLevel;
+        public int Level => Phone.SignalLevel;
     }
 
     public class TelephonyManager : Java.Lang.Object
@@ -334,7 +334,7 @@ namespace Android.Telephony
 
         /// <summary>One subscription per SIM of the device (ids 1, 2…), or null with no SIM.</summary>
         public IList<SubscriptionInfo> ActiveSubscriptionInfoList =>
-            Device.SimCount == 0 ? null : Enumerable.Range(1, Device.SimCount).Select(i => new SubscriptionInfo(i)).ToList();
+            Phone.SimCount == 0 ? null : Enumerable.Range(1, Phone.SimCount).Select(i => new SubscriptionInfo(i)).ToList();
     }
 
     /// <summary>
@@ -358,7 +358,7 @@ namespace Android.Telephony
 
         public static SmsManager GetSmsManagerForSubscriptionId(int subId) => new(subId);
 
-        public static string OutboxPath => Path.Combine(Device.DataDirectory, "telephony", "outbox.jsonl");
+        public static string OutboxPath => Path.Combine(Phone.DataDirectory, "telephony", "outbox.jsonl");
 
         /// <summary>The messages sent so far, oldest first.</summary>
         public static IReadOnlyList<SentSms> ReadOutbox()
@@ -405,11 +405,11 @@ namespace Android.Telephony
                 throw new Java.Lang.IllegalArgumentException("Invalid destinationAddress");
             if (parts == null || parts.Count == 0)
                 throw new Java.Lang.IllegalArgumentException("Invalid message body");
-            if (!Device.IsGranted(Android.Manifest.Permission.SendSms))
+            if (!Phone.IsGranted(Android.Manifest.Permission.SendSms))
                 throw new Java.Lang.SecurityException("Sending SMS message: uid does not have android.permission.SEND_SMS.");
 
-            int result = Device.AirplaneMode ? (int)SmsResultError.RadioOff
-                : Device.SignalLevel <= 0 ? (int)SmsResultError.NoService
+            int result = Phone.AirplaneMode ? (int)SmsResultError.RadioOff
+                : Phone.SignalLevel <= 0 ? (int)SmsResultError.NoService
                 : (int)Result.Ok;
             if (result == (int)Result.Ok)
             {
@@ -600,8 +600,8 @@ namespace Android.Widget
 
         public void Show()
         {
-            lock (Device.Toasts)
-                Device.Toasts.Add(_text);
+            lock (Phone.Toasts)
+                Phone.Toasts.Add(_text);
         }
     }
 }

@@ -29,8 +29,8 @@ namespace AndroidX.Core.App
         /// </summary>
         public static void RequestPermissions(Activity activity, string[] permissions, int requestCode)
         {
-            var results = permissions.Select(p => Device.IsGranted(p) ? Permission.Granted : Permission.Denied).ToArray();
-            Device.MainLoop.Post(() => activity.OnRequestPermissionsResult(requestCode, permissions, results));
+            var results = permissions.Select(p => Phone.IsGranted(p) ? Permission.Granted : Permission.Denied).ToArray();
+            Phone.MainLoop.Post(() => activity.OnRequestPermissionsResult(requestCode, permissions, results));
         }
     }
 }
@@ -47,7 +47,7 @@ namespace AndroidX.Core.Content
         /// <summary>A content URI for a file of the app's data folder, as the app's FileProvider gives.</summary>
         public static Android.Net.Uri GetUriForFile(Context context, string authority, Java.IO.File file)
         {
-            var root = Path.GetFullPath(Device.DataDirectory);
+            var root = Path.GetFullPath(Phone.DataDirectory);
             if (!file.AbsolutePath.StartsWith(root, StringComparison.Ordinal))
                 throw new Java.Lang.IllegalArgumentException("Failed to find configured root that contains " + file.AbsolutePath);
             var relative = Path.GetRelativePath(root, file.AbsolutePath).Replace(Path.DirectorySeparatorChar, '/');
@@ -265,7 +265,7 @@ namespace AndroidX.Work
         /// <summary>A unique work kept by WorkManager.</summary>
         public sealed record EnqueuedWork(string Name, string WorkerType, bool Periodic, double RepeatMinutes, Guid Id);
 
-        private static string StorePath => Path.Combine(Device.DataDirectory, "system", "work.json");
+        private static string StorePath => Path.Combine(Phone.DataDirectory, "system", "work.json");
 
         public static WorkManager GetInstance(Context context) => Instance;
 
@@ -313,7 +313,7 @@ namespace AndroidX.Work
             var work = EnqueuedWorks.FirstOrDefault(w => w.Name == uniqueWorkName)
                 ?? throw new InvalidOperationException($"No work named {uniqueWorkName} is enqueued.");
             var type = Type.GetType(work.WorkerType, throwOnError: true);
-            var worker = (Worker)Activator.CreateInstance(type, Device.AppContext, new WorkerParameters(work.Id));
+            var worker = (Worker)Activator.CreateInstance(type, Phone.AppContext, new WorkerParameters(work.Id));
             var result = System.Threading.Tasks.Task.Run(worker.DoWork).GetAwaiter().GetResult();
             if (!work.Periodic && result.Kind != "RETRY")
             {

@@ -23,19 +23,19 @@ namespace AndroidStandIn
         {
             var types = intent.ComponentType != null
                 ? new[] { intent.ComponentType }
-                : Device.ComponentsFor(intent.Action, typeof(BroadcastReceiver)).ToArray();
+                : Phone.ComponentsFor(intent.Action, typeof(BroadcastReceiver)).ToArray();
             var done = new List<Task>();
             foreach (var type in types)
             {
                 var finished = new TaskCompletionSource(TaskCreationOptions.RunContinuationsAsynchronously);
                 done.Add(finished.Task);
-                Device.MainLoop.Post(() =>
+                Phone.MainLoop.Post(() =>
                 {
-                    var receiver = (BroadcastReceiver)Device.Create(type);
+                    var receiver = (BroadcastReceiver)Phone.Create(type);
                     receiver.ResultCode = (Result)resultCode;
                     try
                     {
-                        receiver.OnReceive(Device.AppContext, intent);
+                        receiver.OnReceive(Phone.AppContext, intent);
                     }
                     catch (Exception e)
                     {
@@ -54,14 +54,14 @@ namespace AndroidStandIn
         /// <summary>Starts the intent's service (its component, or the one whose intent filter names the action).</summary>
         public static Task StartService(Intent intent)
         {
-            var type = intent.ComponentType ?? Device.ComponentsFor(intent.Action, typeof(Service)).FirstOrDefault()
+            var type = intent.ComponentType ?? Phone.ComponentsFor(intent.Action, typeof(Service)).FirstOrDefault()
                 ?? throw new InvalidOperationException($"No service of the app handles {intent.Action}.");
             var done = new TaskCompletionSource(TaskCreationOptions.RunContinuationsAsynchronously);
-            Device.MainLoop.Post(() =>
+            Phone.MainLoop.Post(() =>
             {
                 try
                 {
-                    var service = (Service)Device.Create(type);
+                    var service = (Service)Phone.Create(type);
                     service.OnCreate();
                     service.OnStartCommand(intent, 0, Interlocked.Increment(ref _startId));
                     done.SetResult();

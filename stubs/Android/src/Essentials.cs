@@ -61,7 +61,7 @@ namespace AndroidStandIn
             Set(typeof(PhoneDialer), "SetDefault", new PhoneDialerImplementation());
             Set(typeof(Clipboard), "SetDefault", new ClipboardImplementation());
 
-            var loop = Device.MainLoop;
+            var loop = Phone.MainLoop;
             DispatcherProvider.SetCurrent(new LoopDispatcherProvider(loop));
             typeof(MainThread).GetMethod("SetCustomImplementation", BindingFlags.Static | BindingFlags.NonPublic)!
                 .Invoke(null, new object[] { (Func<bool>)(() => loop.IsCurrentThread), (Action<Action>)loop.Post });
@@ -87,8 +87,8 @@ namespace AndroidStandIn
         {
             var names = PermissionNames.TryGetValue(__instance.GetType(), out var n) ? n : Array.Empty<string>();
             if (__instance is Permissions.Sms)
-                names = names.Where(Device.Manifest.Permissions.Contains).ToArray();
-            __result = Task.FromResult(names.All(Device.IsGranted) ? PermissionStatus.Granted : PermissionStatus.Denied);
+                names = names.Where(Phone.Manifest.Permissions.Contains).ToArray();
+            __result = Task.FromResult(names.All(Phone.IsGranted) ? PermissionStatus.Granted : PermissionStatus.Denied);
             return false;
         }
 
@@ -165,20 +165,20 @@ namespace AndroidStandIn
         private sealed class ConnectivityImplementation : IConnectivity
         {
             public IEnumerable<ConnectionProfile> ConnectionProfiles =>
-                Device.NetworkConnected ? new[] { ConnectionProfile.WiFi } : Array.Empty<ConnectionProfile>();
+                Phone.NetworkConnected ? new[] { ConnectionProfile.WiFi } : Array.Empty<ConnectionProfile>();
 
-            public NetworkAccess NetworkAccess => Device.NetworkConnected ? NetworkAccess.Internet : NetworkAccess.None;
+            public NetworkAccess NetworkAccess => Phone.NetworkConnected ? NetworkAccess.Internet : NetworkAccess.None;
 
             public event EventHandler<ConnectivityChangedEventArgs> ConnectivityChanged;
         }
 
         private sealed class DeviceInfoImplementation : IDeviceInfo
         {
-            public string Model => Device.Model;
-            public string Manufacturer => Device.Manufacturer;
+            public string Model => Phone.Model;
+            public string Manufacturer => Phone.Manufacturer;
             public string Name => Android.Provider.Settings.Global.GetString(null, Android.Provider.Settings.Global.DeviceName);
-            public string VersionString => Device.Release;
-            public Version Version => Version.TryParse(Device.Release.Contains('.') ? Device.Release : Device.Release + ".0", out var v) ? v : new Version(0, 0);
+            public string VersionString => Phone.Release;
+            public Version Version => Version.TryParse(Phone.Release.Contains('.') ? Phone.Release : Phone.Release + ".0", out var v) ? v : new Version(0, 0);
             public DevicePlatform Platform => DevicePlatform.Android;
             public DeviceIdiom Idiom => DeviceIdiom.Phone;
             public DeviceType DeviceType => DeviceType.Physical;
@@ -186,9 +186,9 @@ namespace AndroidStandIn
 
         private sealed class FileSystemImplementation : IFileSystem
         {
-            public string CacheDirectory => Device.AppContext.CacheDir.AbsolutePath;
+            public string CacheDirectory => Phone.AppContext.CacheDir.AbsolutePath;
 
-            public string AppDataDirectory => Device.AppContext.FilesDir.AbsolutePath;
+            public string AppDataDirectory => Phone.AppContext.FilesDir.AbsolutePath;
 
             /// <summary>The app ships no assets.</summary>
             public Task<System.IO.Stream> OpenAppPackageFileAsync(string filename) =>
@@ -199,16 +199,16 @@ namespace AndroidStandIn
 
         private sealed class AppInfoImplementation : IAppInfo
         {
-            public string PackageName => Device.PackageName;
-            public string Name => Device.Manifest.Label ?? Device.PackageName;
-            public string VersionString => Device.Manifest.VersionName;
+            public string PackageName => Phone.PackageName;
+            public string Name => Phone.Manifest.Label ?? Phone.PackageName;
+            public string VersionString => Phone.Manifest.VersionName;
             public Version Version => Version.TryParse(VersionString, out var v) ? v : new Version(0, 0);
-            public string BuildString => Device.Manifest.VersionCode.ToString(System.Globalization.CultureInfo.InvariantCulture);
+            public string BuildString => Phone.Manifest.VersionCode.ToString(System.Globalization.CultureInfo.InvariantCulture);
             public AppTheme RequestedTheme => AppTheme.Light;
             public AppPackagingModel PackagingModel => AppPackagingModel.Packaged;
             public LayoutDirection RequestedLayoutDirection => LayoutDirection.LeftToRight;
 
-            public void ShowSettingsUI() => Device.AppContext.StartActivity(
+            public void ShowSettingsUI() => Phone.AppContext.StartActivity(
                 new Intent(Android.Provider.Settings.ActionApplicationDetailsSettings, Android.Net.Uri.Parse("package:" + PackageName)));
         }
 
@@ -217,7 +217,7 @@ namespace AndroidStandIn
         {
             private List<AppAction> _actions = new();
 
-            public bool IsSupported => Device.SdkInt >= 25;
+            public bool IsSupported => Phone.SdkInt >= 25;
 
             public event EventHandler<AppActionEventArgs> AppActionActivated;
 
@@ -236,7 +236,7 @@ namespace AndroidStandIn
         {
             public Task<bool> OpenAsync(Uri uri, BrowserLaunchOptions options)
             {
-                Device.AppContext.StartActivity(new Intent(Intent.ActionView, Android.Net.Uri.Parse(uri.AbsoluteUri)).SetFlags(ActivityFlags.NewTask));
+                Phone.AppContext.StartActivity(new Intent(Intent.ActionView, Android.Net.Uri.Parse(uri.AbsoluteUri)).SetFlags(ActivityFlags.NewTask));
                 return Task.FromResult(true);
             }
         }
@@ -250,33 +250,33 @@ namespace AndroidStandIn
                 var intent = new Intent(Intent.ActionSendto, Android.Net.Uri.Parse("mailto:" + string.Join(",", message?.To ?? new List<string>())));
                 intent.PutExtra(Intent.ExtraSubject, message?.Subject);
                 intent.PutExtra(Intent.ExtraText, message?.Body);
-                Device.AppContext.StartActivity(intent.SetFlags(ActivityFlags.NewTask));
+                Phone.AppContext.StartActivity(intent.SetFlags(ActivityFlags.NewTask));
                 return Task.CompletedTask;
             }
         }
 
         private sealed class PhoneDialerImplementation : IPhoneDialer
         {
-            public bool IsSupported => Device.HasTelephony;
+            public bool IsSupported => Phone.HasTelephony;
 
-            public void Open(string number) => Device.AppContext.StartActivity(
+            public void Open(string number) => Phone.AppContext.StartActivity(
                 new Intent("android.intent.action.DIAL", Android.Net.Uri.Parse("tel:" + number)).SetFlags(ActivityFlags.NewTask));
         }
 
         private sealed class ClipboardImplementation : IClipboard
         {
-            public bool HasText => !string.IsNullOrEmpty(Device.ClipboardText);
+            public bool HasText => !string.IsNullOrEmpty(Phone.ClipboardText);
 
             public event EventHandler<EventArgs> ClipboardContentChanged;
 
             public Task SetTextAsync(string text)
             {
-                Device.ClipboardText = text;
+                Phone.ClipboardText = text;
                 ClipboardContentChanged?.Invoke(this, EventArgs.Empty);
                 return Task.CompletedTask;
             }
 
-            public Task<string> GetTextAsync() => Task.FromResult(Device.ClipboardText);
+            public Task<string> GetTextAsync() => Task.FromResult(Phone.ClipboardText);
         }
     }
 }

@@ -83,12 +83,12 @@ namespace Microsoft.Maui.ApplicationModel
         {
             public static Context AppContext => Android.App.Application.Context;
 
-            public static Activity CurrentActivity => Device.CurrentActivity;
+            public static Activity CurrentActivity => Phone.CurrentActivity;
 
             public static void OnResume(Activity activity = null)
             {
                 if (activity != null)
-                    Device.CurrentActivity = activity;
+                    Phone.CurrentActivity = activity;
                 HandleAppAction(activity?.Intent);
             }
 
@@ -116,7 +116,7 @@ namespace Microsoft.Maui.Platform
         extension(IMauiContext context)
         {
             /// <summary>The Android context of the MAUI context: the current activity, or the application.</summary>
-            public Context Context => (Context)Device.CurrentActivity ?? Android.App.Application.Context;
+            public Context Context => (Context)Phone.CurrentActivity ?? Android.App.Application.Context;
         }
     }
 

@@ -15,7 +15,7 @@ using Android.Content;
 
 namespace AndroidStandIn
 {
-    public static class Device
+    public static class Phone
     {
         private static readonly object Sync = new();
         private static string _dataDirectory;
