@@ -20,15 +20,6 @@ namespace Mobile.Core.Extensions
         }
 
         /// <summary>
-        /// Aperçu d'un texte : au plus maxLength caractères suivis de "…" quand il est coupé.
-        /// </summary>
-        public static string Insight(this string text, int maxLength, out bool truncated)
-        {
-            truncated = text != null && text.Length > maxLength;
-            return truncated ? text[..maxLength].TrimEnd() + "…" : text;
-        }
-
-        /// <summary>
         /// Nom court d'un nom complet de type : "A.B.AppointmentRepository" donne
         /// "AppointmentRepository".
         /// </summary>
