@@ -226,10 +226,13 @@ public class DeviceSmsServiceImplementation : IDeviceSmsService
 
         try
         {
-            // Splits text longer than one SMS into parts that the receiver joins; null intents
-            // mean no delivery report.
+            // Splits text longer than one SMS into parts that the receiver joins; each part's sent
+            // and delivery reports go to the receivers of SmsBroadcastReceiver.cs.
             var parts = sms.DivideMessage(message);
-            sms.SendMultipartTextMessage(phoneNumber, null, parts, null, null);
+            var context = Application.Context;
+            var sent = PendingIntent.GetBroadcast(context, 0, new Intent(context, typeof(Receivers.SmsSentBroadcastReceiver)), PendingIntentFlags.Immutable);
+            var delivered = PendingIntent.GetBroadcast(context, 0, new Intent(context, typeof(Receivers.SmsDeliveredReceiver)), PendingIntentFlags.Immutable);
+            sms.SendMultipartTextMessage(phoneNumber, null, parts, parts.Select(_ => sent).ToList(), parts.Select(_ => delivered).ToList());
         }
         catch (Exception ex)
         {

@@ -1,0 +1,110 @@
+using Android.App;
+using Android.Content;
+using Android.Telephony;
+using AndroidStandIn;
+using Calnotia.SmsApp.Platforms.Android.Services;
+using LannoTix.Core.Interfaces;
+using LannoTix.Core.Services;
+using LannoTix.Core.Views.Xaml.CrashReport;
+using LannoTix.Core.Views.Xaml.Login;
+using Mobile.Core.Helpers;
+using Mobile.Core.Interfaces;
+using Xunit;
+
+namespace SmsApp.Tests
+{
+    public class SmsAppTests
+    {
+        private const string HourlyAlarm = "com.calnotia.monrdvkine.androidsms.ALARM_TRIGGER";
+
+        [Fact]
+        public void Start_registers_the_platform_services_and_shows_the_login_page()
+        {
+            Host.Start();
+
+            Assert.IsType<DeviceSmsServiceImplementation>(MobileUnity.Resolve<IDeviceSmsService>());
+            Assert.IsType<FileService>(MobileUnity.Resolve<IFileService>());
+            Assert.IsType<SettingsAccessor>(MobileUnity.Resolve<ISettingsAccessor>());
+            Assert.IsType<LoginView>(Host.CurrentPage());
+        }
+
+        [Fact]
+        public void A_pending_crash_report_is_shown_before_the_login_page()
+        {
+            Host.Start();
+            CrashReportService.SaveCrashReport(new InvalidOperationException("boom"), "Android", "kine");
+            try
+            {
+                Host.Start();
+
+                Assert.IsType<CrashReportPage>(Host.CurrentPage());
+            }
+            finally
+            {
+                CrashReportService.ClearCrashReport();
+            }
+        }
+
+        [Fact]
+        public void The_sms_alarm_sets_its_next_alarm_when_it_goes_off()
+        {
+            SmsAlarmReceiver.IsLaunched = false;
+            Host.Start();
+            var alarms = (AlarmManager)Android.App.Application.Context.GetSystemService(Context.AlarmService);
+            var alarm = alarms.Alarms.Single(a => a.Operation.Intent.Action == HourlyAlarm);
+
+            Assert.True(alarm.Fire().Wait(Host.Timeout));
+
+            var next = alarms.Alarms.Single(a => a.Operation.Intent.Action == HourlyAlarm);
+            Assert.NotSame(alarm, next);
+            Assert.True(next.DueAt > DateTime.Now.AddSeconds(15), $"next alarm at {next.DueAt}");
+        }
+
+        [Fact]
+        public void A_reminder_goes_to_the_outbox_and_its_sent_report_to_the_receiver()
+        {
+            Host.Start();
+            Phone.Grant("SEND_SMS");
+            Phone.Toasts.Clear();
+
+            MobileUnity.Resolve<IDeviceSmsService>().SendSms("0612345678", "Rappel : rendez-vous demain à 10h", 0);
+            Phone.MainLoop.WaitIdle(Host.Timeout);
+
+            Assert.Contains(SmsManager.ReadOutbox(), s => s.To == "0612345678" && s.Text == "Rappel : rendez-vous demain à 10h" && s.Parts == 1);
+            Assert.Equal(new[] { "SMS envoye", "SMS delivre" }, Phone.Toasts);
+        }
+
+        [Fact]
+        public void In_airplane_mode_the_sent_report_says_the_radio_is_off()
+        {
+            Host.Start();
+            Phone.Grant("SEND_SMS");
+            Phone.Toasts.Clear();
+            Phone.AirplaneMode = true;
+            try
+            {
+                MobileUnity.Resolve<IDeviceSmsService>().SendSms("0699999999", "Rappel", 0);
+                Phone.MainLoop.WaitIdle(Host.Timeout);
+            }
+            finally
+            {
+                Phone.AirplaneMode = false;
+            }
+
+            Assert.DoesNotContain(SmsManager.ReadOutbox(), s => s.To == "0699999999");
+            Assert.Equal(new[] { "Radio eteinte" }, Phone.Toasts);
+        }
+
+        [Fact]
+        public void Settings_written_by_the_accessor_are_read_back_after_a_restart()
+        {
+            Host.Start();
+            MobileUnity.Resolve<ISettingsAccessor>().Add("reminderCount", 3);
+
+            Phone.Reset();
+            Host.Start();
+
+            Assert.Equal(3, MobileUnity.Resolve<ISettingsAccessor>().ReadInt("reminderCount"));
+        }
+    }
+}
