@@ -1,13 +1,12 @@
 using System;
-using LannoTix.Core.Helpers.Billing.Data;
 
 namespace LannoTix.Core.Helpers.Billing;
 
 /// <summary>
-/// Field-level metadata. Position is set by the constructors, and the other properties by named
-/// arguments.
+/// Field-level metadata, put on the mapped properties. Position is set by the constructors, and the
+/// other properties by named arguments.
 /// </summary>
-[AttributeUsage(AttributeTargets.Field)]
+[AttributeUsage(AttributeTargets.Property)]
 internal class DataMappingAttribute: Attribute
 {
     public DataMappingAttribute()

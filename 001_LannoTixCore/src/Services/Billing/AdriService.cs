@@ -6,7 +6,6 @@ using Mobile.Core.Helpers;
 using Mobile.Core.Interfaces;
 using LannoTix.Core.Helpers;
 using LannoTix.Core.Helpers.Billing;
-using LannoTix.Core.Helpers.Billing.Services;
 using LannoTix.Core.Interfaces.Billing.Services;
 using LannoTix.Core.Models.Billing.FSVData.Physicians;
 using LannoTix.Core.Models.Billing.TLSi;
@@ -151,7 +150,8 @@ internal class AdriService
         // The inspector signs outgoing messages and reads back the status and any error detail, so
         // it must be attached before the call.
         var inspectorBehavior = new InspectorBehavior(new[] { factory });
-        client.Endpoint.Address = new EndpointAddress(TestUrl);
+        // ADRI_URL points the request at another endpoint (a local stand-in for runs and tests).
+        client.Endpoint.Address = new EndpointAddress(Environment.GetEnvironmentVariable("ADRI_URL") ?? TestUrl);
 
         try
         {

@@ -37,6 +37,7 @@ namespace LannoTix.Core.ViewModels.Billing
 			_usbMonitor = MobileUnity.Resolve<IUsbMonitor>();
 			_usbMonitor.CardEvent += UsbMonitorOnCardEvent;
 			_usbMonitor.MessageEvent += (sender, info) => Messages.Add(info.Message);
+			_usbMonitor.Initialize();
 			UpdateCardsList();
 		}
 
@@ -86,6 +87,7 @@ namespace LannoTix.Core.ViewModels.Billing
 		[RelayCommand]
 		public void RefreshPcscMonitor()
 		{
+			_usbMonitor.RefreshMonitor();
 		}
 
 		private void WriteMessage(string message) => App.InvokeInMainThread(() =>

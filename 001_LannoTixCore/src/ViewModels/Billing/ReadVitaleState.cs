@@ -49,4 +49,6 @@ internal enum ReadVitaleState
     /// BS 22 – Situation spécifique
     /// </summary>
     Bs22SituationSpecifique,
+
+    LoadingVitale,
 }

@@ -45,5 +45,11 @@ public enum NatureAssuranceType
     /// Libellé = « Soins Médicaux Gratuits »
     /// </summary>
     [EnumDescription("Soins Médicaux Gratuits")]
-    SMG
+    SMG,
+
+    /// <summary>
+    /// Facture AMO ou AMC sans tiers payant, la nature que BillingHelper facture.
+    /// </summary>
+    [EnumDescription("AMO ou AMC sans tiers payant")]
+    AmoOuAmcSansTiersPayant
 }

@@ -1,12 +1,13 @@
 using System;
 using LannoTix.Core.Helpers;
+using LannoTix.Core.Interfaces.Pages;
 using LannoTix.Core.Models.Billing.USB;
 using LannoTix.Core.Services;
 using LannoTix.Core.ViewModels.Billing;
 
 namespace LannoTix.Core.Views.Xaml.Billing;
 
-public partial class CardsHomeView
+public partial class CardsHomeView : ICardsPage
 {
     #region Constructor
 
