@@ -1,0 +1,120 @@
+using System.Diagnostics;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
+using LannoTix.Core.Helpers.Billing.Assertions.cryptoki;
+using LannoTix.Core.Interfaces.Billing.Services;
+using LannoTix.Core.Models.Billing.USB;
+using LannoTix.Core.Services.Billing;
+using Mobile.Core.Helpers;
+using Mobile.Core.Interfaces;
+using Mobile.Core.Services;
+using Xunit;
+
+namespace Billing.Tests;
+
+/// <summary>
+/// The card readers (folders the SESAM-Vitale and PC/SC stand-ins look in), a SoftHSM2 token
+/// holding the CPS signing key and certificate, and the app's billing services registered as the
+/// app registers them.
+/// </summary>
+public sealed class Cartes : IDisposable
+{
+    public const string Pin = "1234";
+    public const string LecteurVitale = "Lecteur Vitale";
+
+    public string Racine { get; } = Directory.CreateTempSubdirectory("lecteurs").FullName;
+    public string LecteurCps { get; }
+    public RSA CleCps { get; } = RSA.Create(2048);
+
+    public Cartes()
+    {
+        Environment.SetEnvironmentVariable("SESAM_VITALE_INI", Racine);
+        Environment.SetEnvironmentVariable("PCSC_LECTEURS", Racine);
+        Environment.SetEnvironmentVariable("CPS_PKCS11_MODULE", "/usr/lib/softhsm/libsofthsm2.so");
+
+        // The CPS token: SoftHSM2 in a folder of its own, with the key and a self-signed
+        // certificate carrying the CPS card-type extension (third byte 0 = CPS).
+        var hsm = Directory.CreateTempSubdirectory("softhsm").FullName;
+        Directory.CreateDirectory(Path.Combine(hsm, "tokens"));
+        File.WriteAllText(Path.Combine(hsm, "softhsm2.conf"), $"directories.tokendir = {hsm}/tokens\nobjectstore.backend = file\n");
+        Environment.SetEnvironmentVariable("SOFTHSM2_CONF", Path.Combine(hsm, "softhsm2.conf"));
+        var request = new CertificateRequest("CN=MARTIN Jean, O=CABINET MARTIN", CleCps, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+        request.CertificateExtensions.Add(new X509Extension("1.2.250.1.71.1.2.2", new byte[] { 0x04, 0x01, 0x00 }, false));
+        var certificat = request.CreateSelfSigned(DateTimeOffset.UtcNow.AddDays(-1), DateTimeOffset.UtcNow.AddYears(1));
+        File.WriteAllText(Path.Combine(hsm, "cle.pem"), CleCps.ExportPkcs8PrivateKeyPem());
+        File.WriteAllBytes(Path.Combine(hsm, "certificat.der"), certificat.RawData);
+        Run("softhsm2-util", $"--init-token --free --label CPS --pin {Pin} --so-pin 12345678");
+        Run("softhsm2-util", $"--import {hsm}/cle.pem --token CPS --label CPS_PRIV_SIG --id 01 --pin {Pin}");
+        Run("pkcs11-tool", $"--module /usr/lib/softhsm/libsofthsm2.so --token-label CPS --login --pin {Pin} --write-object {hsm}/certificat.der --type cert --label \"Certificat de Signature CPS\" --id 01");
+
+        // The CPS reader is the token's slot (SoftHSM lists it before its free slot): the PKCS#11
+        // slot description is the reader's name.
+        LecteurCps = Cryptoki.Instance.GetSlotList(true).First().Info.Description;
+        Directory.CreateDirectory(Path.Combine(Racine, LecteurCps));
+        Directory.CreateDirectory(Path.Combine(Racine, LecteurVitale));
+
+        MobileUnity.RegisterType<IDateTimeService, DateTimeService>();
+        MobileUnity.RegisterInstance<IVitaleService>(new VitaleService());
+        MobileUnity.RegisterInstance<IUsbMonitor>(new UsbMonitor());
+    }
+
+    private static void Run(string program, string arguments)
+    {
+        using var process = Process.Start(new ProcessStartInfo(program, arguments) { RedirectStandardOutput = true, RedirectStandardError = true })!;
+        var output = process.StandardOutput.ReadToEnd() + process.StandardError.ReadToEnd();
+        process.WaitForExit();
+        if (process.ExitCode != 0)
+            throw new InvalidOperationException($"{program} {arguments}: {output}");
+    }
+
+    public IUsbMonitor Monitor => MobileUnity.Resolve<IUsbMonitor>();
+
+    public VitaleService Vitale => (VitaleService)MobileUnity.Resolve<IVitaleService>();
+
+    public CardReaderInfo Lecteur(string nom) => Monitor.CardReaderInfos.Single(x => x.DeviceName == nom);
+
+    /// <summary>
+    /// Inserts a card (its file in the reader's folder) and lets the monitor see it.
+    /// </summary>
+    public void Inserer(string lecteur, string carte)
+    {
+        File.WriteAllText(Path.Combine(Racine, lecteur, "carte"), carte, System.Text.Encoding.Latin1);
+        Monitor.Initialize();
+        Monitor.RefreshMonitor();
+    }
+
+    public void Retirer(string lecteur)
+    {
+        File.Delete(Path.Combine(Racine, lecteur, "carte"));
+        Monitor.RefreshMonitor();
+    }
+
+    public const string CarteCps = """
+        # CPS de test : un masseur-kinésithérapeute libéral
+        CPS 1234
+        1|0|8|10101234567|8|13|MARTIN|Jean|T
+        2|\x01|0|1|31|4|123456789|1|CABINET MARTIN|751234567|8|||1|26|30|00|0|0|0|1|1
+        """;
+
+    public const string CarteVitale = """
+        VITALE
+        101|D|00112233|202812310000||||A|1850575123456|12|01|751|0000|10|
+        102|0|202501010000|202812310000
+        104|DUPONT||Pierre|12 rue des Lilas||75011 PARIS|||1850575123456|12|201001010000|198505120000|1|0|0|202501010000|202812310000|
+        105|202501010000|202812310000
+        106|202501010000|202812310000|0|0100
+        104|DUPONT||Léa|12 rue des Lilas||75011 PARIS|||2150575123456|34||201503020000|1|6|0|202501010000|202812310000|
+        105|202501010000|202812310000
+        106|202501010000|202812310000|0|0100
+        """;
+
+    public void Dispose()
+    {
+        Directory.Delete(Racine, true);
+    }
+}
+
+[CollectionDefinition("Cartes")]
+public class CartesCollection : ICollectionFixture<Cartes>
+{
+}
