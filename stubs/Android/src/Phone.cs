@@ -280,14 +280,9 @@ namespace AndroidStandIn
             _queue.Add(action);
         }
 
-        public void PostDelayed(TimeSpan delay, Action action)
-        {
-            Interlocked.Increment(ref _pending);
-            Task.Delay(delay).ContinueWith(_ =>
-            {
-                _queue.Add(action);
-            });
-        }
+        /// <summary>Runs the action on the main thread once the delay has passed.</summary>
+        public void PostDelayed(TimeSpan delay, Action action) =>
+            Task.Delay(delay).ContinueWith(_ => Post(action));
 
         /// <summary>Runs the action on the main thread and waits for it; its exception is thrown here.</summary>
         public void Invoke(Action action)
@@ -313,7 +308,7 @@ namespace AndroidStandIn
             done.Task.GetAwaiter().GetResult();
         }
 
-        /// <summary>Waits until the main thread has nothing left to run, or the timeout passes.</summary>
+        /// <summary>Waits until the main thread has nothing left to run now (delayed work not counted), or the timeout passes.</summary>
         public bool WaitIdle(TimeSpan timeout)
         {
             var end = DateTime.UtcNow + timeout;
