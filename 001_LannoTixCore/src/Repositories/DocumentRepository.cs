@@ -4,6 +4,7 @@ using LannoTix.Core.Interfaces;
 using LannoTix.Core.Interfaces.WebServices;
 using LannoTix.Core.Models.Db;
 using LannoTix.Core.Models.Enums;
+using Mobile.Core.Models.Enums;
 
 namespace LannoTix.Core.Repositories
 {

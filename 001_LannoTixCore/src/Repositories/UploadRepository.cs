@@ -3,6 +3,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using LannoTix.Core.DataAccessLayer;
 using LannoTix.Core.Models.Db;
+using Mobile.Core.Models.Enums;
 
 namespace LannoTix.Core.Repositories
 {

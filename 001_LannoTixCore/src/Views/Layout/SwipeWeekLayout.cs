@@ -422,6 +422,12 @@ public partial class SwipeWeekLayout : Microsoft.Maui.Controls.Layout, ILayoutMa
     }
 
     private INotifyCollectionChanged? _observableCollection;
+
+    private void ItemSourceCollectionChanged(object? sender, NotifyCollectionChangedEventArgs e)
+    {
+        // A change inside the source redraws the days, as a new source does.
+        InvalidateMeasure();
+    }
    
     private void SetObservableHandler()
     {

@@ -90,9 +90,9 @@ public class AdaptativeGrid : Grid
         for (var i = 0; i < visibleChildren.Count; i++)
         {
             var child = visibleChildren[i];
-            Grid.SetRow(child, i / _actualNumberOfColumns);
+            SetRow(child, i / _actualNumberOfColumns);
             // With margins, column 0 is the left star margin, so real columns start at index 1.
-            Grid.SetColumn(child, _hasMargins ? i % _actualNumberOfColumns + 1 : i % _actualNumberOfColumns);
+            SetColumn(child, _hasMargins ? i % _actualNumberOfColumns + 1 : i % _actualNumberOfColumns);
         }
     }
 

@@ -368,7 +368,7 @@ namespace LannoTix.Core.Views.UserControls
                     Margin = new Thickness(4, 4, 0, 4)
                 };
 
-                SetColumn(_colorBox, 1);
+                Grid.SetColumn(_colorBox, 1);
                 Add(_colorBox);
             }
 

@@ -1,6 +1,7 @@
 using LannoTix.Core.Helpers;
 using Mobile.Core.Views.AwesomeV6;
 using Mobile.Core.Views.Materials;
+using Microsoft.Maui.Layouts;
 
 namespace LannoTix.Core.Views.UserControls;
 

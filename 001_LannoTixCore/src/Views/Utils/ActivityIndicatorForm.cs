@@ -10,7 +10,7 @@ public class ActivityIndicatorForm : ActivityIndicator
 
         // Both running and visible follow the binding context's WorkInProgress, so the indicator
         // takes no space when idle.
-        SetBinding(IsRunningProperty, "WorkInProgress");
-        SetBinding(IsVisibleProperty, "WorkInProgress");
+        this.SetBinding(IsRunningProperty, "WorkInProgress");
+        this.SetBinding(IsVisibleProperty, "WorkInProgress");
     }
 }

@@ -33,7 +33,7 @@ public class ValidationLabel<T> : Label
     {
         TextColor = Colors.Red;
 
-        SetBinding(TextProperty, text.GetString());
+        this.SetBinding(TextProperty, text.GetString());
 
         var isVisibleBinding = new Binding(isVisible.GetString())
         {

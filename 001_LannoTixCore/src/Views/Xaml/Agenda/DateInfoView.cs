@@ -162,10 +162,10 @@ public partial class DateInfoView : Grid
     {
         // Format S spans both columns so the right panel and badge take the whole tile while Col1
         // is emptied.
-        SetColumnSpan(RightPanel, 2);
-        SetColumn(RightPanel, 0);
-        SetColumnSpan(Badge, 2);
-        SetColumn(Badge, 0);
+        Grid.SetColumnSpan(RightPanel, 2);
+        Grid.SetColumn(RightPanel, 0);
+        Grid.SetColumnSpan(Badge, 2);
+        Grid.SetColumn(Badge, 0);
         Line1.HorizontalTextAlignment = TextAlignment.Center;
         Line2.HorizontalTextAlignment = TextAlignment.Center;
         Line3.HorizontalTextAlignment = TextAlignment.Center;
@@ -176,10 +176,10 @@ public partial class DateInfoView : Grid
 
     private void SetFormatM()
     {
-        SetColumnSpan(RightPanel, 1);
-        SetColumn(RightPanel, 1);
-        SetColumnSpan(Badge, 1);
-        SetColumn(Badge, 1);
+        Grid.SetColumnSpan(RightPanel, 1);
+        Grid.SetColumn(RightPanel, 1);
+        Grid.SetColumnSpan(Badge, 1);
+        Grid.SetColumn(Badge, 1);
         Line1.HorizontalTextAlignment = TextAlignment.Start;
         Line2.HorizontalTextAlignment = TextAlignment.Start;
         Line3.HorizontalTextAlignment = TextAlignment.Start;

@@ -28,7 +28,7 @@ namespace LannoTix.Core.Views.Xaml.Parameters
 		public Task OnDisappearing()
 		{
 			// Checks the edited settings every time the user leaves this view.
-			this.BindingContext<AgendaParametersViewModel>().Verify();
+			((AgendaParametersViewModel)BindingContext).Verify();
 
 			return Task.FromResult(0);
 		}
