@@ -33,7 +33,8 @@ namespace LannoTix.Core
 
         public const string AppCenterIosKey = "<APPCENTER_IOS_KEY>";
 
-        public const string BaseUrl = "https://app.example/";
+        // APP_URL points the app at another server (the stand-in of stubs/Backend for runs and tests).
+        public static readonly string BaseUrl = Environment.GetEnvironmentVariable("APP_URL") ?? "https://app.example/";
 
         public const string DefaultUserName = "";
 

@@ -12,7 +12,10 @@ namespace Backend
 {
     public static class Program
     {
-        public static void Main(string[] args)
+        public static void Main(string[] args) => Create(args).Run();
+
+        /// <summary>The configured server, not started yet (tests start it in their own process).</summary>
+        public static WebApplication Create(string[] args)
         {
             var builder = WebApplication.CreateBuilder(args);
             builder.Logging.SetMinimumLevel(LogLevel.Warning);
@@ -28,7 +31,7 @@ namespace Backend
             var api = new Api(store, pageSize);
             api.Use(app);
             api.Map(app);
-            app.Run();
+            return app;
         }
     }
 

@@ -21,7 +21,7 @@ namespace LannoTix.Core.WebServices
         /// Registers or refreshes this device's push token and reports only IsSuccess; the response
         /// body is discarded.
         /// </summary>
-        public async Task<bool> AddOrUpdate(string token, PushNotificationType pushNotificationType, Version version, string deviceModel, string osVersion)
+        public async Task<bool> AddOrUpdate(string token, PushNotificationType pushNotificationType, Models.Version version, string deviceModel, string osVersion)
         {
             var tokenModel = new PushTokenModel
             {

@@ -82,8 +82,9 @@ namespace LannoTix.Core.WebServices
 
         private static HttpClient HttpClient(TimeSpan timeOut)
         {
-            // The route taken from AccessPoint.ApiName is resolved against this base address.
-            Uri uri = new Uri("https://appointments.example/");
+            // The route taken from AccessPoint.ApiName is resolved against this base address;
+            // APPOINTMENTS_URL points it at another server.
+            Uri uri = new Uri(Environment.GetEnvironmentVariable("APPOINTMENTS_URL") ?? "https://appointments.example/");
 
             HttpClient client = new HttpClient()
             {

@@ -22,9 +22,10 @@ namespace Mobile.Core.Services
     public class RestServiceBase : IRestService
     {
         /// <summary>
-        /// Adresse des routes "api/..." (rapports d'erreur) quand aucune adresse n'est donnée.
+        /// Adresse des routes "api/..." (rapports d'erreur) quand aucune adresse n'est donnée ;
+        /// APPOINTMENTS_URL la remplace.
         /// </summary>
-        private const string DefaultBaseUrl = "https://appointments.example/";
+        private static readonly string DefaultBaseUrl = Environment.GetEnvironmentVariable("APPOINTMENTS_URL") ?? "https://appointments.example/";
 
         /// <summary>
         /// En-tête qui porte l'identifiant aléatoire de l'appareil.
