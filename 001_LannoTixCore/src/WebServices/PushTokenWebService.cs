@@ -2,6 +2,7 @@ using LannoTix.Core.Interfaces.WebServices;
 using LannoTix.Core.Models;
 using LannoTix.Core.Models.Api.Push;
 using LannoTix.Core.Models.Enums;
+using DeviceType = LannoTix.Core.Models.Enums.DeviceType;
 using LannoTix.Core.Models.Local;
 using Mobile.Core.Interfaces;
 using Microsoft.Maui.Controls;
@@ -28,7 +29,7 @@ namespace LannoTix.Core.WebServices
                 Token = token,
                 PushNotificationType = pushNotificationType,
                 AppVersion = version.ToString(),
-                DeviceType = Device.Idiom == TargetIdiom.Phone ? DeviceType.Mobile : DeviceType.Tablet,
+                DeviceType = Device.Idiom == TargetIdiom.Phone ? DeviceType.Phone : DeviceType.Tablet,
                 DeviceModel = deviceModel,
                 OsVersion = osVersion
             };

@@ -147,7 +147,10 @@ namespace Mobile.Core.Services
             if (!string.IsNullOrEmpty(token))
                 request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", token);
 
-            if (model != null)
+            // Un contenu déjà construit (le multipart des envois de fichiers) part tel quel.
+            if (model is HttpContent httpContent)
+                request.Content = httpContent;
+            else if (model != null)
                 request.Content = new StringContent(JsonConvert.SerializeObject(model), Encoding.UTF8, "application/json");
 
             _errorContent = null;
