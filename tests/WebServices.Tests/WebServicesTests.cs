@@ -1,0 +1,202 @@
+using System.Net;
+using LannoTix.Core.Models.Api;
+using LannoTix.Core.Models.Api.Appointments;
+using LannoTix.Core.Models.Api.PatientModels;
+using LannoTix.Core.Models.Db;
+using LannoTix.Core.Models.Enums;
+using LannoTix.Core.Models.Local;
+using LannoTix.Core.WebServices;
+using Xunit;
+
+namespace WebServices.Tests
+{
+    public class WebServicesTests
+    {
+        static readonly DateTime Tomorrow = DateTime.Today.AddDays(1);
+
+        [Fact]
+        public async Task Wrong_credentials_are_refused_with_the_message_the_login_page_shows()
+        {
+            await using var server = await Server.Start();
+            var auth = new AuthRestService(Server.Rest());
+
+            var login = await auth.Post("amartin", "wrong");
+
+            Assert.Null(login);
+            Assert.Equal(HttpStatusCode.Unauthorized, auth.Status);
+            Assert.Equal("Identifiant ou mot de passe incorrect", auth.Client.GetErrorMessage());
+        }
+
+        [Fact]
+        public async Task Sign_in_gives_the_token_that_later_calls_send()
+        {
+            await using var server = await Server.Start();
+            var auth = new AuthRestService(Server.Rest());
+            Assert.False(await auth.TestToken());
+
+            var login = await auth.Post("anne.martin@example.org", "kine-2024");
+            UserSettings.Current.IdentityToken = login.Token;
+
+            Assert.True(auth.IsSuccess);
+            Assert.True(await auth.TestToken());
+        }
+
+        [Fact]
+        public async Task Office_lists_its_physicians_and_those_sharing_their_sms()
+        {
+            await using var server = await Server.Start();
+            await Server.SignIn();
+            var office = new OfficeWebService(Server.Rest());
+
+            var physicians = await office.Physicians();
+            var shared = await office.AllPhysiciansShared();
+
+            Assert.Equal("MARTIN", physicians.GetCurrent().LastName);
+            Assert.Equal(new[] { "MARTIN", "DURAND", "LEROUX" }, physicians.Physicians.Select(x => x.LastName));
+            Assert.Equal(new[] { Server.Martin, Server.Durand }, shared.Select(x => x.ApplicationUserId));
+        }
+
+        [Fact]
+        public async Task Parameters_come_once_then_304_while_unchanged()
+        {
+            await using var server = await Server.Start();
+            await Server.SignIn();
+            var service = new ParametersWebService(Server.Rest());
+
+            var parameters = await service.GetIfNewer(default);
+            Assert.True(service.IsSuccess);
+            Assert.Equal(8, parameters.StartHour);
+
+            Assert.Null(await service.GetIfNewer(parameters.LastModificationDate));
+            Assert.Equal(HttpStatusCode.NotModified, service.Status);
+        }
+
+        [Fact]
+        public async Task Appointment_sync_pages_then_brings_only_the_changes()
+        {
+            await using var server = await Server.Start();
+            await Server.SignIn();
+            var service = new AppointmentWebService(Server.Rest());
+
+            // As AppointmentRepository.Refresh: from the newest date of each page while ShouldRetry.
+            var first = new List<Appointment>();
+            var lastSync = default(DateTime);
+            AppointmentApiResults page;
+            do
+            {
+                page = await service.LastFrom(lastSync);
+                first.AddRange(page.Appointments);
+                lastSync = page.Appointments.Max(x => x.LastModificationDate);
+            } while (page.ShouldRetry);
+            Assert.Equal(new[] { 1, 2, 3, 4, 6 }, first.Select(x => x.Id).Distinct().Order());
+
+            await service.AppointmentAction(2, AppointmentShortAction.Confirm);
+            await service.AppointmentAction(1, AppointmentShortAction.Cancel);
+            await service.AppointmentAction(3, AppointmentShortAction.Delete);
+            var changes = (await service.LastFrom(lastSync)).Appointments;
+
+            Assert.Equal(new[] { 1, 2, 3, 6 }, changes.Select(x => x.Id).Order());
+            Assert.Equal(AppointmentStatus.Confirmed, changes.Single(x => x.Id == 2).Status);
+            Assert.Equal(AppointmentStatus.Cancelled, changes.Single(x => x.Id == 1).Status);
+            Assert.True(changes.Single(x => x.Id == 3).IsDeleted);
+        }
+
+        [Fact]
+        public async Task A_booked_appointment_is_moved()
+        {
+            await using var server = await Server.Start();
+            await Server.SignIn();
+            var service = new AppointmentWebService(Server.Rest());
+
+            var booking = await service.New(new NewRdvModel { Patient = new Patient { Id = 4 }, Slots = new[] { "3" } });
+            Assert.True(booking.IsSuccess);
+            Assert.Equal("GIRARD", booking.Model.LastName);
+
+            var booked = (await service.LastFrom(DateTime.Today)).Appointments.Single(x => x.Id == 3);
+            Assert.Equal((4, AppointmentStatus.Confirmed), (booked.PatientId, booked.Status));
+            var move = new EditRdvModel(booked) { Action = AppointmentAction.Move, Day = Tomorrow.AddDays(1), Hour = "9:5", Duration = 45 };
+            await service.Edit(move);
+            Assert.True(service.IsSuccess);
+
+            var moved = (await service.LastFrom(DateTime.Today)).Appointments.Single(x => x.Id == 3);
+            Assert.Equal(Tomorrow.AddDays(1).AddHours(9).AddMinutes(5), moved.StartDateTime);
+            Assert.Equal(moved.StartDateTime.AddMinutes(45), moved.EndDateTime);
+        }
+
+        [Fact]
+        public async Task A_patient_is_created_then_edited()
+        {
+            await using var server = await Server.Start();
+            await Server.SignIn();
+            var service = new PatientWebService(Server.Rest());
+            var patient = new Patient { LastName = "LEGRAND", FirstName = "Zoé" };
+            patient.PhoneNumbers.Add(new PhoneNumber { Phone = "0611223344", PhoneNumberType = PhoneNumberType.Mobile });
+
+            var created = await service.Create(new PatientEditModelApi(patient, new PhysicianPatientRelation(), new[] { 1, 4 }));
+            var saved = (await service.LastRelations(default)).Single(x => x.PatientId == created.Id);
+            saved.Patient.City = "Lyon";
+            saved.Patient.PhoneNumbers.Add(new PhoneNumber { Phone = "0478000000", PhoneNumberType = PhoneNumberType.House });
+            await service.Update(new PatientEditModelApi(saved.Patient, saved, new[] { 2 }));
+
+            var edited = (await service.LastRelations(DateTime.Today)).Single(x => x.PatientId == created.Id);
+            Assert.Equal(("LEGRAND", "Lyon", 2), (edited.Patient.LastName, edited.Patient.City, edited.Icons));
+            Assert.Equal(new[] { "0611223344", "0478000000" }, edited.Patient.PhoneNumbers.Select(x => x.Phone));
+            Assert.Equal(saved.Patient.PhoneNumbers[0].Id, edited.Patient.PhoneNumbers[0].Id);
+        }
+
+        [Fact]
+        public async Task Office_reminders_are_the_confirmed_appointments_of_the_physicians_sharing_sms()
+        {
+            await using var server = await Server.Start();
+            await Server.SignIn();
+            var service = new AppointmentWebService(Server.Rest());
+
+            var office = await service.SmsForOffice(MobileSmsTrigger.LaunchTheDayBeforeAt19, false);
+
+            Assert.Equal(new[] { 1, 5 }, office.Appointments.Select(x => x.Id));
+            Assert.Equal("0623456789", office.Appointments.Last().Patient.PhoneNumbers.Single().Phone);
+            Assert.Equal(new[] { Server.Martin, Server.Durand }, office.Physicians.Select(x => x.ApplicationUserId));
+        }
+
+        [Fact]
+        public async Task The_sms_of_a_day_are_the_physicians_booked_patients()
+        {
+            await using var server = await Server.Start();
+            await Server.SignIn();
+            var service = new AppointmentWebService(Server.Rest());
+
+            var day = await service.SmsForOfficeByDay(Tomorrow, null, false);
+            var withCancelled = await service.SmsForOfficeByDay(Tomorrow, Server.Martin, true);
+
+            Assert.Equal(new[] { 1, 2 }, day.Appointments.Select(x => x.Id));
+            Assert.Equal(new[] { 1, 2, 6 }, withCancelled.Appointments.Select(x => x.Id));
+        }
+
+        [Fact]
+        public async Task Group_sms_counts_and_lists_the_patients_booked_in_the_period()
+        {
+            await using var server = await Server.Start();
+            await Server.SignIn();
+            var service = new PatientsSmsService(Server.Rest());
+
+            var summary = await service.GetSummary(false, true, Tomorrow, Tomorrow, null);
+            var phones = await service.GetFull(false, true, Tomorrow, null, null);
+
+            Assert.Equal((2, 2), (summary.PatientsCount, summary.PatientsWithMobile));
+            Assert.Equal(new[] { 1, 2 }, phones.Select(x => x.PhoneNumbers.Count()));
+        }
+
+        [Fact]
+        public async Task An_sms_trace_is_stored()
+        {
+            await using var server = await Server.Start();
+            await Server.SignIn();
+
+            var pushed = await new SmsTraceWebService(Server.Rest()).Push(new SmsBulkLog { SmsSent = 2, AppointmentCount = 3, Text = "Rappel" });
+
+            Assert.True(pushed);
+            var trace = Assert.Single(server.Stored("smsTraces"));
+            Assert.Equal((2, 3, Server.Martin), ((int)trace["b"], (int)trace["c"], (string)trace["_u"]));
+        }
+    }
+}
