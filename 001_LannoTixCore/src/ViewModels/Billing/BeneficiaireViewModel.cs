@@ -92,7 +92,7 @@ namespace LannoTix.Core.ViewModels.Billing
             VitaleServiceAmoFamille = vitaleCard.ServiceAmoFamille;
             DonneesAt = vitaleCard.DonneesAt;
             VitaleBeneficiaire = vitaleBeneficiaire;
-            Medium = VitaleMedium.Lecteur;
+            Medium = VitaleMedium.VitaleCard;
             // The AMO rights text uses only the first AMO rights period. It still gets the regime
             // and fund codes when the beneficiary has no period at all.
             DroitAmoString = RgBeneficiaireDeSoins.DroitAmoString(
@@ -1179,7 +1179,7 @@ namespace LannoTix.Core.ViewModels.Billing
         {
             switch (Medium)
             {
-                case VitaleMedium.Lecteur:
+                case VitaleMedium.VitaleCard:
                 {
                     List<VitalePeriodeCodeCouverture> periodeCodeCouvertures =
                         VitaleBeneficiaire.PeriodesCodeCouverture;
@@ -1261,11 +1261,11 @@ namespace LannoTix.Core.ViewModels.Billing
 
             switch (Medium)
             {
-                case VitaleMedium.Lecteur:
+                case VitaleMedium.VitaleCard:
 
                     VitaleBeneficiaire vitaleBeneficiaire = VitaleBeneficiaire;
 
-                    if (vitaleBeneficiaire.Identite.CodeServiceAmo is not VitaleCodeServiceAmo.Aucun)
+                    if (vitaleBeneficiaire.Identite.CodeServiceAmo is not Models.Billing.FSVData.Enums.CodeServiceAmoBeneficiaire.PasDeServiceAMOSpécifique)
                     {
                         codeServiceAmoString =
                             vitaleBeneficiaire.Identite.CodeServiceAmo.GetEnumDescription();
@@ -1384,7 +1384,7 @@ namespace LannoTix.Core.ViewModels.Billing
         {
             switch (Medium)
             {
-                case VitaleMedium.Lecteur:
+                case VitaleMedium.VitaleCard:
                 {
                     if (VitaleBeneficiaire.Mutuelle != null)
                     {
@@ -1472,7 +1472,7 @@ namespace LannoTix.Core.ViewModels.Billing
             switch (Medium)
             {
                 case VitaleMedium.ADRi:
-                case VitaleMedium.Lecteur:
+                case VitaleMedium.VitaleCard:
                 {
                     VitaleBeneficiaire beneficiaire = VitaleBeneficiaire;
 
@@ -1597,7 +1597,7 @@ namespace LannoTix.Core.ViewModels.Billing
                         // The direct variant is chosen only for a card reading that carries
                         // complementary data. ADRi readings always take the attestation variant.
                         SituationSpecifiqueC2S =
-                            Medium == VitaleMedium.Lecteur && VitaleBeneficiaire.Complémentaire != null
+                            Medium == VitaleMedium.VitaleCard && VitaleBeneficiaire.Complémentaire != null
                                 ? SituationSpecifiqueC2S.C2SGereParAMCDirect
                                 : SituationSpecifiqueC2S.C2SGereParAMCAttestationComplementaireDirect;
                         return true;
@@ -1613,7 +1613,7 @@ namespace LannoTix.Core.ViewModels.Billing
                         return true;
                     case "88888888":
                         SituationSpecifiqueC2S =
-                            Medium == VitaleMedium.Lecteur && VitaleBeneficiaire.Complémentaire != null
+                            Medium == VitaleMedium.VitaleCard && VitaleBeneficiaire.Complémentaire != null
                                 ? SituationSpecifiqueC2S.C2SGereParAMCDirect
                                 : SituationSpecifiqueC2S.C2SGereParAMCAttestationComplementaireDirect;
                         return true;
@@ -1654,7 +1654,7 @@ namespace LannoTix.Core.ViewModels.Billing
 
             switch (Medium)
             {
-                case VitaleMedium.Lecteur:
+                case VitaleMedium.VitaleCard:
                     regimeRegularDeRattachement = (int)VitaleDonneesAssure.CodeRegime;
                     caisseRegularDeRattachement = VitaleDonneesAssure.CodeGestion;
                     break;
@@ -1695,7 +1695,7 @@ namespace LannoTix.Core.ViewModels.Billing
 
             switch (Medium)
             {
-                case VitaleMedium.Lecteur:
+                case VitaleMedium.VitaleCard:
                     VitaleIdentite identite = VitaleBeneficiaire.Identite;
                     // The flag becomes true as soon as one card date parses. Unparsable dates
                     // leave the previous values untouched.
@@ -1745,7 +1745,7 @@ namespace LannoTix.Core.ViewModels.Billing
             // For ADRi, only a unique-management contract counts. Any other medium gives false.
             switch (medium)
             {
-                case VitaleMedium.Lecteur:
+                case VitaleMedium.VitaleCard:
                     return beneficiaire.Mutuelle != null && beneficiaire.PeriodesDroitMutuelle?.Any() == true;
                 case VitaleMedium.ADRi:
                     return

@@ -95,13 +95,13 @@ namespace LannoTix.Core.ViewModels.Billing
 			// Media not listed here leave the attestation form and the indicator hidden.
 			switch (BeneficiaireViewModel.Medium)
 			{
-				case Calnotia.Billing.Models.Enums.VitaleMedium.None:
-				case Calnotia.Billing.Models.Enums.VitaleMedium.Carte:
+				case Calnotia.Billing.Models.Enums.VitaleMedium.NoAttestation:
+				case Calnotia.Billing.Models.Enums.VitaleMedium.VitaleCard:
 					// For a card, or for no medium, the indicator is shown only when
 					// SetAlsaceMoselleIndicator returns false.
 					ShowAlsaceMoselleIndicator = !BeneficiaireViewModel.SetAlsaceMoselleIndicator();
 					break;
-				case Calnotia.Billing.Models.Enums.VitaleMedium.Papier:
+				case Calnotia.Billing.Models.Enums.VitaleMedium.AttestationSheet:
 					// A paper attestation always needs the form and the Alsace-Moselle indicator.
 					ShowAttestationForm = true;
 					ShowAlsaceMoselleIndicator = true;

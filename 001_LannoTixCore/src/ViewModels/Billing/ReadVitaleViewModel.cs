@@ -51,7 +51,7 @@ namespace LannoTix.Core.ViewModels.Billing
                     .Resolve<IDateTimeService>()
                     .Now
             };
-            MediumSource = VitaleMedium.Ihm;
+            MediumSource = VitaleMedium.ADRi;
         }
 
         /// <summary>
@@ -59,7 +59,7 @@ namespace LannoTix.Core.ViewModels.Billing
         /// </summary>
         public ReadVitaleViewModel(CardReaderInfo card) : base(card)
         {
-            MediumSource = VitaleMedium.Card;
+            MediumSource = VitaleMedium.VitaleCard;
         }
 
 
@@ -91,7 +91,7 @@ namespace LannoTix.Core.ViewModels.Billing
         /// </summary>
         public bool ShouldSelectBeneficiary => Beneficiaires?.Count > 1;
 
-        public bool CanContinueWithoutADRi => MediumSource == VitaleMedium.Card;
+        public bool CanContinueWithoutADRi => MediumSource == VitaleMedium.VitaleCard;
 
         public VitaleCard VitaleCard
         {
@@ -224,7 +224,7 @@ namespace LannoTix.Core.ViewModels.Billing
             // In card mode a Vitale card must be present. Without one, both the CPS and Vitale
             // states fall back to NoCard and the entered password is cleared.
             if (cards.All(x => x.CardType != CardType.Vitale) &&
-                MediumSource == VitaleMedium.Card)
+                MediumSource == VitaleMedium.VitaleCard)
             {
                 Password = null;
                 SetCpsState(ReadCpsState.NoCard);
@@ -236,7 +236,7 @@ namespace LannoTix.Core.ViewModels.Billing
             // With an identified CPS, the Vitale card is read at once. In manual (Ihm) mode this
             // branch is skipped even when a CPS is present.
             _cpsCard = cards.FirstOrDefault(x => x.CardType == CardType.CPS);
-            if (_cpsCard != null && MediumSource == VitaleMedium.Card)
+            if (_cpsCard != null && MediumSource == VitaleMedium.VitaleCard)
             {
                 await ReadVitale(_cpsCard);
                 return;
@@ -255,7 +255,7 @@ namespace LannoTix.Core.ViewModels.Billing
 
             // In manual mode with no card to unlock, the flow goes straight to the manual ADRi
             // request.
-            if (MediumSource == VitaleMedium.Ihm)
+            if (MediumSource == VitaleMedium.ADRi)
             {
                 SetVitaleState(ReadVitaleState.Bs05AdriManualRequest);
                 return;
