@@ -122,13 +122,14 @@ namespace LannoTix.Core.ViewModels.Prescriptions
         }
 
         /// <summary>
-        /// Computed, not stored. It is true only for the CPT and HOS practice types, and false
+        /// Computed, not stored. It is true only for the salaried and volunteer practice types
+        /// (those whose prescriptions need a specialty, RGInformationPrestation), and false
         /// while no practice type is picked. Its change notification is raised by the
         /// CodeExercicePrescripteur setter.
         /// </summary>
         public bool ShowCodesSpecialite => CodeExercicePrescripteur != null &&
-                                           (CodeExercicePrescripteur.Key == CodeExercice.CPT ||
-                                            CodeExercicePrescripteur.Key == CodeExercice.HOS);
+                                           (CodeExercicePrescripteur.Key == CodeExercice.S ||
+                                            CodeExercicePrescripteur.Key == CodeExercice.B);
 
         public int Id
         {
@@ -413,8 +414,8 @@ namespace LannoTix.Core.ViewModels.Prescriptions
             _prescriber.Note = Note;
             _prescriber.PhysicianId = PhysicianId;
             _prescriber.CreationDate = CreationDate;
-            // The record's specialty cannot be empty here. With no item picked, SAC is stored.
-            _prescriber.CodeSpecialiteSalarie = CodeSpecialiteSalarie?.Key ?? CodeSpecialite.SAC;
+            // The record's specialty cannot be empty here. With no item picked, Aucune is stored.
+            _prescriber.CodeSpecialiteSalarie = CodeSpecialiteSalarie?.Key ?? CodeSpecialite.Aucune;
             _prescriber.IdentificationStructureSalarie = IdentificationStructureSalarie;
             _prescriber.IdentificationPrescription = IdentificationPrescription;
             // Unlike the specialty, this has no fallback. No pick stores null.
