@@ -13,6 +13,11 @@ namespace LannoTix.Core.Resources.Styles
 			// This runs after InitializeComponent so the XAML-defined SlotColorConverter is
 			// already in the dictionary when rows look it up.
 			Add("AppointmentAssetRelationTemplate", CreateAppointmentAssetRelationTemplate());
+			// Les autres modèles construits en code (Templates.5, .8, .9), que les cellules de
+			// Templates.xaml demandent par clé.
+			Add("MotiveAppointmentRelationTemplate", new DataTemplate(LoadMotiveRelationTemplate));
+			Add("PhysicianPatientRelationTemplate", new DataTemplate(LoadPhysicianRelationTemplate));
+			Add("WeekDayFilterTemplate", CreateWeekDayFilterTemplate());
 		}
 
 		private DataTemplate CreateAppointmentAssetRelationTemplate()

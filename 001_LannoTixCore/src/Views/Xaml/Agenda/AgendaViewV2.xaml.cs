@@ -20,7 +20,6 @@ using Microsoft.Maui.Layouts;
 
 namespace LannoTix.Core.Views.Xaml.Agenda;
 
-[XamlFilePath("Views\\Xaml\\Agenda\\AgendaViewV2.xaml")]
 public partial class AgendaViewV2 : ContentPageBase
 {
     private readonly AgendaViewModel _agendaViewModel;
@@ -445,29 +444,29 @@ public partial class AgendaViewV2 : ContentPageBase
             AppointmentInfoGrid.Margin = new Thickness(0, 0, 0, AgendaDay.IsAppointmentInfoOpen ? 0 : ((-_infoLandScapeHeightRequest)-60));
             // In landscape the two info parts sit side by side in one row; in portrait the second
             // drops to row 1 and both span two columns.
-            InfoPanel1.SetColumnSpan(1);
-            InfoPanel2.SetColumnSpan(1);
-            InfoPanel2.SetRow(0);
-            InfoPanel2.SetColumn(1);
+            Grid.SetColumnSpan(InfoPanel1, 1);
+            Grid.SetColumnSpan(InfoPanel2, 1);
+            Grid.SetRow(InfoPanel2, 0);
+            Grid.SetColumn(InfoPanel2, 1);
             
-            SerieTextGrid.SetColumnSpan(1);
-            SerieButtons.SetColumnSpan(1);
-            SerieButtons.SetRow(0);
-            SerieButtons.SetColumn(1);
+            Grid.SetColumnSpan(SerieTextGrid, 1);
+            Grid.SetColumnSpan(SerieButtons, 1);
+            Grid.SetRow(SerieButtons, 0);
+            Grid.SetColumn(SerieButtons, 1);
         }
         else
         {
             AppointmentInfoGrid.HeightRequest = _infoPortraitHeightRequest;
             AppointmentInfoGrid.Margin = new Thickness(0, 0, 0, AgendaDay.IsAppointmentInfoOpen ? 0 : ((-_infoPortraitHeightRequest)-60));
-            InfoPanel1.SetColumnSpan(2);
-            InfoPanel2.SetColumnSpan(2);
-            InfoPanel2.SetRow(1);
-            InfoPanel2.SetColumn(0);
+            Grid.SetColumnSpan(InfoPanel1, 2);
+            Grid.SetColumnSpan(InfoPanel2, 2);
+            Grid.SetRow(InfoPanel2, 1);
+            Grid.SetColumn(InfoPanel2, 0);
             
-            SerieTextGrid.SetColumnSpan(2);
-            SerieButtons.SetColumnSpan(2);
-            SerieButtons.SetRow(1);
-            SerieButtons.SetColumn(0);
+            Grid.SetColumnSpan(SerieTextGrid, 2);
+            Grid.SetColumnSpan(SerieButtons, 2);
+            Grid.SetRow(SerieButtons, 1);
+            Grid.SetColumn(SerieButtons, 0);
         }
     }
 

@@ -4,9 +4,14 @@ using Microsoft.Maui.Controls.Xaml;
 using Microsoft.Maui.Graphics;
 using Mobile.Core.Views.AwesomeV6;
 using Mobile.Core.Views.Materials;
+using LannoTix.Core.Helpers;
+using LannoTix.Core.Models.Db;
+using LannoTix.Core.ViewModels.Agenda;
+using LannoTix.Core.ViewModels.Patients;
 using LannoTix.Core.Views.MarkupExtensions;
 using LannoTix.Core.Views.UserControls;
 using LannoTix.Core.Views.Xaml.AssetMotiveViews;
+using LannoTix.Core.Views.Xaml.PatientsView;
 using LannoTix.Core.Views.Xaml.PrescriptionViews;
 
 
@@ -21,6 +26,87 @@ public partial class SerieInfoView : PopupPage
     private Button RemoveButton;
     private StackLayout NewPatientGrid;
     private FrameEntry DurationEntry;
+
+    private readonly SerieInfoViewModel _viewModel;
+
+    #endregion
+
+    /// <summary>
+    /// La série de rendez-vous en cours de l'agenda (AgendaViewModel.SerieInfo).
+    /// </summary>
+    public SerieInfoView(SerieInfoViewModel serieInfo)
+    {
+        InitializeComponent();
+        BindingContext = _viewModel = serieInfo;
+    }
+
+    protected override async void OnAppearing()
+    {
+        base.OnAppearing();
+        await _viewModel.Initialize();
+    }
+
+    #region Handlers
+
+    private async void SelectPatientButton_OnClicked(object sender, EventArgs e)
+    {
+        var intent = new PatientsListView(PatientCallBack);
+        intent.SetViewModel(new PatientsViewModel());
+        await Navigation.PushModalAsync(intent);
+    }
+
+    private async Task PatientCallBack(Patient patient)
+    {
+        await Navigation.PopModalAsync();
+        await _viewModel.SetPatient(patient);
+    }
+
+    private void CancelPatientButton_OnClicked(object sender, EventArgs e)
+    {
+        _viewModel.CancelPatientSelection();
+    }
+
+    private async void MotivesAssetsSelectorView_OnMotiveSelected(object sender, Motive e)
+    {
+        if (_viewModel.MotiveSelected(e))
+        {
+            await AnimationHelper.FocusAnimation(DurationEntry.Entry);
+        }
+    }
+
+    private void DurationEntry_OnTextChanged(object sender, TextChangedEventArgs e)
+    {
+        // Every selected slot takes the new duration.
+        _viewModel.UpdateAppointments();
+    }
+
+    private async void RemoveAppointmentButton_OnClicked(object sender, EventArgs e)
+    {
+        if ((sender as BindableObject)?.BindingContext is not Appointment appointment)
+        {
+            return;
+        }
+
+        _viewModel.RemoveAppointment(appointment);
+        // Initialize hands the list back sorted as a new instance, so the cards are redrawn.
+        await _viewModel.Initialize();
+    }
+
+    /// <summary>
+    /// Back to the agenda to pick the slots of the series.
+    /// </summary>
+    private async void ValidateButton_OnClicked(object sender, EventArgs e)
+    {
+        await OnClose();
+    }
+
+    private async void SendButton_OnClicked(object sender, EventArgs e)
+    {
+        if (await _viewModel.Send())
+        {
+            await OnClose();
+        }
+    }
 
     #endregion
 
@@ -256,7 +342,7 @@ public partial class SerieInfoView : PopupPage
 
         var appointmentsStack = new StackLayout();
         appointmentsStack.SetBinding(BindableLayout.ItemsSourceProperty, new Binding("Appointments"));
-        BindableLayout.SetItemTemplate(appointmentsStack, new DataTemplate(this.LoadAppointmentTemplate));
+        BindableLayout.SetItemTemplate(appointmentsStack, this.CreateAppointmentTemplate());
         mainGrid.Children.Add(appointmentsStack);
 
         var selectSlotsButton = new Button

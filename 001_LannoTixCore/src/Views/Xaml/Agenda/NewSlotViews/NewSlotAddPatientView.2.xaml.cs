@@ -1,19 +1,6 @@
-using LannoTix.Core.Draw;
-using LannoTix.Core.Services;
-using LannoTix.Core.Services.InternetManagement;
-using LannoTix.Core.Services.RestServices.RDV;
-using LannoTix.Core.ViewModels.Agenda.NewSlot;
 using Microsoft.Maui.Controls;
 using LannoTix.Core.Views.PagesBase;
 using LannoTix.Core.Views.Xaml.AppointmentViews;
-using LannoTix.Core.Views.Xaml.SynchroDataView;
-using LannoTix.Core.Views.Xaml.UIUtilities;
-using LannoTix.Core.ViewModels.SynchroFicheData;
-using LannoTix.Core.Resources.Strings;
-using LannoTix.Core.Services.BillingService;
-using AppGlobalize = LannoTix.Core.Services.Globalization.Globalize;
-using LannoTix.Core.BillingData.Business.SituationAndConsequenceTreatment;
-using LannoTix.Core.Resources.BillingStrings;
 
 namespace LannoTix.Core.Views.Xaml.Agenda.NewSlotViews
 {

@@ -2,7 +2,12 @@ using Microsoft.Maui;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Xaml;
 using Mobile.Core.Views.AwesomeV6;
+using LannoTix.Core.Helpers;
+using LannoTix.Core.Models.Db;
+using LannoTix.Core.ViewModels.Agenda;
+using LannoTix.Core.ViewModels.Patients;
 using LannoTix.Core.Views.PagesBase;
+using LannoTix.Core.Views.Xaml.PatientsView;
 using LannoTix.Core.Views.UserControls;
 using LannoTix.Core.Views.Xaml.AssetMotiveViews;
 using LannoTix.Core.Views.Xaml.PrescriptionViews;
@@ -12,11 +17,111 @@ namespace LannoTix.Core.Views.Xaml.Agenda.NewSlotViews;
 [XamlCompilation(XamlCompilationOptions.Compile)]
 public partial class NewSlotAddPatientView : ContentPageBase
 {
-    public NewSlotAddPatientView()
+    private NewSlotAddPatientView This;
+    private Grid SelectPatientGrid;
+    private Button RemoveButton;
+    private StackLayout NewPatientGrid;
+    private FrameEntry DurationEntry;
+
+    private readonly NewSlotAddPatientViewModel _viewModel;
+    private readonly DateTime _dateTime;
+    private readonly string _userId;
+    private readonly bool _isPrivate;
+    private bool _isLock;
+
+    /// <summary>
+    /// Rendez-vous patient (isPrivate false) ou personnel (true) sur le créneau choisi dans NewSlotDispatcher.
+    /// </summary>
+    public NewSlotAddPatientView(DateTime dateTime, string userId, bool isPrivate)
     {
+        _dateTime = dateTime;
+        _userId = userId;
+        _isPrivate = isPrivate;
+        BindingContext = _viewModel = new NewSlotAddPatientViewModel();
 #if ANDROID
         InitializeComponent();
 #endif
+    }
+
+    protected override async void OnAppearing()
+    {
+        base.OnAppearing();
+        await _viewModel.Initialize(_dateTime, _isPrivate, _userId);
+    }
+
+    private async void Add_OnClicked(object sender, EventArgs e)
+    {
+        // Same lock as NewSlotView: a second tap while the slot is sent does nothing.
+        if (_isLock) return;
+        _isLock = true;
+
+        if (await _viewModel.AddPatient())
+        {
+            await Navigation.PopModalAsync();
+        }
+
+        _isLock = false;
+    }
+
+    private async void CloseButton_OnClicked(object sender, EventArgs e)
+    {
+        if (_isLock) return;
+        _isLock = true;
+
+        await Navigation.PopModalAsync();
+
+        _isLock = false;
+    }
+
+    private void NewPatientButton_OnClicked(object sender, EventArgs e)
+    {
+        _viewModel.DefineNewPatient();
+    }
+
+    private async void SelectPatientButton_OnClicked(object sender, EventArgs e)
+    {
+        var intent = new PatientsListView(PatientCallBack);
+        intent.SetViewModel(new PatientsViewModel());
+        await Navigation.PushModalAsync(intent);
+    }
+
+    private async Task PatientCallBack(Patient patient)
+    {
+        await Navigation.PopModalAsync();
+        await _viewModel.SetPatient(patient);
+    }
+
+    private void CancelPatientButton_OnClicked(object sender, EventArgs e)
+    {
+        _viewModel.CancelPatientSelection();
+    }
+
+    private async void RecurrenceCount_OnTextChanged(object sender, TextChangedEventArgs e)
+    {
+        // Same bounds as AppointmentEdit: 1 to 52 weeks.
+        var entry = (Entry) sender;
+        if (int.TryParse(entry.Text, out var newValue))
+        {
+            if (newValue > 52)
+            {
+                entry.Text = 52.ToString();
+            }
+
+            if (newValue < 1)
+            {
+                entry.Text = 1.ToString();
+            }
+        }
+
+        await _viewModel.CheckAppointments();
+    }
+
+    private async void MotivesAssetsSelectorView_OnMotiveSelected(object sender, Motive e)
+    {
+        if (_viewModel.SelectMotive(e))
+        {
+            await AnimationHelper.FocusAnimation(DurationEntry.Entry);
+        }
     }
 
     private void InitializeComponent()
@@ -355,7 +460,7 @@ public partial class NewSlotAddPatientView : ContentPageBase
         var checksLayout = new StackLayout { Spacing = 0 };
         checksLayout.SetBinding(IsVisibleProperty, new Binding("IsRecurring"));
         checksLayout.SetBinding(BindableLayout.ItemsSourceProperty, new Binding("AppointmentCheckDtos"));
-        BindableLayout.SetItemTemplate(checksLayout, new DataTemplate(LoadAppointmentCheckTemplate));
+        BindableLayout.SetItemTemplate(checksLayout, CreateAppointmentCheckTemplate());
         recurrenceLayout.Children.Add(checksLayout);
 
         appointmentSection.Children.Add(recurrenceLayout);
