@@ -11,6 +11,8 @@ using LannoTix.Core.Models.Api.Push;
 using LannoTix.Core.Models.Local;
 using LannoTix.Core.Repositories;
 using LannoTix.Core.Services;
+using LannoTix.Core.Services.Billing;
+using LannoTix.Core.Interfaces.Billing.Services;
 using LannoTix.Core.WebServices;
 using System;
 using System.Threading.Tasks;
@@ -77,6 +79,10 @@ namespace LannoTix.Core
 
             MobileUnity.RegisterInstance(new ConnectivityService() as IConnectivityService);
             MobileUnity.RegisterType<ITracker, TrackerHelper>();
+
+            // Facturation : bibliothèque SESAM-Vitale et lecteurs de cartes.
+            MobileUnity.RegisterInstance<IVitaleService>(new VitaleService());
+            MobileUnity.RegisterInstance<IUsbMonitor>(new UsbMonitor());
         }
 
         /// <summary>

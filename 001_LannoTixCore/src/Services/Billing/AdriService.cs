@@ -164,7 +164,7 @@ internal class AdriService
         }
         catch (FaultException ex)
         {
-            var exception = ex;
+            Exception exception = ex;
             if (!inspectorBehavior.IsSuccess && inspectorBehavior.ErrorInfo != null)
             {
                 var errorInfo = inspectorBehavior.ErrorInfo;

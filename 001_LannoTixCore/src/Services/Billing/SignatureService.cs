@@ -168,8 +168,8 @@ namespace LannoTix.Core.Services.Billing
             var certificateecAttributes = new[]
             {
                 new CryptokiAttribute(CryptokiAttribute.CryptokiType.Class, BitConverter.GetBytes(1u)),
-                new CryptokiAttribute(Internal.CK_ATTRIBUTE_TYPE.CKA_TOKEN, BitConverter.GetBytes(true)),
-                new CryptokiAttribute(Internal.CK_ATTRIBUTE_TYPE.CKA_PRIVATE, BitConverter.GetBytes(false)),
+                new CryptokiAttribute(CryptokiAttribute.CryptokiType.Token, BitConverter.GetBytes(true)),
+                new CryptokiAttribute(CryptokiAttribute.CryptokiType.Private, BitConverter.GetBytes(false)),
                 new CryptokiAttribute(CryptokiAttribute.CryptokiType.Label, Encoding.UTF8.GetBytes("Certificat de Signature CPS"))
             };
             var certificatesEnum = new CryptokiObjectEnumerator(_session, certificateecAttributes);

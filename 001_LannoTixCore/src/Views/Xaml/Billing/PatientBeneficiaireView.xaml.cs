@@ -26,7 +26,7 @@ public partial class PatientBeneficiaireView : PopupPage
     /// </summary>
     private void PatientBeneficiaireViewModelOnPropertyChanged(object? sender, PropertyChangedEventArgs e)
     {
-        if (e.PropertyName == nameof(PatientBeneficiaireViewModel.BirthDateCentury))
+        if (e.PropertyName == nameof(BeneficiaireViewModel.BirthDateCentury))
         {
             DisableCenturyButton();
         }

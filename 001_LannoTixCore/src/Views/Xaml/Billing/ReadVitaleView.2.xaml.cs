@@ -3,7 +3,6 @@ using Microsoft.Maui.Controls;
 using Microsoft.Maui.Devices;
 using LannoTix.Core.Services;
 using LannoTix.Core.Services.Billing;
-using LannoTix.Core.Singletons.Billing;
 using Newtonsoft.Json.Linq;
 using System.Text.Json;
 

@@ -1,11 +1,8 @@
 using LannoTix.Core.Interfaces;
 using LannoTix.Core.Interfaces.Billing;
 using LannoTix.Core.Platforms.Android;
-using LannoTix.Core.Platforms.Android.Billing;
 using LannoTix.Core.Services;
 using LannoTix.Core.ViewModels.Billing;
-using LannoTix.Core.Views.Xaml.Popups;
-using Calnotia.Billing.Sdk.MonPortail.Librairies.Common;
 using System.Collections.Generic;
 
 namespace LannoTix.Core.Views.Xaml.Billing;
@@ -14,14 +11,14 @@ public partial class ReadVitaleView : ContentView, IContentPage
 {
     void RefreshSelections(List<BeneficiaireViewModel> newSelection)
     {
-        if (BindingContext is VitaleBillingViewModel vm)
+        if (BindingContext is ReadVitaleViewModel vm)
         {
             // Flags are changed on the UI thread because bound selection views react to them.
             Dispatcher.Dispatch(() =>
             {
                 // The current selection is copied into a list before clearing, so changing
                 // IsSelected cannot alter the sequence being enumerated.
-                List<BeneficiaireViewModel> currentSelection = vm.AllAssures.Where(x => x.IsSelected).ToList();
+                List<BeneficiaireViewModel> currentSelection = vm.Beneficiaires.Where(x => x.IsSelected).ToList();
                 foreach (BeneficiaireViewModel assure in currentSelection)
                 {
                     assure.IsSelected = false;

@@ -3,13 +3,10 @@ using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Xaml;
 using Microsoft.Maui.Graphics;
 using Mobile.Core.Views.Materials;
-using LannoTix.Core.Dialogs;
 using LannoTix.Core.Interfaces.Billing;
-using LannoTix.Core.Interfaces.System;
 using LannoTix.Core.Services;
 using LannoTix.Core.ViewModels.Billing;
 using LannoTix.Core.Views.MarkupExtensions;
-using LannoTix.Core.Views.Xaml.User;
 
 namespace LannoTix.Core.Views.Xaml.Billing
 {

@@ -1,6 +1,4 @@
 using LannoTix.Core.Interfaces.Billing;
-using LannoTix.Core.Views.Xaml.Generic;
-using LannoTix.Core.Views.Xaml.RDV;
 using Calnotia.Billing;
 
 namespace LannoTix.Core.Views.Xaml.Billing;

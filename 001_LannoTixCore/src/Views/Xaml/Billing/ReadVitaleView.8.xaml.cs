@@ -1,21 +1,9 @@
 using Microsoft.Maui.Controls.Xaml;
 using Mobile.Core.Views.AwesomeV6;
 using LannoTix.Core;
-using LannoTix.Core.AppEnvironement;
-using LannoTix.Core.Entities.Billing;
-using LannoTix.Core.Extends;
 using LannoTix.Core.Interfaces.Billing;
-using LannoTix.Core.Interfaces.Mobile;
-using LannoTix.Core.Interfaces.Services.Lbs;
-using LannoTix.Core.Models.Billing.V2;
 using LannoTix.Core.Services.Billing;
 using LannoTix.Core.ViewModels.Billing;
-using LannoTix.Core.Views.AwesomeV6;
-using LannoTix.Core.Views.Controls;
-using LannoTix.Core.Views.Xaml.Sgmt;
-using LannoTix.Mobile.Components;
-using LannoTix.Mobile.Views.OldViews;
-using LannoTix.Mobile.Views.Patients;
 using Newtonsoft.Json;
 using System.Threading.Channels;
 

@@ -3,9 +3,7 @@ using LannoTix.Core.Services;
 using LannoTix.Core.ViewModels.Billing;
 using System.Xml.Serialization;
 using System.Net.WebSockets;
-using Calnotia.Helpers;
 using LannoTix.Core.Views.UserControls;
-using LannoTix.Core.Models.Drm;
 
 namespace LannoTix.Core.Views.Xaml.Billing;
 

@@ -1,12 +1,9 @@
 using System.ComponentModel;
-using LannoTix.Core.Design;
 using LannoTix.Core.Helpers;
 using LannoTix.Core.Interfaces.Billing;
 using LannoTix.Core.Library;
 using LannoTix.Core.Models.Db;
-using LannoTix.Core.Resources.Languages;
 using LannoTix.Core.Services;
-using LannoTix.Core.Services.CameraService;
 using LannoTix.Core.ViewModels.Billing;
 using LannoTix.Core.ViewModels.Patients;
 using LannoTix.Core.ViewModels.Prescriptions;

@@ -6,7 +6,6 @@ using Mobile.Core.Views.AwesomeV6;
 using Mobile.Core.Views.Materials;
 using LannoTix.Core.ViewModels;
 using LannoTix.Core.ViewModels.Account;
-using LannoTix.Core.Views.Controls;
 using LannoTix.Core.Views.MarkupExtensions;
 using LannoTix.Core.Views.UserControls;
 using System;
@@ -15,10 +14,27 @@ namespace LannoTix.Core.Views.Xaml.CreateAccount;
 
 public partial class PhysicianAccountCreation : ContentPage
 {
-	public PhysicianAccountCreation()
-	{
-		InitializeComponent();
-	}
+	private Grid Header;
+	private Grid IconContainer;
+	private AwesomeLabelV6 PageIcon;
+	private StackLayout Step1;
+	private StackLayout Step2;
+	private StackLayout Step3;
+	private StackLayout Summary;
+	private StackLayout Sending;
+	private StackLayout Success;
+	private StackLayout Error;
+	private ButtonLocked Step1ContinueButton;
+	private ButtonLocked Step1CancelButton;
+	private ButtonLocked Step2ContinueButton;
+	private ButtonLocked Step2CancelButton;
+	private ButtonLocked Step3ContinueButton;
+	private ButtonLocked Step3CancelButton;
+	private ButtonLocked SummaryContinueButton;
+	private ButtonLocked SummaryCancelButton;
+	private ButtonLocked SuccessContinueButton;
+	private ButtonLocked ErrorContinueButton;
+	private ButtonLocked ErrorCancelButton;
 
 	/// <summary>
 	/// Every panel sits in grid row 1 on top of the others. Only Step1 starts visible, and it still
@@ -60,26 +76,26 @@ public partial class PhysicianAccountCreation : ContentPage
 		};
 		Resources.Add("FormLabel", formLabelStyle);
 
-		var entryFrameStyle = new Style(typeof(Frame))
+		var entryFrameStyle = new Style(typeof(Microsoft.Maui.Controls.Frame))
 		{
 			Setters =
 			{
 				new Setter { Property = VisualElement.BackgroundColorProperty, Value = Colors.Transparent },
-				new Setter { Property = Frame.BorderColorProperty, Value = MaterialColor((MaterialColorEnum)235) },
-				new Setter { Property = Frame.PaddingProperty, Value = new Thickness(2) },
+				new Setter { Property = Microsoft.Maui.Controls.Frame.BorderColorProperty, Value = MaterialColor((MaterialColorEnum)235) },
+				new Setter { Property = Microsoft.Maui.Controls.Frame.PaddingProperty, Value = new Thickness(2) },
 				new Setter { Property = View.MarginProperty, Value = new Thickness(20, 0, 20, 0) }
 			}
 		};
 		Resources.Add("EntryFrame", entryFrameStyle);
 
-		var formFrameStyle = new Style(typeof(Frame))
+		var formFrameStyle = new Style(typeof(Microsoft.Maui.Controls.Frame))
 		{
 			Setters =
 			{
 				new Setter { Property = VisualElement.BackgroundColorProperty, Value = Colors.White },
-				new Setter { Property = Frame.BorderColorProperty, Value = Colors.Transparent },
-				new Setter { Property = Frame.CornerRadiusProperty, Value = 10f },
-				new Setter { Property = Frame.PaddingProperty, Value = new Thickness(20) },
+				new Setter { Property = Microsoft.Maui.Controls.Frame.BorderColorProperty, Value = Colors.Transparent },
+				new Setter { Property = Microsoft.Maui.Controls.Frame.CornerRadiusProperty, Value = 10f },
+				new Setter { Property = Microsoft.Maui.Controls.Frame.PaddingProperty, Value = new Thickness(20) },
 				new Setter { Property = View.MarginProperty, Value = new Thickness(20) }
 			}
 		};
@@ -167,7 +183,7 @@ public partial class PhysicianAccountCreation : ContentPage
 		var phoneEntry = CreateEntry("Téléphone pro", new Binding("PhoneNumber"));
 		phoneEntry.SetValue(FrameEntry.KeyboardProperty, Keyboard.Telephone);
 		identityForm.Children.Add(phoneEntry);
-		identityForm.Children.Add(CreateErrorList(new Step1ErrorsTemplate { root = this }.LoadDataTemplate));
+		identityForm.Children.Add(CreateErrorList(LoadDataTemplate));
 		Step1.Children.Add(new Border { Style = formBorderStyle, Content = identityForm });
 
 		Step1ContinueButton = CreatePrimaryButton("Continuer");
@@ -201,7 +217,7 @@ public partial class PhysicianAccountCreation : ContentPage
 		passwordEntry.SetValue(FrameEntry.IsPasswordProperty, true);
 		passwordEntry.SetValue(FrameEntry.ShowHideKeyboardButtonProperty, true);
 		credentialsForm.Children.Add(passwordEntry);
-		credentialsForm.Children.Add(CreateErrorList(new Step2ErrorsTemplate { root = this }.LoadDataTemplate));
+		credentialsForm.Children.Add(CreateErrorList(LoadDataTemplate));
 		Step2.Children.Add(new Border { Style = formBorderStyle, Content = credentialsForm });
 
 		Step2ContinueButton = CreatePrimaryButton("Continuer");
@@ -237,7 +253,7 @@ public partial class PhysicianAccountCreation : ContentPage
 		countryPicker.SetValue(FramePicker.PlaceholderProperty, "Pays");
 		countryPicker.SetBinding(FramePicker.SelectedItemProperty, new Binding("SelectedCountry"));
 		locationForm.Children.Add(countryPicker);
-		locationForm.Children.Add(CreateErrorList(new Step3ErrorsTemplate { root = this }.LoadDataTemplate));
+		locationForm.Children.Add(CreateErrorList(LoadDataTemplate));
 		Step3.Children.Add(new Border { Style = formBorderStyle, Content = locationForm });
 
 		Step3ContinueButton = CreatePrimaryButton("Continuer");
@@ -282,7 +298,7 @@ public partial class PhysicianAccountCreation : ContentPage
 		AddSummaryRow(summaryGrid, formLabelStyle, 6, "Code postal", new Binding("Zipstr"));
 		AddSummaryRow(summaryGrid, formLabelStyle, 7, "Ville", new Binding("City"));
 		AddSummaryRow(summaryGrid, formLabelStyle, 8, "Pays", new Binding("SelectedCountry"));
-		Summary.Children.Add(new Frame { Style = formFrameStyle, Content = summaryGrid });
+		Summary.Children.Add(new Microsoft.Maui.Controls.Frame { Style = formFrameStyle, Content = summaryGrid });
 
 		SummaryContinueButton = CreatePrimaryButton("Créer mon compte");
 		Summary.Children.Add(SummaryContinueButton);
@@ -383,7 +399,7 @@ public partial class PhysicianAccountCreation : ContentPage
 			HorizontalTextAlignment = TextAlignment.Center,
 			Text = "Votre compte n'a pu être créé pour les raisons suivantes :"
 		});
-		Error.Children.Add(CreateErrorList(new ErrorReasonsTemplate { root = this }.LoadDataTemplate));
+		Error.Children.Add(CreateErrorList(LoadDataTemplate));
 		ErrorContinueButton = CreatePrimaryButton("Modifier");
 		Error.Children.Add(ErrorContinueButton);
 		ErrorCancelButton = CreateSecondaryButton("Fermer");

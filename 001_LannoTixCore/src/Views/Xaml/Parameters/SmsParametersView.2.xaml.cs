@@ -1,14 +1,73 @@
+using LannoTix.Core.Helpers;
 using LannoTix.Core.Interfaces.Views;
 using LannoTix.Core.ViewModels.Parameters;
+using LannoTix.Core.Views.PagesBase;
+using LannoTix.Core.Views.UserControls;
 using CheckBox = LannoTix.Core.Views.UserControls.CheckBox;
 
 namespace LannoTix.Core.Views.Xaml.Parameters;
 
 public partial class SmsParametersView : ScrollView, IWrappedView
 {
+	private CheckBoxLabel SmsReminderCheckBox;
+	private ContentPageBase _parentPage;
+
 	public SmsParametersView()
 	{
         this.InitializeComponent();
+		SmsReminderCheckBox.Text = "Configurer le texte du sms de rappel";
+	}
+
+	private SmsParametersViewModel ViewModel => (SmsParametersViewModel)BindingContext;
+
+	public string Title => "Paramètres SMS";
+
+	public ContentPageBase ParentPage
+	{
+		get => _parentPage;
+		set
+		{
+			if (Equals(_parentPage, value))
+				return;
+			_parentPage = value;
+			OnPropertyChanged();
+		}
+	}
+
+	/// <summary>
+	/// Construit la correspondance SIM par praticien partageant son compte.
+	/// </summary>
+	public Task OnAppearing()
+	{
+		return ViewModel.Initialize();
+	}
+
+	/// <summary>
+	/// Enregistre les SIM choisies par praticien, puis renvoie le jeton push, qui porte les
+	/// réglages des rappels (activation, rappels du cabinet, période).
+	/// </summary>
+	public async Task OnDisappearing()
+	{
+		ViewModel.SaveSettings();
+		await ViewModel.Send();
+	}
+
+	private async void ReminderHelpButton_OnClicked(object sender, EventArgs e)
+	{
+		await AnimationHelper.TapButtonAnimation(sender);
+		await ParentPage.DisplayAlert("Rappels SMS automatiques",
+			"Les SMS de rappel sont envoyés depuis ce téléphone aux patients des rendez-vous de la période choisie, sans ouvrir l'application. Le téléphone doit rester allumé et l'application doit pouvoir envoyer des SMS.",
+			"OK");
+	}
+
+	/// <summary>
+	/// Le rappel automatique n'est enregistré qu'une fois les autorisations accordées (il est
+	/// décoché sinon) ; le serveur reçoit ensuite les réglages.
+	/// </summary>
+	private async void Switch_OnToggled(object sender, ToggledEventArgs e)
+	{
+		await ViewModel.ActivateAutomaticReminders(ViewModel.IsAutoSmsReminderActivated);
+		await ViewModel.Send();
 	}
 
 	private sealed partial class md

@@ -12,11 +12,6 @@ using System;
 namespace LannoTix.Core.Views.Xaml.PatientViews;
 public partial class PatientAppointmentView : ContentPageBase
 {
-	public PatientAppointmentView()
-	{
-		InitializeComponent();
-	}
-
 	private ViewCell CreateAppointmentCell()
 	{
 		// The separator sits above the grid in a stack with zero spacing, so the line touches the
@@ -185,6 +180,19 @@ public partial class PatientAppointmentView : ContentPageBase
 		cellLayout.Children.Add(grid);
 
 		return new ViewCell { View = cellLayout };
+	}
+
+	/// <summary>
+	/// Lignes motif et matériel du rendez-vous : les modèles du dictionnaire Templates.
+	/// </summary>
+	private object CreateMotiveItemView()
+	{
+		return ((DataTemplate)LookupResource("MotiveRelationTemplate")).CreateContent();
+	}
+
+	private object CreateAssetItemView()
+	{
+		return ((DataTemplate)LookupResource("AppointmentAssetRelationTemplate")).CreateContent();
 	}
 
 	private static Color MaterialColor(MaterialColorEnum color)

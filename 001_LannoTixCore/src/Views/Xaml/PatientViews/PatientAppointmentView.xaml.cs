@@ -39,6 +39,7 @@ public partial class PatientAppointmentView : ContentPageBase
         List.SetValue(CustomList.TitleProperty, "Rendez-vous");
         List.SetValue(CustomList.MessageProperty, "Aucun rendez-vous pour ce patient");
         List.SetBinding(CustomList.ItemSourceProperty, "Appointments");
+        List.ItemTemplate = new DataTemplate(CreateAppointmentCell);
 
         Content = List;
     }

@@ -3,12 +3,9 @@ using Microsoft.Maui.Layouts;
 using Mobile.Core.Views.AwesomeV6;
 using LannoTix.Core.Helpers;
 using LannoTix.Core.Models.Db;
-using LannoTix.Core.Models.Extern;
 using LannoTix.Core.Services;
 using LannoTix.Core.ViewModels.Agenda;
-using LannoTix.Core.ViewModels.Detail;
 using LannoTix.Core.ViewModels.Patients;
-using LannoTix.Core.Views.Dialog;
 using LannoTix.Core.Views.UserControls;
 using LannoTix.Core.Views.Utils;
 using Timer = System.Timers.Timer;
@@ -24,11 +21,6 @@ public partial class PatientDetailsView : ContentPage
     private AwesomeButtonV6 EmailButton;
     private AwesomeButtonV6 AddressButton;
     private StackLayout PatientAccountPanel;
-
-    public PatientDetailsView()
-    {
-        InitializeComponent();
-    }
 
     /// <summary>
     /// A missing key throws rather than returning null, so every key used below must exist in the
@@ -296,7 +288,7 @@ public partial class PatientDetailsView : ContentPage
 
         var scroll = new ScrollView { Content = content };
 
-        var workInProgress = new Frame
+        var workInProgress = new Microsoft.Maui.Controls.Frame
         {
             Style = (Style)Resource("WorkInProgressFrame"),
             Content = new ActivityIndicatorForm { Color = Colors.White }

@@ -1,12 +1,7 @@
 using LannoTix.Core.Extensions;
-using LannoTix.Core.Managers;
-using LannoTix.Core.Enums;
 using LannoTix.Core.Models.Db;
 using LannoTix.Core.Resources.Styles;
-using LannoTix.Core.Services.Localization;
 using LannoTix.Core.ViewModels.Patients;
-using LannoTix.Core.Views.Xaml.MessageViews;
-using LannoTix.Core.Views.Xaml.MiscellaneousViews;
 using Microsoft.Maui.Controls.Shapes;
 using Microsoft.Maui.Layouts;
 
