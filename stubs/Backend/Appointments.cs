@@ -507,7 +507,9 @@ namespace Backend
             var config = db.Find("agendaConfigs", m.I("a"));
             if (config is null || config.S("_phid") != phid) return Err(404, "Semaine type introuvable");
             if (m.D("b") is not DateTime first || m.D("c") is not DateTime last) return Err(400, "Dates invalides");
-            var skipped = m.A("f").Where(x => x.B("e")).Select(x => x.D("c")?.Date).ToHashSet();
+            // The app names a bank holiday by its day "dd-MM-yyyy" ("j", AssignWeekViewModel.CheckBankHolidays), not by "c".
+            var skipped = m.A("f").Where(x => x.B("e"))
+                .Select(x => DateTime.TryParseExact(x.S("j"), "dd-MM-yyyy", Store.Inv, DateTimeStyles.None, out var d) ? d : x.D("c")?.Date).ToHashSet();
             if (m.B("g"))
                 foreach (var free in db.Rows("appointments").Where(a => a.S("phid") == phid && !a.B("id") && a.I("sa") == 0 && a.NI("paid") is null
                                                                         && a.D("st") >= first.Date && a.D("st") < last.Date.AddDays(1)).ToList())
