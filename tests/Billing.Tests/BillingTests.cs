@@ -85,7 +85,7 @@ public class BillingTests(Cartes cartes)
         Assert.Equal(751, carte.DonneesAssure.CaisseGestionnaire);
         Assert.Equal(["Pierre", "Léa"], carte.Beneficiaires.Select(x => x.Identite.Prenom));
         var enfant = carte.Beneficiaires[1];
-        Assert.Equal(Qualite.Enfant, enfant.Identite.Qualite);
+        Assert.Equal("Enfant", enfant.Identite.Qualite.ToString());
         Assert.Equal("201503020000", enfant.Identite.DateNaissance);
         Assert.Equal("202812310000", enfant.PeriodesDroitAmo.Single().DateFinAmo);
         Assert.Equal(100, enfant.PeriodesCodeCouverture.Single().CodeSituation);

@@ -1,4 +1,5 @@
 using System.Diagnostics;
+using System.Runtime.InteropServices;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using LannoTix.Core.Helpers.Billing.Assertions.cryptoki;
@@ -28,16 +29,16 @@ public sealed class Cartes : IDisposable
 
     public Cartes()
     {
-        Environment.SetEnvironmentVariable("SESAM_VITALE_INI", Racine);
-        Environment.SetEnvironmentVariable("PCSC_LECTEURS", Racine);
-        Environment.SetEnvironmentVariable("CPS_PKCS11_MODULE", "/usr/lib/softhsm/libsofthsm2.so");
+        Reglage("SESAM_VITALE_INI", Racine);
+        Reglage("PCSC_LECTEURS", Racine);
+        Reglage("CPS_PKCS11_MODULE", "/usr/lib/softhsm/libsofthsm2.so");
 
         // The CPS token: SoftHSM2 in a folder of its own, with the key and a self-signed
         // certificate carrying the CPS card-type extension (third byte 0 = CPS).
         var hsm = Directory.CreateTempSubdirectory("softhsm").FullName;
         Directory.CreateDirectory(Path.Combine(hsm, "tokens"));
         File.WriteAllText(Path.Combine(hsm, "softhsm2.conf"), $"directories.tokendir = {hsm}/tokens\nobjectstore.backend = file\n");
-        Environment.SetEnvironmentVariable("SOFTHSM2_CONF", Path.Combine(hsm, "softhsm2.conf"));
+        Reglage("SOFTHSM2_CONF", Path.Combine(hsm, "softhsm2.conf"));
         var request = new CertificateRequest("CN=MARTIN Jean, O=CABINET MARTIN", CleCps, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
         request.CertificateExtensions.Add(new X509Extension("1.2.250.1.71.1.2.2", new byte[] { 0x04, 0x01, 0x00 }, false));
         var certificat = request.CreateSelfSigned(DateTimeOffset.UtcNow.AddDays(-1), DateTimeOffset.UtcNow.AddYears(1));
@@ -58,6 +59,20 @@ public sealed class Cartes : IDisposable
         MobileUnity.RegisterInstance<IUsbMonitor>(new UsbMonitor());
     }
 
+    /// <summary>
+    /// A setting for the app and for the native libraries loaded in this process (PC/SC stand-in,
+    /// SoftHSM2), which read the C environment: on Linux, Environment.SetEnvironmentVariable only
+    /// changes .NET's copy.
+    /// </summary>
+    private static void Reglage(string nom, string valeur)
+    {
+        Environment.SetEnvironmentVariable(nom, valeur);
+        setenv(nom, valeur, 1);
+    }
+
+    [DllImport("libc")]
+    private static extern int setenv(string name, string value, int overwrite);
+
     private static void Run(string program, string arguments)
     {
         using var process = Process.Start(new ProcessStartInfo(program, arguments) { RedirectStandardOutput = true, RedirectStandardError = true })!;
@@ -67,11 +82,11 @@ public sealed class Cartes : IDisposable
             throw new InvalidOperationException($"{program} {arguments}: {output}");
     }
 
-    public IUsbMonitor Monitor => MobileUnity.Resolve<IUsbMonitor>();
+    internal IUsbMonitor Monitor => MobileUnity.Resolve<IUsbMonitor>();
 
-    public VitaleService Vitale => (VitaleService)MobileUnity.Resolve<IVitaleService>();
+    internal VitaleService Vitale => (VitaleService)MobileUnity.Resolve<IVitaleService>();
 
-    public CardReaderInfo Lecteur(string nom) => Monitor.CardReaderInfos.Single(x => x.DeviceName == nom);
+    internal CardReaderInfo Lecteur(string nom) => Monitor.CardReaderInfos.Single(x => x.DeviceName == nom);
 
     /// <summary>
     /// Inserts a card (its file in the reader's folder) and lets the monitor see it.

@@ -187,7 +187,7 @@ public partial class PatientAppointmentView : ContentPageBase
 	/// </summary>
 	private object CreateMotiveItemView()
 	{
-		return ((DataTemplate)LookupResource("MotiveRelationTemplate")).CreateContent();
+		return ((DataTemplate)LookupResource("MotiveAppointmentRelationTemplate")).CreateContent();
 	}
 
 	private object CreateAssetItemView()
