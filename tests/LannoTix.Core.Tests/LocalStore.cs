@@ -3,6 +3,9 @@ using LannoTix.Core.Models.Local;
 using Mobile.Core.Helpers;
 using Mobile.Core.Interfaces;
 
+// The app has one local store at a time (DbAccessor.Current): tests that open one run one after another.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace LannoTix.Core.Tests
 {
     /// <summary>
