@@ -13,6 +13,8 @@ using HarmonyLib;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.ApplicationModel.Communication;
 using Microsoft.Maui.ApplicationModel.DataTransfer;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Internals;
 using Microsoft.Maui.Devices;
 using Microsoft.Maui.Dispatching;
 using Microsoft.Maui.Networking;
@@ -61,6 +63,8 @@ namespace AndroidStandIn
             Set(typeof(PhoneDialer), "SetDefault", new PhoneDialerImplementation());
             Set(typeof(Clipboard), "SetDefault", new ClipboardImplementation());
 
+            DependencyService.RegisterSingleton<IFontNamedSizeService>(new FontNamedSizeService());
+
             var loop = Phone.MainLoop;
             DispatcherProvider.SetCurrent(new LoopDispatcherProvider(loop));
             typeof(MainThread).GetMethod("SetCustomImplementation", BindingFlags.Static | BindingFlags.NonPublic)!
@@ -90,6 +94,23 @@ namespace AndroidStandIn
                 names = names.Where(Phone.Manifest.Permissions.Contains).ToArray();
             __result = Task.FromResult(names.All(Phone.IsGranted) ? PermissionStatus.Granted : PermissionStatus.Denied);
             return false;
+        }
+
+        /// <summary>The named font sizes (sp) of MAUI's Android build, which styles write as FontSize="Medium".</summary>
+        private sealed class FontNamedSizeService : IFontNamedSizeService
+        {
+            public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes) => size switch
+            {
+                NamedSize.Micro => 10,
+                NamedSize.Medium => 17,
+                NamedSize.Large => 22,
+                NamedSize.Body => 16,
+                NamedSize.Header => 96,
+                NamedSize.Title => 24,
+                NamedSize.Subtitle => 16,
+                NamedSize.Caption => 12,
+                _ => 14,
+            };
         }
 
         private sealed class LoopDispatcherProvider : IDispatcherProvider
