@@ -13,6 +13,8 @@ using LannoTix.Core.Repositories;
 using LannoTix.Core.Services;
 using LannoTix.Core.Services.Billing;
 using LannoTix.Core.Interfaces.Billing.Services;
+using LannoTix.Core.Interfaces.Pages;
+using LannoTix.Core.Views.Xaml.Billing;
 using LannoTix.Core.WebServices;
 using System;
 using System.Threading.Tasks;
@@ -80,9 +82,10 @@ namespace LannoTix.Core
             MobileUnity.RegisterInstance(new ConnectivityService() as IConnectivityService);
             MobileUnity.RegisterType<ITracker, TrackerHelper>();
 
-            // Facturation : bibliothèque SESAM-Vitale et lecteurs de cartes.
+            // Facturation : bibliothèque SESAM-Vitale, lecteurs de cartes et page des cartes.
             MobileUnity.RegisterInstance<IVitaleService>(new VitaleService());
             MobileUnity.RegisterInstance<IUsbMonitor>(new UsbMonitor());
+            PageUnity.Register<ICardsPage>(() => new CardsHomeView());
         }
 
         /// <summary>
