@@ -1,0 +1,161 @@
+using AndroidStandIn;
+using LannoTix.Core;
+using LannoTix.Core.Converters;
+using LannoTix.Core.DataAccessLayer;
+using LannoTix.Core.Interfaces.Views;
+using LannoTix.Core.Models;
+using LannoTix.Core.Models.Api;
+using LannoTix.Core.Models.Local;
+using LannoTix.Core.ViewModels.Account;
+using LannoTix.Core.ViewModels.Billing;
+using LannoTix.Core.ViewModels.Parameters;
+using LannoTix.Core.ViewModels.Patients;
+using LannoTix.Core.Views;
+using LannoTix.Core.Views.UserControls;
+using LannoTix.Core.Views.Xaml.Billing;
+using LannoTix.Core.Views.Xaml.CreateAccount;
+using LannoTix.Core.Views.Xaml.Parameters;
+using LannoTix.Core.Views.Xaml.PatientViews;
+using Microsoft.Maui.Controls;
+using Mobile.Core.Helpers;
+using Mobile.Core.Interfaces;
+using Mobile.Core.Views.AwesomeV6;
+using Xunit;
+
+namespace Pages.Tests
+{
+    /// <summary>
+    /// The pages whose XAML was missing (issue 8, part b), each built as its caller builds it, on the
+    /// stand-in phone's main thread, after a login (services, user settings, local store): the
+    /// elements its code-behind reads are there and bound, and one handler acts on its view model.
+    /// </summary>
+    public class MissingXamlPagesBTests
+    {
+        private static readonly string Root = Path.Combine(Path.GetTempPath(), "pages-tests-" + Environment.ProcessId);
+
+        [Fact]
+        public async Task SmsParametersPageShowsTheStoredSettingsAndSavesThePractitionersSims()
+        {
+            await Login("sms");
+            UserSettings.Current.IsCustomSmsReminderText = true;
+            UserSettings.Current.CustomSmsReminderText = "Rappel : RDV le %%d";
+            UserSettings.Current.Save();
+
+            var page = OnMainThread(() => new SmsParametersView());
+            var viewModel = Assert.IsType<SmsParametersViewModel>(page.BindingContext);
+            var reminderText = Find<CheckBoxLabel>(page).Single(x => x.Text == "Configurer le texte du sms de rappel");
+            Assert.True(reminderText.IsToggled);
+            Assert.Contains(Find<FrameEditor>(page), x => x.Text == "Rappel : RDV le %%d");
+
+            viewModel.SimMapping = [new SmsSimMapping { ApplicationUserId = "pdurand", FullName = "DURAND Paul", Sim2 = true }];
+            await OnMainThread(() => ((IWrappedView)page).OnDisappearing());
+
+            Assert.True(UserSettings.Current.SmsSimMapping.Single(x => x.ApplicationUserId == "pdurand").Sim2);
+        }
+
+        [Fact]
+        public async Task ReadVitalePageWithoutACardOpensTheManualAdriRequest()
+        {
+            await Login("vitale");
+
+            var page = OnMainThread(() => new ReadVitaleView { BindingContext = new ReadVitaleViewModel() });
+            Assert.Single(Find<ReadCPSView>(page));
+
+            await OnMainThread(page.OnAppearing);
+            Phone.MainLoop.WaitIdle(TimeSpan.FromSeconds(5));
+
+            Assert.Equal(ReadVitaleState.Bs05AdriManualRequest, ((ReadVitaleViewModel)page.BindingContext).VitaleState);
+            Assert.True(IsShown(Find<Button>(page).Single(x => x.Text == "Interroger ADRi" && x.Parent.Parent is ScrollView { IsVisible: true })));
+        }
+
+        [Fact]
+        public async Task AccountCreationPageValidatesItsFirstStep()
+        {
+            await Login("account");
+
+            var page = OnMainThread(() => new PhysicianAccountCreation());
+            var viewModel = Assert.IsType<CreateAccountViewModel>(page.BindingContext);
+            var continueButton = Find<ButtonLocked>(page).First(x => x.Text == "Continuer");
+
+            OnMainThread(() => ((IButtonController)continueButton).SendClicked());
+            await Until(() => viewModel.ValidationErrors.Count > 0);
+
+            Assert.Equal(AccountCreationStep.Step1, viewModel.Step);
+            Assert.Contains("Veuillez saisir votre prénom.", viewModel.ValidationErrors);
+        }
+
+        [Fact]
+        public async Task PatientPagesShowThePatientAndItsAppointments()
+        {
+            await Login("patient");
+            UserSettings.Current.OfficePhysicians = new OfficePhysicians
+            {
+                Current = "amartin",
+                Physicians = [new OfficePhysician { Id = "amartin", LastName = "MARTIN", FirstName = "Anne" }]
+            };
+            var viewModel = new PatientViewModel();
+
+            var details = OnMainThread(() => new PatientDetailsView(true));
+            OnMainThread(() => details.SetViewModel(viewModel));
+            var appointments = OnMainThread(() => new PatientAppointmentView { BindingContext = viewModel });
+
+            Assert.Same(viewModel, details.BindingContext);
+            Assert.Equal(3, Find<LannoTix.Core.Views.AwesomeButtonV6>(details).Count(x => x.Icon is AwesomeCharV6.FileLines or AwesomeCharV6.Envelope or AwesomeCharV6.LocationDot));
+            Assert.NotNull(Find<CustomList>(appointments).Single().ItemTemplate);
+        }
+
+        private static async Task Login(string user)
+        {
+            Essentials.Install();
+            // Le convertisseur que l'App.xaml de l'application déclare en ligne.
+            AppResources.Current.Resources.TryAdd("EnumToBoolConverter", new EnumToBoolConverter());
+            App.IsTesting = true;
+            MobileUnity.RegisterInstance<IFileService>(new Files(Path.Combine(Root, user)));
+            GlobalSettings.Initialize();
+            App.RegisterServices();
+            UserSettings.Logout();
+            UserSettings.Initialize(user);
+            await DbAccessor.Current.InitializeDb(user);
+            App.RegisterServicesAfterLocals();
+        }
+
+        private static T OnMainThread<T>(Func<T> create)
+        {
+            T result = default!;
+            Phone.MainLoop.Invoke(() => result = create());
+            return result;
+        }
+
+        private static void OnMainThread(Action action) => Phone.MainLoop.Invoke(action);
+
+        private static async Task Until(Func<bool> condition)
+        {
+            for (var i = 0; i < 100 && !condition(); i++)
+                await Task.Delay(50);
+        }
+
+        private static IEnumerable<T> Find<T>(Element root) => root.GetVisualTreeDescendants().OfType<T>();
+
+        private static bool IsShown(Element element) =>
+            element is not VisualElement visual || visual.IsVisible && (element.Parent is null || IsShown(element.Parent));
+
+        /// <summary>The device's private files (one folder, plain files).</summary>
+        private sealed class Files(string root) : IFileService
+        {
+            public string GetFilePath(string filename) => Path.Combine(Directory.CreateDirectory(root).FullName, filename);
+            public string GetFilePath(string folder, string filename) => Path.Combine(GetFilePath(folder), filename);
+            public IEnumerable<string> GetFiles(string path) => Directory.GetFiles(GetFilePath(path ?? string.Empty));
+            public void Move(string from, string to) => File.Move(from, to, true);
+            public long GetFileSize(string path) => new FileInfo(path).Length;
+            public void WriteOrCreate(string filename, string content) => File.WriteAllText(GetFilePath(filename), content);
+            public string ReadFileContent(string filename) => File.ReadAllText(GetFilePath(filename));
+            public Task<string> ReadFileContentAsync(string fileName) => File.ReadAllTextAsync(GetFilePath(fileName));
+            public bool FileExists(string filename) => File.Exists(GetFilePath(filename));
+            public void Delete(string fileName) => File.Delete(GetFilePath(fileName));
+            public string CypherString(string value) => throw new NotSupportedException();
+            public string DecypherString(string value) => throw new NotSupportedException();
+            public void PreviewFile(string fileName, string path) => throw new NotSupportedException();
+            public Task<Stream> OpenAsync(FileAccess fileAccess, string fullPath, CancellationToken cancellationToken) => throw new NotSupportedException();
+        }
+    }
+}
