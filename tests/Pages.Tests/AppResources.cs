@@ -1,4 +1,5 @@
 using System.Reflection;
+using System.Xml.Linq;
 using LannoTix.Core.Resources.Styles;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Xaml;
@@ -9,8 +10,9 @@ namespace Pages.Tests
 {
     /// <summary>
     /// The application resources as the SMS app's App.xaml merges them (its Colors.xaml, then
-    /// LannoTix.Core's Converters, Styles and Templates), then MobileSpecific as App's constructor
-    /// adds it. Built once; a dictionary that fails fails every page.
+    /// LannoTix.Core's Converters, Styles and Templates, then the converters App.xaml declares in
+    /// line, read from App.xaml itself), then MobileSpecific as App's constructor adds it. Built once;
+    /// a dictionary that fails fails every page.
     /// </summary>
     internal static class AppResources
     {
@@ -19,10 +21,12 @@ namespace Pages.Tests
             var app = new Application();
             Application.Current = app;
             var merged = app.Resources.MergedDictionaries;
-            merged.Add(FromSource(typeof(Calnotia.SmsApp.Resource).Assembly, "src/Resources/Styles/Colors.xaml"));
-            merged.Add(Core("Converters"));
-            merged.Add(Core("Styles"));
+            var smsApp = typeof(Calnotia.SmsApp.Resource).Assembly;
+            merged.Add(FromSource(smsApp, "src/Resources/Styles/Colors.xaml"));
+            merged.Add(new Converters());
+            merged.Add(new Styles());
             merged.Add(new Templates());
+            merged.Add(InLine(smsApp, "src/App.xaml"));
             merged.Add(new MobileSpecific());
             return app;
         });
@@ -36,12 +40,17 @@ namespace Pages.Tests
             return (ResourceDictionary)Activator.CreateInstance(id.Type)!;
         }
 
-        /// <summary>LannoTix.Core.Resources.Styles.{name}, named so that this file builds while the dictionary is left out.</summary>
-        private static ResourceDictionary Core(string name)
+        /// <summary>The last dictionary App.xaml merges, written in the file itself, loaded from its XAML.</summary>
+        private static ResourceDictionary InLine(Assembly assembly, string path)
         {
-            var type = typeof(MobileSpecific).Assembly.GetType("LannoTix.Core.Resources.Styles." + name)
-                       ?? throw new InvalidOperationException(name + ".xaml is not built into LannoTix.Core");
-            return (ResourceDictionary)Activator.CreateInstance(type)!;
+            var id = assembly.GetCustomAttributes<XamlResourceIdAttribute>().Single(x => x.Path == path);
+            using var reader = new StreamReader(assembly.GetManifestResourceStream(id.ResourceId)!);
+            var xaml = XDocument.Parse(reader.ReadToEnd());
+            XNamespace maui = "http://schemas.microsoft.com/dotnet/2021/maui";
+            var inline = xaml.Descendants(maui + "ResourceDictionary.MergedDictionaries").Single().Elements(maui + "ResourceDictionary").Last();
+            foreach (var ns in xaml.Root!.Attributes().Where(x => x.IsNamespaceDeclaration))
+                inline.SetAttributeValue(ns.Name, ns.Value);
+            return new ResourceDictionary().LoadFromXaml(inline.ToString());
         }
     }
 }

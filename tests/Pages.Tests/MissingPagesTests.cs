@@ -1,12 +1,6 @@
-using System.Reflection;
-using AndroidStandIn;
-using LannoTix.Core;
-using LannoTix.Core.Converters;
 using LannoTix.Core.DataAccessLayer;
 using LannoTix.Core.Interfaces.Api;
-using LannoTix.Core.Models.Api;
 using LannoTix.Core.Models.Db;
-using LannoTix.Core.Models.Local;
 using LannoTix.Core.ViewModels.Appointments;
 using LannoTix.Core.ViewModels.Prescriptions;
 using LannoTix.Core.Views.Cells;
@@ -14,9 +8,9 @@ using LannoTix.Core.Views.UserControls;
 using LannoTix.Core.Views.Xaml.AppointmentViews;
 using LannoTix.Core.Views.Xaml.PrescriptionViews;
 using Microsoft.Maui.Controls;
-using Mobile.Core.Helpers;
-using Mobile.Core.Interfaces;
 using Xunit;
+
+using static Pages.Tests.Session;
 
 namespace Pages.Tests
 {
@@ -27,8 +21,6 @@ namespace Pages.Tests
     /// </summary>
     public class MissingPagesTests
     {
-        private static readonly string Root = Path.Combine(Path.GetTempPath(), "missing-pages-" + Environment.ProcessId);
-
         [Fact]
         public async Task NewAppointmentShowsThePatientAndTheChosenSlotsUntilRemoved()
         {
@@ -43,7 +35,7 @@ namespace Pages.Tests
             var page = OnMainThread(() => new NewAppointment(31, false));
             var viewModel = (NewAppointmentViewModel)page.BindingContext;
 
-            OnMainThread(() => Call(page, "OnAppearing"));
+            Call(page, "OnAppearing");
             await Until(() => viewModel.AppointmentGroups.Count == 1);
             Assert.Contains(Find<Label>(page), x => x.Text == "BERNARD Julie");
 
@@ -54,7 +46,7 @@ namespace Pages.Tests
             Assert.Contains(Find<Label>(Assert.IsType<AppointmentDayCell>(Assert.Single(slots.Children))), x => x.Text == "10:00 ");
             Assert.Equal(new[] { "902" }, viewModel.NewRdvModel.Slots);
 
-            OnMainThread(() => Call(page, "ClearSlotsButton_OnClicked", page, EventArgs.Empty));
+            Call(page, "ClearSlotsButton_OnClicked", page, EventArgs.Empty);
             Assert.Empty(slots.Children);
             Assert.Null(viewModel.NewRdvModel.Slots);
         }
@@ -70,13 +62,13 @@ namespace Pages.Tests
             });
             var page = OnMainThread(() => new PrescriptionEditView(7));
 
-            OnMainThread(() => Call(page, "OnAppearing"));
+            Call(page, "OnAppearing");
             await Until(() => page.Title == "Rééducation genou");
             Assert.Contains(Find<FrameEntry>(page), x => x.Text == "Rééducation genou");
             var prescriber = Find<Label>(page).Single(x => x.Text == "DUPONT Jean");
             Assert.True(IsShown(prescriber));
 
-            OnMainThread(() => Call(page, "CancelPrescriberButton_OnClicked", page, EventArgs.Empty));
+            Call(page, "CancelPrescriberButton_OnClicked", page, EventArgs.Empty);
             Assert.False(IsShown(prescriber));
             Assert.True(IsShown(Find<Label>(page).Single(x => x.Text == "Aucun prescripteur sélectionné.")));
         }
@@ -97,68 +89,10 @@ namespace Pages.Tests
             OnMainThread(() => boxes[1].IsToggled = true);
             Assert.Equal(new[] { false, true }, selector.Prescriptions.Select(x => x.IsSelected));
 
-            OnMainThread(() => Call(view, "NewPrescriptionButton_OnClicked", view, EventArgs.Empty));
+            Call(view, "NewPrescriptionButton_OnClicked", view, EventArgs.Empty);
             var edit = Assert.IsType<PrescriptionEditView>(Assert.Single(host.Navigation.ModalStack));
-            OnMainThread(() => Call(edit, "OnAppearing"));
+            Call(edit, "OnAppearing");
             Assert.True(selector.IsNewPrescription);
-        }
-
-        private static async Task Login(string user)
-        {
-            Essentials.Install();
-            // Le convertisseur que l'App.xaml de l'application déclare en ligne.
-            AppResources.Current.Resources.TryAdd("EnumToBoolConverter", new EnumToBoolConverter());
-            Environment.SetEnvironmentVariable("APP_URL", "http://127.0.0.1:9/");
-            App.IsTesting = true;
-            MobileUnity.RegisterInstance<IFileService>(new Files(Path.Combine(Root, user)));
-            App.RegisterServices();
-            UserSettings.Logout();
-            UserSettings.Initialize(user);
-            UserSettings.Current.OfficePhysicians = new OfficePhysicians { Current = "amartin", Physicians = new() };
-            await DbAccessor.Current.InitializeDb(user);
-            App.RegisterServicesAfterLocals();
-        }
-
-        private static void Call(object target, string handler, params object[] args) =>
-            target.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic, args.Select(x => x.GetType()).ToArray())!.Invoke(target, args);
-
-        private static T OnMainThread<T>(Func<T> create)
-        {
-            T result = default!;
-            Phone.MainLoop.Invoke(() => result = create());
-            return result;
-        }
-
-        private static void OnMainThread(Action action) => Phone.MainLoop.Invoke(action);
-
-        private static async Task Until(Func<bool> condition)
-        {
-            for (var i = 0; i < 100 && !condition(); i++)
-                await Task.Delay(50);
-        }
-
-        private static IEnumerable<T> Find<T>(Element root) => root.GetVisualTreeDescendants().OfType<T>();
-
-        private static bool IsShown(Element element) =>
-            element is not VisualElement visual || visual.IsVisible && (element.Parent is null || IsShown(element.Parent));
-
-        /// <summary>The device's private files (one folder, plain files).</summary>
-        private sealed class Files(string root) : IFileService
-        {
-            public string GetFilePath(string filename) => Path.Combine(Directory.CreateDirectory(root).FullName, filename);
-            public string GetFilePath(string folder, string filename) => Path.Combine(GetFilePath(folder), filename);
-            public IEnumerable<string> GetFiles(string path) => Directory.GetFiles(GetFilePath(path ?? string.Empty));
-            public void Move(string from, string to) => File.Move(from, to, true);
-            public long GetFileSize(string path) => new FileInfo(path).Length;
-            public void WriteOrCreate(string filename, string content) => File.WriteAllText(GetFilePath(filename), content);
-            public string ReadFileContent(string filename) => File.ReadAllText(GetFilePath(filename));
-            public Task<string> ReadFileContentAsync(string fileName) => File.ReadAllTextAsync(GetFilePath(fileName));
-            public bool FileExists(string filename) => File.Exists(GetFilePath(filename));
-            public void Delete(string fileName) => File.Delete(GetFilePath(fileName));
-            public string CypherString(string value) => throw new NotSupportedException();
-            public string DecypherString(string value) => throw new NotSupportedException();
-            public void PreviewFile(string fileName, string path) => throw new NotSupportedException();
-            public Task<Stream> OpenAsync(FileAccess fileAccess, string fullPath, CancellationToken cancellationToken) => throw new NotSupportedException();
         }
     }
 }

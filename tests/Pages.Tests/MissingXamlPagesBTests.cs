@@ -1,10 +1,6 @@
 using AndroidStandIn;
-using LannoTix.Core;
-using LannoTix.Core.Converters;
-using LannoTix.Core.DataAccessLayer;
 using LannoTix.Core.Interfaces.Views;
 using LannoTix.Core.Models;
-using LannoTix.Core.Models.Api;
 using LannoTix.Core.Models.Local;
 using LannoTix.Core.ViewModels.Account;
 using LannoTix.Core.ViewModels.Billing;
@@ -17,10 +13,10 @@ using LannoTix.Core.Views.Xaml.CreateAccount;
 using LannoTix.Core.Views.Xaml.Parameters;
 using LannoTix.Core.Views.Xaml.PatientViews;
 using Microsoft.Maui.Controls;
-using Mobile.Core.Helpers;
-using Mobile.Core.Interfaces;
 using Mobile.Core.Views.AwesomeV6;
 using Xunit;
+
+using static Pages.Tests.Session;
 
 namespace Pages.Tests
 {
@@ -31,8 +27,6 @@ namespace Pages.Tests
     /// </summary>
     public class MissingXamlPagesBTests
     {
-        private static readonly string Root = Path.Combine(Path.GetTempPath(), "pages-tests-" + Environment.ProcessId);
-
         [Fact]
         public async Task SmsParametersPageShowsTheStoredSettingsAndSavesThePractitionersSims()
         {
@@ -88,11 +82,6 @@ namespace Pages.Tests
         public async Task PatientPagesShowThePatientAndItsAppointments()
         {
             await Login("patient");
-            UserSettings.Current.OfficePhysicians = new OfficePhysicians
-            {
-                Current = "amartin",
-                Physicians = [new OfficePhysician { Id = "amartin", LastName = "MARTIN", FirstName = "Anne" }]
-            };
             var viewModel = new PatientViewModel();
 
             var details = OnMainThread(() => new PatientDetailsView(true));
@@ -102,60 +91,6 @@ namespace Pages.Tests
             Assert.Same(viewModel, details.BindingContext);
             Assert.Equal(3, Find<LannoTix.Core.Views.AwesomeButtonV6>(details).Count(x => x.Icon is AwesomeCharV6.FileLines or AwesomeCharV6.Envelope or AwesomeCharV6.LocationDot));
             Assert.NotNull(Find<CustomList>(appointments).Single().ItemTemplate);
-        }
-
-        private static async Task Login(string user)
-        {
-            Essentials.Install();
-            // Le convertisseur que l'App.xaml de l'application déclare en ligne.
-            AppResources.Current.Resources.TryAdd("EnumToBoolConverter", new EnumToBoolConverter());
-            App.IsTesting = true;
-            MobileUnity.RegisterInstance<IFileService>(new Files(Path.Combine(Root, user)));
-            GlobalSettings.Initialize();
-            App.RegisterServices();
-            UserSettings.Logout();
-            UserSettings.Initialize(user);
-            await DbAccessor.Current.InitializeDb(user);
-            App.RegisterServicesAfterLocals();
-        }
-
-        private static T OnMainThread<T>(Func<T> create)
-        {
-            T result = default!;
-            Phone.MainLoop.Invoke(() => result = create());
-            return result;
-        }
-
-        private static void OnMainThread(Action action) => Phone.MainLoop.Invoke(action);
-
-        private static async Task Until(Func<bool> condition)
-        {
-            for (var i = 0; i < 100 && !condition(); i++)
-                await Task.Delay(50);
-        }
-
-        private static IEnumerable<T> Find<T>(Element root) => root.GetVisualTreeDescendants().OfType<T>();
-
-        private static bool IsShown(Element element) =>
-            element is not VisualElement visual || visual.IsVisible && (element.Parent is null || IsShown(element.Parent));
-
-        /// <summary>The device's private files (one folder, plain files).</summary>
-        private sealed class Files(string root) : IFileService
-        {
-            public string GetFilePath(string filename) => Path.Combine(Directory.CreateDirectory(root).FullName, filename);
-            public string GetFilePath(string folder, string filename) => Path.Combine(GetFilePath(folder), filename);
-            public IEnumerable<string> GetFiles(string path) => Directory.GetFiles(GetFilePath(path ?? string.Empty));
-            public void Move(string from, string to) => File.Move(from, to, true);
-            public long GetFileSize(string path) => new FileInfo(path).Length;
-            public void WriteOrCreate(string filename, string content) => File.WriteAllText(GetFilePath(filename), content);
-            public string ReadFileContent(string filename) => File.ReadAllText(GetFilePath(filename));
-            public Task<string> ReadFileContentAsync(string fileName) => File.ReadAllTextAsync(GetFilePath(fileName));
-            public bool FileExists(string filename) => File.Exists(GetFilePath(filename));
-            public void Delete(string fileName) => File.Delete(GetFilePath(fileName));
-            public string CypherString(string value) => throw new NotSupportedException();
-            public string DecypherString(string value) => throw new NotSupportedException();
-            public void PreviewFile(string fileName, string path) => throw new NotSupportedException();
-            public Task<Stream> OpenAsync(FileAccess fileAccess, string fullPath, CancellationToken cancellationToken) => throw new NotSupportedException();
         }
     }
 }

@@ -1,4 +1,5 @@
 using LannoTix.Core.Extensions;
+using LannoTix.Core.Helpers.Billing;
 using LannoTix.Core.Models.Agenda;
 using Microsoft.Maui.Controls;
 using SkiaSharp;
@@ -31,6 +32,16 @@ namespace Pages.Tests
             Assert.NotNull(stream);
             using var bitmap = SKBitmap.Decode(stream);
             Assert.True(bitmap.Width > 0 && bitmap.Height > 0);
+        }
+
+        [Fact]
+        public void UnknownSesamVitaleCodeIsLookedUpInTheEmbeddedErrorTable()
+        {
+            // 0x1234 n'est dans aucune plage décodée : le code est cherché dans Resources/Raw/Errors.csv.
+            var error = FSVErrorHelper.GetError(0x1234);
+
+            Assert.Equal("Erreur inconnue 4660", error.Diagnostic);
+            Assert.Equal("Contactez le support", error.Solution);
         }
 
         [Fact]

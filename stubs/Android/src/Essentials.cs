@@ -62,6 +62,8 @@ namespace AndroidStandIn
             Set(typeof(Email), "SetDefault", new EmailImplementation());
             Set(typeof(PhoneDialer), "SetDefault", new PhoneDialerImplementation());
             Set(typeof(Clipboard), "SetDefault", new ClipboardImplementation());
+            Set(typeof(HapticFeedback), "SetDefault", new HapticFeedbackImplementation());
+            Set(typeof(DeviceDisplay), "SetCurrent", new DeviceDisplayImplementation());
 
             DependencyService.RegisterSingleton<IFontNamedSizeService>(new FontNamedSizeService());
 
@@ -282,6 +284,33 @@ namespace AndroidStandIn
 
             public void Open(string number) => Phone.AppContext.StartActivity(
                 new Intent("android.intent.action.DIAL", Android.Net.Uri.Parse("tel:" + number)).SetFlags(ActivityFlags.NewTask));
+        }
+
+        /// <summary>The phone's vibration motor: a click is felt, nothing is kept.</summary>
+        private sealed class HapticFeedbackImplementation : IHapticFeedback
+        {
+            public bool IsSupported => true;
+
+            public void Perform(HapticFeedbackType type)
+            {
+            }
+        }
+
+        /// <summary>The phone's screen (its display metrics) and the window's keep-screen-on flag.</summary>
+        private sealed class DeviceDisplayImplementation : IDeviceDisplay
+        {
+            public bool KeepScreenOn { get; set; }
+
+            public DisplayInfo MainDisplayInfo
+            {
+                get
+                {
+                    var metrics = Phone.AppContext?.Resources.DisplayMetrics ?? new Android.Util.DisplayMetrics();
+                    return new DisplayInfo(metrics.WidthPixels, metrics.HeightPixels, metrics.Density, DisplayOrientation.Portrait, DisplayRotation.Rotation0);
+                }
+            }
+
+            public event EventHandler<DisplayInfoChangedEventArgs> MainDisplayInfoChanged;
         }
 
         private sealed class ClipboardImplementation : IClipboard
