@@ -52,6 +52,9 @@ namespace Android.App
         {
             Phone.AppContext = this;
             Phone.AppAssembly = GetType().Assembly;
+            // Sur Android, le dossier personnel de l'app (SpecialFolder.Personal) existe dès
+            // l'installation ; ici ~/Documents, créé au démarrage du processus.
+            System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal, System.Environment.SpecialFolderOption.Create);
         }
 
         public Application(IntPtr javaReference, JniHandleOwnership transfer) : this() { }
