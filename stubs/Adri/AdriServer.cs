@@ -3,10 +3,14 @@
 // on 127.0.0.1, reads the request (insured's NIR, beneficiary's birth date and rank, reference
 // date), answers the rights of the beneficiary it was seeded with, and answers a SOAP fault
 // carrying siram:Erreur for an unknown beneficiary. It checks that the wsse:Security header holds
-// a signed SAML assertion, without validating the signature.
+// a SAML assertion whose signature (RSA-SHA256 over the exclusive-canonical SignedInfo) verifies
+// with the certificate of its KeyInfo.
 using System.Net;
+using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
+using System.Security.Cryptography.Xml;
 using System.Text;
+using System.Xml;
 using System.Text.Json;
 using System.Xml.Linq;
 using Microsoft.AspNetCore.Builder;
@@ -89,9 +93,9 @@ public sealed class AdriServer : IAsyncDisposable
         var header = envelope.Root?.Element(Soap + "Header");
         var messageId = header?.Elements().FirstOrDefault(e => e.Name.LocalName == "MessageID")?.Value;
         var assertion = header?.Element(Wsse + "Security")?.Element(Saml + "Assertion");
-        if (assertion?.Element(Dsig + "Signature")?.Element(Dsig + "SignatureValue") is not { Value.Length: > 0 })
+        if (!SignatureValide(assertion?.Element(Dsig + "Signature")))
             return Fault("soap:Sender", "siram:Securite", "Authentification refusée", "E0002",
-                "Aucune assertion SAML signée dans l'en-tête de sécurité.", messageId);
+                "Aucune assertion SAML à la signature valide dans l'en-tête de sécurité.", messageId);
 
         var requete = envelope.Root.Element(Soap + "Body")?.Element(Req + "Requete");
         var beneficiaire = requete?.Element(Req + "BeneficiaireDeSoins");
@@ -115,6 +119,30 @@ public sealed class AdriServer : IAsyncDisposable
                 new XElement(Rep + "CodeduDiagnostic", "00"),
                 new XElement(Rep + "LibelleduDiagnostic", "Droits trouvés")),
             Reponse(connu)));
+    }
+
+    /// <summary>The SignatureValue verifies, over the canonical SignedInfo, with the KeyInfo's certificate.</summary>
+    private static bool SignatureValide(XElement signature)
+    {
+        var valeur = signature?.Element(Dsig + "SignatureValue")?.Value;
+        var certificat = signature?.Element(Dsig + "KeyInfo")?.Element(Dsig + "X509Data")?.Element(Dsig + "X509Certificate")?.Value;
+        var signedInfo = signature?.Element(Dsig + "SignedInfo");
+        if (string.IsNullOrEmpty(valeur) || string.IsNullOrEmpty(certificat) || signedInfo == null)
+            return false;
+        try
+        {
+            var document = new XmlDocument { PreserveWhitespace = true };
+            document.LoadXml(signedInfo.ToString(SaveOptions.DisableFormatting));
+            var c14n = new XmlDsigExcC14NTransform();
+            c14n.LoadInput(document);
+            var canonique = ((MemoryStream)c14n.GetOutput(typeof(Stream))).ToArray();
+            using var cle = X509CertificateLoader.LoadCertificate(Convert.FromBase64String(certificat)).GetRSAPublicKey();
+            return cle != null && cle.VerifyData(canonique, Convert.FromBase64String(valeur), HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+        }
+        catch (Exception e) when (e is FormatException or CryptographicException or XmlException)
+        {
+            return false;
+        }
     }
 
     private static XElement Reponse(Beneficiaire b) =>
@@ -149,6 +177,8 @@ public sealed class AdriServer : IAsyncDisposable
         return Results.Text(envelope.ToString(SaveOptions.DisableFormatting), "application/soap+xml; charset=utf-8", Encoding.UTF8, status);
     }
 
+    /// <summary>A SOAP fault, sent with HTTP 500 whatever its code, as SOAP stacks commonly do: the
+    /// WCF client reads a fault only from a 500 answer.</summary>
     private static IResult Fault(string code, string subcode, string reason, string erreurCode, string erreur, string messageId) =>
         Soap12(new XElement(Soap + "Fault",
             new XElement(Soap + "Code",
@@ -158,5 +188,5 @@ public sealed class AdriServer : IAsyncDisposable
             new XElement(Soap + "Detail",
                 new XElement(Siram + "Erreur", new XAttribute(XNamespace.Xmlns + "siram", Siram),
                     new XAttribute("code", erreurCode), new XAttribute("severite", "2"), new XAttribute("messageID", messageId ?? ""), erreur))),
-            code == "soap:Receiver" ? 500 : 400);
+            500);
 }

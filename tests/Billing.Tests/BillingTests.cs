@@ -13,6 +13,7 @@ using LannoTix.Core.Models.Billing.FSVData.Vitale;
 using LannoTix.Core.Models.Billing.TLSi;
 using LannoTix.Core.Models.Billing.USB;
 using LannoTix.Core.Services.Billing;
+using LannoTix.Core.ViewModels.Billing;
 using Xunit;
 
 namespace Billing.Tests;
@@ -84,6 +85,9 @@ public class BillingTests(Cartes cartes)
         Assert.Equal("1850575123456", carte.DonneesAssure.NumeroNationalImmatriculation);
         Assert.Equal(751, carte.DonneesAssure.CaisseGestionnaire);
         Assert.Equal(["Pierre", "Léa"], carte.Beneficiaires.Select(x => x.Identite.Prenom));
+        Assert.Equal("75500017", carte.Beneficiaires[0].Mutuelle.IdentificationMutuelle);
+        Assert.Equal("202612310000", carte.Beneficiaires[0].PeriodesDroitMutuelle.Single().DateFinDroitMutuelle);
+        Assert.Null(carte.Beneficiaires[1].Mutuelle);
         var enfant = carte.Beneficiaires[1];
         Assert.Equal("Enfant", enfant.Identite.Qualite.ToString());
         Assert.Equal("201503020000", enfant.Identite.DateNaissance);
@@ -174,8 +178,14 @@ public class BillingTests(Cartes cartes)
 
         Assert.True(adri.IsSuccess, adri.ErrorMessage);
         Assert.Equal("Léa", reponse.Reponse.BeneficiaireDeSoins.Prenom);
-        Assert.Equal("6", reponse.Reponse.BeneficiaireDeSoins.SituationAdministrativeAMO.CodeQualite);
-        Assert.Equal(new DateTime(2027, 12, 31), reponse.Reponse.BeneficiaireDeSoins.PeriodesDroitsAMO.Single().DatedeFindeDroitsAMO);
+
+        // Applied to the beneficiary read from the card, as ReadVitaleViewModel.GetAdriInfo does:
+        // the service's rights (to 2027) replace the card's (to 2028).
+        var beneficiaire = new BeneficiaireViewModel(carte, carte.Beneficiaires[1]);
+        beneficiaire.Bs20InformationsDroitsAmo(new ADRiDroitsResponse(reponse));
+        Assert.Equal("ADRi", beneficiaire.Medium.ToString());
+        Assert.Equal(new DateTime(2027, 12, 31), beneficiaire.PeriodeDroitAmo.Single().DateFin);
+        Assert.Equal("Enfant", beneficiaire.SituationAdministrativeAmo.CodeQualite.ToString());
     }
 
     [Fact]
@@ -195,27 +205,15 @@ public class BillingTests(Cartes cartes)
     }
 
     /// <summary>
-    /// The ADRi stand-in over HTTPS on 127.0.0.1, its certificate trusted, seeded with the child.
+    /// The ADRi stand-in over HTTPS on 127.0.0.1 with the fixture's trusted certificate, seeded with the child.
     /// </summary>
-    private static async Task<AdriServer> Serveur()
+    private async Task<AdriServer> Serveur()
     {
-        using var rsa = RSA.Create(2048);
-        var request = new CertificateRequest("CN=127.0.0.1", rsa, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
-        var san = new SubjectAlternativeNameBuilder();
-        san.AddIpAddress(IPAddress.Loopback);
-        request.CertificateExtensions.Add(san.Build());
-        var certificat = request.CreateSelfSigned(DateTimeOffset.UtcNow.AddDays(-1), DateTimeOffset.UtcNow.AddDays(1));
-        using (var racines = new X509Store(StoreName.Root, StoreLocation.CurrentUser))
-        {
-            racines.Open(OpenFlags.ReadWrite);
-            racines.Add(X509CertificateLoader.LoadCertificate(certificat.RawData));
-        }
-
         var serveur = await AdriServer.StartAsync(
         [
             new Beneficiaire("1850575123456", "12", "2015-03-02", 1, "DUPONT", "Léa", Nir: "2150575123456", Cle: "34", CodeQualite: "6",
                 DroitsAmo: [new Periode("2025-01-01", "2027-12-31")]),
-        ], X509CertificateLoader.LoadPkcs12(certificat.Export(X509ContentType.Pfx), null));
+        ], cartes.CertificatAdri);
         Environment.SetEnvironmentVariable("ADRI_URL", serveur.Url);
         return serveur;
     }

@@ -26,12 +26,16 @@ public sealed class Cartes : IDisposable
     public string Racine { get; } = Directory.CreateTempSubdirectory("lecteurs").FullName;
     public string LecteurCps { get; }
     public RSA CleCps { get; } = RSA.Create(2048);
+    public X509Certificate2 CertificatAdri { get; }
 
     public Cartes()
     {
         Reglage("SESAM_VITALE_INI", Racine);
         Reglage("PCSC_LECTEURS", Racine);
         Reglage("CPS_PKCS11_MODULE", "/usr/lib/softhsm/libsofthsm2.so");
+        // Error reports the app posts go to a port where nothing listens, not to the app's server.
+        Reglage("APPOINTMENTS_URL", "http://127.0.0.1:9/");
+        Reglage("APP_URL", "http://127.0.0.1:9/");
 
         // The CPS token: SoftHSM2 in a folder of its own, with the key and a self-signed
         // certificate carrying the CPS card-type extension (third byte 0 = CPS).
@@ -53,6 +57,24 @@ public sealed class Cartes : IDisposable
         LecteurCps = Cryptoki.Instance.GetSlotList(true).First().Info.Description;
         Directory.CreateDirectory(Path.Combine(Racine, LecteurCps));
         Directory.CreateDirectory(Path.Combine(Racine, LecteurVitale));
+
+        // The ADRi stand-in's certificate (SAN 127.0.0.1), trusted by the user's root store, which
+        // .NET on Linux reads at each chain build. Its subject is unique: OpenSSL picks a trust
+        // anchor by subject name, and another "CN=127.0.0.1" left in the store would be taken instead.
+        using (var cleAdri = RSA.Create(2048))
+        {
+            var demande = new CertificateRequest($"CN=127.0.0.1, OU=ADRi {Guid.NewGuid():N}", cleAdri, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+            var san = new SubjectAlternativeNameBuilder();
+            san.AddIpAddress(System.Net.IPAddress.Loopback);
+            demande.CertificateExtensions.Add(san.Build());
+            using var autoSigne = demande.CreateSelfSigned(DateTimeOffset.UtcNow.AddDays(-1), DateTimeOffset.UtcNow.AddDays(1));
+            CertificatAdri = X509CertificateLoader.LoadPkcs12(autoSigne.Export(X509ContentType.Pfx), null);
+        }
+        using (var racines = new X509Store(StoreName.Root, StoreLocation.CurrentUser))
+        {
+            racines.Open(OpenFlags.ReadWrite);
+            racines.Add(X509CertificateLoader.LoadCertificate(CertificatAdri.RawData));
+        }
 
         MobileUnity.RegisterType<IDateTimeService, DateTimeService>();
         MobileUnity.RegisterInstance<IVitaleService>(new VitaleService());
@@ -118,6 +140,8 @@ public sealed class Cartes : IDisposable
         104|DUPONT||Pierre|12 rue des Lilas||75011 PARIS|||1850575123456|12|201001010000|198505120000|1|0|0|202501010000|202812310000|
         105|202501010000|202812310000
         106|202501010000|202812310000|0|0100
+        107|75500017|O|1|||
+        108|202501010000|202612310000
         104|DUPONT||Léa|12 rue des Lilas||75011 PARIS|||2150575123456|34||201503020000|1|6|0|202501010000|202812310000|
         105|202501010000|202812310000
         106|202501010000|202812310000|0|0100
@@ -125,6 +149,11 @@ public sealed class Cartes : IDisposable
 
     public void Dispose()
     {
+        using (var racines = new X509Store(StoreName.Root, StoreLocation.CurrentUser))
+        {
+            racines.Open(OpenFlags.ReadWrite);
+            racines.Remove(CertificatAdri);
+        }
         Directory.Delete(Racine, true);
     }
 }
