@@ -22,6 +22,8 @@ using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Controls;
 
 var timeout = TimeSpan.FromMinutes(5);
+// The app has settled once its main thread has had nothing to run for a second (web calls done).
+var quiet = TimeSpan.FromSeconds(1);
 var instrumentation = new Instrumentation();
 
 for (var i = 0; i < args.Length - 1; i++)
@@ -37,7 +39,7 @@ instrumentation.CallApplicationOnCreate(app);
 var activity = new MainActivity();
 instrumentation.CallActivityOnCreate(activity, null);
 instrumentation.CallActivityOnResume(activity);
-Phone.MainLoop.WaitIdle(timeout);
+Phone.MainLoop.WaitQuiet(quiet, timeout);
 PrintPage();
 
 for (var i = 0; i < args.Length; i++)
@@ -83,7 +85,7 @@ for (var i = 0; i < args.Length; i++)
     }
 }
 
-Phone.MainLoop.WaitIdle(timeout);
+Phone.MainLoop.WaitQuiet(quiet, timeout);
 if (args.Length > 0)
     PrintPage();
 var notifications = (NotificationManager)Android.App.Application.Context.GetSystemService(Context.NotificationService);
@@ -99,5 +101,8 @@ static void PrintPage()
 {
     var page = Microsoft.Maui.Controls.Application.Current?.Windows.FirstOrDefault()?.Page;
     var shown = page is NavigationPage navigation ? navigation.CurrentPage : page;
-    Console.WriteLine($"Page: {shown?.GetType().FullName ?? "(none)"}" + (string.IsNullOrEmpty(shown?.Title) ? "" : $" — {shown.Title}"));
+    Console.WriteLine($"Page: {shown?.GetType().ToString() ?? "(none)"}" + (string.IsNullOrEmpty(shown?.Title) ? "" : $" — {shown.Title}"));
+    // The page's message banner (a push message, a sync warning…).
+    if (shown?.BindingContext is LannoTix.Core.ViewModels.ViewModelBase { MessageBox.Message.Length: > 0 } viewModel)
+        Console.WriteLine($"  Message: {viewModel.MessageBox.Title} — {viewModel.MessageBox.Message}");
 }

@@ -89,9 +89,11 @@ namespace LannoTix.Core.Repositories
                     if (toDelete.Any())
                         await _db.DeleteAllAsync<object>(toDelete);
 
+                    // An empty page (nothing new) ends the loop, as for appointments.
+                    if (!notifications.Any())
+                        break;
+
                     shouldRetry = notificationsApiResults.ShouldRetry;
-                    // Max throws on an empty page, so a page that asks for a retry has to contain
-                    // at least one notification.
                     lastModificationDate = notifications.Max(x => x.LastModificationDate);
                 }
 

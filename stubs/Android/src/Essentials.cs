@@ -1,8 +1,8 @@
 // Stands in for the Android implementations of MAUI Essentials that the app calls (on plain
 // net10.0 they throw NotImplementedInReferenceAssemblyException), and for Android's main-thread
 // dispatcher. Installed through Essentials' own hooks (SetCurrent / SetDefault, reached by
-// reflection); the permission check and request, which have no hook, are patched with Harmony to
-// answer from the permissions the device has granted.
+// reflection); the permission check, request and rationale, which have no hook, are patched with
+// Harmony to answer from the permissions the device has granted.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -77,7 +77,9 @@ namespace AndroidStandIn
             harmony.Patch(basePermission.GetMethod(nameof(Permissions.BasePlatformPermission.CheckStatusAsync)),
                 prefix: new HarmonyMethod(typeof(Essentials), nameof(PermissionStatusPrefix)));
             harmony.Patch(basePermission.GetMethod(nameof(Permissions.BasePlatformPermission.RequestAsync)),
-                prefix: new HarmonyMethod(typeof(Essentials), nameof(PermissionStatusPrefix)));
+                prefix: new HarmonyMethod(typeof(Essentials), nameof(PermissionRequestPrefix)));
+            harmony.Patch(basePermission.GetMethod(nameof(Permissions.BasePlatformPermission.ShouldShowRationale)),
+                prefix: new HarmonyMethod(typeof(Essentials), nameof(ShouldShowRationalePrefix)));
         }
 
         private static void Set(Type essentials, string method, object implementation) =>
@@ -91,11 +93,32 @@ namespace AndroidStandIn
         /// </summary>
         private static bool PermissionStatusPrefix(Permissions.BasePlatformPermission __instance, ref Task<PermissionStatus> __result)
         {
-            var names = PermissionNames.TryGetValue(__instance.GetType(), out var n) ? n : Array.Empty<string>();
-            if (__instance is Permissions.Sms)
-                names = names.Where(Phone.Manifest.Permissions.Contains).ToArray();
-            __result = Task.FromResult(names.All(Phone.IsGranted) ? PermissionStatus.Granted : PermissionStatus.Denied);
+            __result = Task.FromResult(AndroidNames(__instance).All(Phone.IsGranted) ? PermissionStatus.Granted : PermissionStatus.Denied);
             return false;
+        }
+
+        /// <summary>Android permissions the user refused when the app asked (Android then shows a rationale).</summary>
+        private static readonly HashSet<string> Refused = new();
+
+        private static bool PermissionRequestPrefix(Permissions.BasePlatformPermission __instance, ref Task<PermissionStatus> __result)
+        {
+            lock (Refused)
+                Refused.UnionWith(AndroidNames(__instance).Where(x => !Phone.IsGranted(x)));
+            return PermissionStatusPrefix(__instance, ref __result);
+        }
+
+        /// <summary>As Android's shouldShowRequestPermissionRationale: a permission refused before and still not granted.</summary>
+        private static bool ShouldShowRationalePrefix(Permissions.BasePlatformPermission __instance, ref bool __result)
+        {
+            lock (Refused)
+                __result = AndroidNames(__instance).Any(x => Refused.Contains(x) && !Phone.IsGranted(x));
+            return false;
+        }
+
+        private static string[] AndroidNames(Permissions.BasePlatformPermission permission)
+        {
+            var names = PermissionNames.TryGetValue(permission.GetType(), out var n) ? n : Array.Empty<string>();
+            return permission is Permissions.Sms ? names.Where(Phone.Manifest.Permissions.Contains).ToArray() : names;
         }
 
         /// <summary>The named font sizes (sp) of MAUI's Android build, which styles write as FontSize="Medium".</summary>

@@ -262,6 +262,7 @@ namespace AndroidStandIn
         private readonly BlockingCollection<Action> _queue = new();
         private readonly Thread _thread;
         private int _pending;
+        private long _lastRun;
 
         internal MainLoop()
         {
@@ -321,6 +322,22 @@ namespace AndroidStandIn
             return true;
         }
 
+        /// <summary>
+        /// Waits until the main thread has had nothing to run for the whole quiet period, or the
+        /// timeout passes: work the app awaits off the main thread (a web call) resumes there.
+        /// </summary>
+        public bool WaitQuiet(TimeSpan quiet, TimeSpan timeout)
+        {
+            var end = DateTime.UtcNow + timeout;
+            while (Volatile.Read(ref _pending) > 0 || DateTime.UtcNow - new DateTime(Volatile.Read(ref _lastRun), DateTimeKind.Utc) < quiet)
+            {
+                if (DateTime.UtcNow > end)
+                    return false;
+                Thread.Sleep(10);
+            }
+            return true;
+        }
+
         private void Run()
         {
             SynchronizationContext.SetSynchronizationContext(new LoopContext(this));
@@ -341,6 +358,7 @@ namespace AndroidStandIn
                 }
                 finally
                 {
+                    Volatile.Write(ref _lastRun, DateTime.UtcNow.Ticks);
                     Interlocked.Decrement(ref _pending);
                 }
             }
