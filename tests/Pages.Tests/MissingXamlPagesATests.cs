@@ -40,7 +40,7 @@ namespace Pages.Tests
         {
             await Login("agenda", At(501, 9, AppointmentStatus.Confirmed), At(502, 10, AppointmentStatus.Available));
             UserSettings.Current.AgendaDayCountPortrait = 1;
-            var page = OnMainThread(() => new AgendaViewV2());
+            var page = OnMainThread(() => new AgendaViewV2 { Parent = Session.Application });
             var day = page.FindByName<AgendaDayView>("AgendaDay");
 
             Call(page, "OnAppearing");
@@ -55,6 +55,7 @@ namespace Pages.Tests
             await Until(() => actions.Count > 0);
             Assert.Equal(new[] { " Rappel de facturation", " En salle d'attente", " Présent", " Absent", " Annuler" },
                 actions.Cast<ButtonIcon>().Select(x => x.Title));
+            Assert.Empty(AndroidStandIn.Phone.MainLoop.Crashes);
         }
 
         [Fact]
@@ -137,7 +138,7 @@ namespace Pages.Tests
         [Fact]
         public void FullDateCellListsTheMotivesWithTheDictionarysMotiveTemplate()
         {
-            var template = (DataTemplate)AppResources.Current.Resources["AppointmentFullDateCellTemplate"];
+            var template = (DataTemplate)Session.Application.Resources["AppointmentFullDateCellTemplate"];
             var appointment = At(701, 9, AppointmentStatus.Confirmed);
             appointment.Motives = new List<MotiveAppointmentRelation> { new() { Motive = new Motive { Title = "Lombalgie" } } };
 

@@ -12,6 +12,8 @@ using Microsoft.Maui.Controls;
 using Mobile.Core.Helpers;
 using Mobile.Core.Interfaces;
 
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Pages.Tests
 {
     /// <summary>
@@ -26,20 +28,32 @@ namespace Pages.Tests
 
         private static readonly string Root = Path.Combine(Path.GetTempPath(), "pages-tests-" + Environment.ProcessId);
 
-        /// <summary>Android's part at the app's start: the phone (its files in the test run), the app's Application, the app's services.</summary>
+        /// <summary>
+        /// Android's part at the app's start: the phone (its files in the test run), the app's
+        /// Application (MainApplication.OnCreate builds App, whose App.xaml merges the app's
+        /// dictionaries), the app's services.
+        /// </summary>
         private static readonly Lazy<bool> Started = new(() =>
         {
             Environment.SetEnvironmentVariable("ANDROID_STANDIN_DATA", Path.Combine(Root, "phone"));
-            Essentials.Install();
-            _ = new MainApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer);
+            new MainApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer).OnCreate();
             typeof(MainActivity).GetMethod("RegisterServices", BindingFlags.Static | BindingFlags.NonPublic)!.Invoke(null, null);
             return true;
         });
 
+        /// <summary>The app's Application, as MainApplication.OnCreate builds it.</summary>
+        public static Application Application
+        {
+            get
+            {
+                _ = Started.Value;
+                return Application.Current;
+            }
+        }
+
         public static async Task Login(string user, params object[] rows)
         {
             _ = Started.Value;
-            _ = AppResources.Current;
             Environment.SetEnvironmentVariable("APP_URL", "http://127.0.0.1:9/");
             App.IsTesting = true;
             MobileUnity.RegisterInstance<IFileService>(new Files(Path.Combine(Root, user)));

@@ -36,7 +36,19 @@ namespace Microsoft.Maui
             var mauiApp = CreateMauiApp();
             Services = mauiApp.Services;
             Application = Services.GetRequiredService<IApplication>();
+            // SetApplicationHandler : le contexte MAUI de l'app (ses services, dont les animations).
+            var handler = new ApplicationHandler();
+            handler.SetMauiContext(new MauiContext(Services));
+            Application.Handler = handler;
             base.OnCreate();
+        }
+
+        /// <summary>MAUI's application handler without a native view: it carries the app's MauiContext.</summary>
+        private sealed class ApplicationHandler : Microsoft.Maui.Handlers.ElementHandler<IApplication, object>
+        {
+            public ApplicationHandler() : base(ElementMapper) { }
+
+            protected override object CreatePlatformElement() => new object();
         }
     }
 
