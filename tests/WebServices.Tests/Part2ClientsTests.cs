@@ -105,20 +105,24 @@ namespace WebServices.Tests
             var service = new NotificationWebService(Server.Rest());
 
             // As NotificationRepository.Refresh: from the newest date of each page while ShouldRetry.
-            var pages = new List<List<NotificationModel>>();
-            var lastSync = default(DateTime);
-            NotificationApiResults page;
-            do
+            async Task<List<List<NotificationModel>>> Sync(DateTime from)
             {
-                page = await service.LastFrom(lastSync);
-                pages.Add(page.Notifications);
-                lastSync = page.Notifications.Max(x => x.LastModificationDate);
-            } while (page.ShouldRetry);
-            Assert.Equal(new[] { 1, 2, 3 }, pages.SelectMany(x => x).Select(x => x.Id).Distinct());
-            Assert.True(pages.Count > 1);
+                var pages = new List<List<NotificationModel>>();
+                NotificationApiResults page;
+                do
+                {
+                    page = await service.LastFrom(from);
+                    pages.Add(page.Notifications);
+                    from = page.Notifications.Max(x => x.LastModificationDate);
+                } while (page.ShouldRetry);
+                return pages;
+            }
+            var first = await Sync(default);
+            Assert.Equal(new[] { 1, 2, 3 }, first.SelectMany(x => x).Select(x => x.Id).Distinct());
+            Assert.True(first.Count > 1);
 
             await service.MarkAllAsRead();
-            var read = (await service.LastFrom(lastSync)).Notifications;
+            var read = (await Sync(first.Last().Max(x => x.LastModificationDate))).SelectMany(x => x).DistinctBy(x => x.Id).ToList();
 
             Assert.Equal(new[] { 1, 2, 3 }, read.Select(x => x.Id));
             Assert.All(read, x => Assert.True(x.IsRead && x.ReadingDate is not null));
