@@ -32,7 +32,7 @@ namespace LannoTix.Core.Views
                     var icons = Icons.Value;
 
                     // Setting Text triggers the base Text branch, which applies the Solid font.
-                    Text = IconsHelper.IntToIcon(icons);
+                    Text = icons.IntToIcon();
                     IsVisible = true;
                 }
             }

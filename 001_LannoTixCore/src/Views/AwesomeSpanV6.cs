@@ -43,7 +43,7 @@ namespace LannoTix.Core.Views
             else if (propertyName == nameof(Icons))
             {
                 var icons = Icons.GetValueOrDefault();
-                Text = IconsHelper.IntToIcon(icons);
+                Text = icons.IntToIcon();
                 var fileFont = FontHelper.GetFontFile(AwesomeStyle);
                 FontFamily = fileFont;
             }
