@@ -2,7 +2,8 @@ namespace Mobile.Core.Models.Api
 {
     /// <summary>
     /// Type d'un message, par gravité croissante (le plus grave l'emporte).
-    /// Les synonymes partagent la valeur du type qu'ils désignent.
+    /// Les synonymes partagent la valeur du type qu'ils désignent ; Validation partage celle de None,
+    /// que MessageBox reçoit à chaque effacement du message (Reset, fin de vie d'un message court).
     /// </summary>
     public enum MessageType
     {
@@ -12,7 +13,7 @@ namespace Mobile.Core.Models.Api
         Notif = Info,
         VeryShortInformation = 2,
         Success = 3,
-        Validation = 4,
+        Validation = None,
         WorkInProgress = 5,
         Downloading = 6,
         PushNotification = 7,
