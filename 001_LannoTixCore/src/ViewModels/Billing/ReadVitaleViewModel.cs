@@ -329,6 +329,9 @@ namespace LannoTix.Core.ViewModels.Billing
                         App.InvokeInMainThread(() =>
                         {
                             Card.SetInfoVitale(infoVitale);
+                            // The CPS may have been unlocked on its own page: billing takes its
+                            // data from here.
+                            InfoPS = cps.InfoPS;
                             RaisePropertyChanged(() => Beneficiaires);
                             // A single beneficiary is selected automatically. With several, the
                             // user picks one in Bs03.
