@@ -475,7 +475,7 @@ namespace LannoTix.Core.ViewModels.Billing
                 IsAdriWorking = true;
                 // The request is rebuilt from the card data on every call. Invalid data switches
                 // to manual entry instead of calling the service.
-                AdRiRequestInfo = new ADRiRequestInfo(Card.VitaleCard.DonneesAssure, Card.VitaleCard.SelectedBeneficiaire);
+                AdRiRequestInfo = new ADRiRequestInfo(Card.VitaleCard.DonneesAssure, SelectedBeneficiaire.VitaleBeneficiaire);
 
                 if (!AdRiRequestInfo.IsValid())
                 {
