@@ -5,15 +5,16 @@ using Adri;
 using Calnotia.Billing.Models.Beneficiary;
 using Calnotia.Billing.Models.Enums;
 using LannoTix.Core.Helpers.Billing;
+using LannoTix.Core.Interfaces.Api;
 using LannoTix.Core.Models.Billing.FSVData.Billing;
 using LannoTix.Core.Models.Billing.FSVData.Billing.FormatIn;
 using LannoTix.Core.Models.Billing.FSVData.Enums;
 using LannoTix.Core.Models.Billing.FSVData.Physicians;
 using LannoTix.Core.Models.Billing.FSVData.Vitale;
-using LannoTix.Core.Models.Billing.TLSi;
 using LannoTix.Core.Models.Billing.USB;
-using LannoTix.Core.Services.Billing;
+using LannoTix.Core.Models.Db;
 using LannoTix.Core.ViewModels.Billing;
+using LannoTix.Core.ViewModels.Prescriptions;
 using Xunit;
 
 namespace Billing.Tests;
@@ -21,34 +22,42 @@ namespace Billing.Tests;
 [Collection("Cartes")]
 public class BillingTests(Cartes cartes)
 {
-    private InfoPS LireCps()
+    /// <summary>
+    /// The CPS page: the PIN typed, the card read and its one situation taken.
+    /// </summary>
+    private async Task<InfoPS> LireCps()
     {
         cartes.Inserer(cartes.LecteurCps, Cartes.CarteCps);
         var lecteur = cartes.Lecteur(cartes.LecteurCps);
-        Assert.True(cartes.Vitale.TryReadPSCard(Cartes.Pin, lecteur.DeviceName, out var infoPS), cartes.Vitale.LastMessage);
-        lecteur.SetInfoPS(Cartes.Pin, infoPS);
-        infoPS.SelectedSituationPS = infoPS.SituationsPS.Single();
-        return infoPS;
+        var page = new ReadCPSViewModel(lecteur) { Password = Cartes.Pin };
+        Assert.True(await page.ReadCPS(), page.ErrorMessage);
+        return lecteur.InfoPS;
     }
 
-    private VitaleCard LireVitale()
+    /// <summary>
+    /// The Vitale page opened on the Vitale reader once the CPS is unlocked: it reads the card at once.
+    /// </summary>
+    private async Task<ReadVitaleViewModel> LireVitale(string carte = Cartes.CarteVitale)
     {
-        LireCps();
-        cartes.Inserer(Cartes.LecteurVitale, Cartes.CarteVitale);
+        await LireCps();
+        cartes.Inserer(Cartes.LecteurVitale, carte);
         Assert.Equal(CardType.Vitale, cartes.Lecteur(Cartes.LecteurVitale).CardType);
-        Assert.True(cartes.Vitale.TryReadVitaleCard(Cartes.Pin, new DateTime(2026, 3, 2), out var carte), cartes.Vitale.LastMessage);
-        return carte;
+        var page = new ReadVitaleViewModel(cartes.Lecteur(Cartes.LecteurVitale));
+        await page.InitializeVitaleCard();
+        Assert.True(page.VitaleCard != null, page.ErrorMessage);
+        return page;
     }
 
     [Fact]
-    public void LaCpsLueAvecLeBonCodeDonneLePorteurEtSaSituation()
+    public async Task LaCpsLueAvecLeBonCodeDonneLePorteurEtSaSituation()
     {
-        var infoPS = LireCps();
+        var infoPS = await LireCps();
 
         Assert.Equal("MARTIN", infoPS.TitulairePS.NomPS);
         Assert.Equal(TypeIdentificationNationale.Rpps, infoPS.TitulairePS.TypeIdentificationNationale);
         Assert.Equal(CategorieCarte.T, infoPS.TitulairePS.CategorieCarte);
         var situation = infoPS.SituationsPS.Single();
+        Assert.Same(situation, infoPS.SelectedSituationPS);
         Assert.Equal(1, situation.SituationFacturation);
         Assert.Equal("751234567", situation.IdentificationFacturation);
         Assert.Equal(CodeSpecialite.MasseurKinésithérapeute, situation.CodeSpecialite);
@@ -56,13 +65,16 @@ public class BillingTests(Cartes cartes)
     }
 
     [Fact]
-    public void UnMauvaisCodePorteurEstRefuseParLaBibliotheque()
+    public async Task UnMauvaisCodePorteurEstRefuseParLaBibliotheque()
     {
         cartes.Inserer(cartes.LecteurCps, Cartes.CarteCps);
+        var page = new ReadCPSViewModel(cartes.Lecteur(cartes.LecteurCps)) { Password = "9999" };
 
-        Assert.False(cartes.Vitale.TryReadPSCard("9999", cartes.LecteurCps, out var infoPS));
-        Assert.Null(infoPS);
-        Assert.Equal(0xF005, cartes.Vitale.ErrorCode.Code);
+        Assert.False(await page.ReadCPS());
+        Assert.Null(page.InfoPS);
+        Assert.Null(page.Password);
+        // The stand-in's code (0xF005) is in no range FSVErrorHelper decodes nor in its table.
+        Assert.Equal("Erreur inconnue 61445\n\nContactez le support", page.ErrorMessage);
     }
 
     [Fact]
@@ -77,10 +89,12 @@ public class BillingTests(Cartes cartes)
     }
 
     [Fact]
-    public void LaCarteVitaleLueDonneSesBeneficiaires()
+    public async Task LaCarteVitaleLueDonneSesBeneficiairesEtLeursFiches()
     {
-        var carte = LireVitale();
+        var page = await LireVitale();
+        var carte = page.VitaleCard;
 
+        Assert.Equal(ReadVitaleState.Bs03SelectBeneficiary, page.VitaleState);
         Assert.Equal(TypeCarteVitale.D, carte.DonneesAssure.TypeCarteVitale);
         Assert.Equal("1850575123456", carte.DonneesAssure.NumeroNationalImmatriculation);
         Assert.Equal(751, carte.DonneesAssure.CaisseGestionnaire);
@@ -93,63 +107,71 @@ public class BillingTests(Cartes cartes)
         Assert.Equal("201503020000", enfant.Identite.DateNaissance);
         Assert.Equal("202812310000", enfant.PeriodesDroitAmo.Single().DateFinAmo);
         Assert.Equal(100, enfant.PeriodesCodeCouverture.Single().CodeSituation);
+        // The patient file of the same NIR, rank and birth date is the insured's, none is the child's.
+        Assert.Equal(Cartes.Pierre.Id, page.Beneficiaires[0].Patients.Single().Patient.Id);
+        Assert.Empty(page.Beneficiaires[1].Patients);
         Assert.True(cartes.Vitale.GetVitaleSerialNumber(Cartes.LecteurVitale, out var serie));
         Assert.Equal("00112233", serie);
     }
 
-    private static EntreeFormaterFacture Facture(InfoPS infoPS, VitaleCard carte, int montantFacture)
+    /// <summary>
+    /// One session of a prescription to bill for the beneficiary's patient file, as the prescriptions
+    /// page lists it.
+    /// </summary>
+    private static PrescriptionBooking Seance(BeneficiaireViewModel beneficiaire) =>
+        new(new Prescription { Id = 7, PrescriptionDate = new DateTime(2026, 2, 1) })
+        {
+            PatientBeneficiaire = beneficiaire.Patients.Single(),
+            AppointmentPrescriptions = [new AppointmentPrescription { Appointment = new Appointment { StartDateTime = new DateTime(2026, 3, 2, 10, 0, 0) } }],
+            IsSelected = true,
+        };
+
+    private static EntreeFormaterFacture Facture(ReadVitaleViewModel page)
     {
-        // As BillingHelper builds it: one "RAM" act, coefficient 7,52 at 2,15 €, 60 % AMO.
-        var beneficiaire = carte.Beneficiaires[0];
-        var detail = new PrestationDetail
-        {
-            NumeroPrestation = 1, DateExecution = "202603020000", CodePrestation = "RAM",
-            CodeComplementPrestation = CodeComplementPrestation.N,
-            MontantHonoraires = 1617, Coefficient = 752, Quantite = 1, Denombrement = 1, PrixUnitaire = 215,
-            BaseRemboursement = 1617, TauxApplicablePrestation = 60, MontantRemboursableAmo = 970,
-        };
-        return new EntreeFormaterFacture(infoPS, carte.DonneesAssure, beneficiaire)
-        {
-            PrescriptionPS = new PrescriptionPS(null, infoPS) { DatePrescriptionPS = "202602010000" },
-            IdentificationFacture = new IdentificationFacture { NumeroFacture = "001000001", DateElaborationFacture = "202603020000" },
-            CadreRemboursement = new CadreRemboursement { CadreRemboursementEnum = CadreRemboursementEnum.PasDeTiersPayant },
-            IdentificationPieceJustificativeAmo = new IdentificationPieceJustificativeAmo { NaturePieceJusticiative = NaturePieceJustificative.CarteVitale },
-            NatureAssurance = new NatureAssurance(NatureAssuranceType.AmoOuAmcSansTiersPayant),
-            Prestations = [new FacturePrestation { PrestationDetail = detail }],
-            TotalFacture = new TotalFacture { NombrePrestations = 1, TotalMontantsFactures = montantFacture, TotaleRemboursableAmo = 970 },
-        };
+        page.SetBeneficiaire(page.Beneficiaires[0]);
+        return BillingHelper.PrepareFormat(page.InfoPS, Seance(page.SelectedBeneficiaire));
     }
 
     [Fact]
-    public void LaFactureFormateeRendLaFseCalculeeDesGroupesEnvoyes()
+    public async Task LesSeancesDuBeneficiaireSontFormateesAvecLaCpsLueSurSaPage()
     {
-        var carte = LireVitale();
-        var infoPS = cartes.Lecteur(cartes.LecteurCps).InfoPS;
+        var page = await LireVitale();
+        page.SetBeneficiaire(page.Beneficiaires[0]);
+        var facturation = new PrescriptionsToBillViewModel(page.SelectedBeneficiaire, page.InfoPS) { Prescriptions = [Seance(page.SelectedBeneficiaire)] };
 
-        Assert.True(cartes.Vitale.TryFormatFacture(Facture(infoPS, carte, 1617), out var sortie), cartes.Vitale.LastMessage);
+        facturation.Format();
 
-        Assert.Equal("001000001;1850575123456;202603020000;1;1617;970", sortie.Fse.CrlFse);
+        var prescription = facturation.Prescriptions.Single();
+        Assert.True(prescription.IsFormatOk, prescription.ErrorMessage);
     }
 
     [Fact]
-    public void UnTotalIncoherentEstRefuseEtDesigneSonChamp()
+    public async Task LaFactureFormateeRendLaFseCalculeeDesGroupesEnvoyes()
     {
-        var carte = LireVitale();
-        var infoPS = cartes.Lecteur(cartes.LecteurCps).InfoPS;
+        var page = await LireVitale();
 
-        Assert.False(cartes.Vitale.TryFormatFacture(Facture(infoPS, carte, 1600), out _));
+        // One "RAM" act: coefficient 7,52 at 2,15 € (16,17 €), 60 % AMO (9,70 €).
+        Assert.True(cartes.Vitale.TryFormatFacture(Facture(page), out var sortie), cartes.Vitale.LastMessage);
+
+        Assert.Equal($"001000001;1850575123456;{DateTime.Now:yyyyMMdd}0000;1;1617;970", sortie.Fse.CrlFse);
+    }
+
+    [Fact]
+    public async Task UnTotalIncoherentEstRefuseEtDesigneSonChamp()
+    {
+        var facture = Facture(await LireVitale());
+        facture.TotalFacture.TotalMontantsFactures -= 17;
+
+        Assert.False(cartes.Vitale.TryFormatFacture(facture, out _));
 
         Assert.InRange(cartes.Vitale.ErrorCode.Code, 0xC300, 0xCFFF);
         Assert.Equal("LannoTix.Core.Models.Billing.FSVData.Billing.FormatIn.TotalFacture.TotalMontantsFactures", cartes.Vitale.ErrorCode.Details);
     }
 
     [Fact]
-    public void LaFactureEstEcriteEnGroupesFsvDansLOrdreDesPositions()
+    public async Task LaFactureEstEcriteEnGroupesFsvDansLOrdreDesPositions()
     {
-        var carte = LireVitale();
-        var infoPS = cartes.Lecteur(cartes.LecteurCps).InfoPS;
-
-        var zone = FSVConverter.Serialize(Facture(infoPS, carte, 1617), out var groupes);
+        var zone = FSVConverter.Serialize(Facture(await LireVitale()), out var groupes);
         var relus = System.Runtime.InteropServices.GCHandle.Alloc(zone, System.Runtime.InteropServices.GCHandleType.Pinned);
         try
         {
@@ -167,23 +189,17 @@ public class BillingTests(Cartes cartes)
     [Fact]
     public async Task LesDroitsAdriSontDemandesAvecLaCpsEtAppliquesAuBeneficiaire()
     {
-        var carte = LireVitale();
-        var infoPS = cartes.Lecteur(cartes.LecteurCps).InfoPS;
+        // The child's own card: the page takes its one beneficiary without a choice.
+        var page = await LireVitale(Cartes.CarteVitaleDeLea);
         await using var serveur = await Serveur();
 
-        var requete = new ADRiRequestInfo(carte.DonneesAssure, carte.Beneficiaires[1]);
-        Assert.True(requete.IsValid());
-        var adri = new AdriService();
-        var reponse = await adri.Get(infoPS, requete);
+        await page.UpdateAdriInfo();
 
-        Assert.True(adri.IsSuccess, adri.ErrorMessage);
-        Assert.Equal("Léa", reponse.Reponse.BeneficiaireDeSoins.Prenom);
-
-        // Applied to the beneficiary read from the card, as ReadVitaleViewModel.GetAdriInfo does:
-        // the service's rights (to 2027) replace the card's (to 2028).
-        var beneficiaire = new BeneficiaireViewModel(carte, carte.Beneficiaires[1]);
-        beneficiaire.Bs20InformationsDroitsAmo(new ADRiDroitsResponse(reponse));
+        Assert.Null(page.AdriErrorMessage);
+        // The service's rights (to 2027) replace the card's (to 2028).
+        var beneficiaire = page.SelectedBeneficiaire;
         Assert.Equal("ADRi", beneficiaire.Medium.ToString());
+        Assert.Equal("Léa", beneficiaire.InfoADRi.Droits.Reponse.BeneficiaireDeSoins.Prenom);
         Assert.Equal(new DateTime(2027, 12, 31), beneficiaire.PeriodeDroitAmo.Single().DateFin);
         Assert.Equal("Enfant", beneficiaire.SituationAdministrativeAmo.CodeQualite.ToString());
     }
@@ -191,17 +207,14 @@ public class BillingTests(Cartes cartes)
     [Fact]
     public async Task UnBeneficiaireInconnuDAdriRendLErreurDuService()
     {
-        var carte = LireVitale();
-        var infoPS = cartes.Lecteur(cartes.LecteurCps).InfoPS;
+        var page = await LireVitale();
         await using var serveur = await Serveur();
+        page.SetBeneficiaire(page.Beneficiaires[0]);
 
-        var requete = new ADRiRequestInfo(carte.DonneesAssure, carte.Beneficiaires[0]);
-        Assert.True(requete.IsValid());
-        var adri = new AdriService();
-        var reponse = await adri.Get(infoPS, requete);
+        await page.UpdateAdriInfo();
 
-        Assert.Null(reponse);
-        Assert.Contains("E1001", adri.ErrorMessage);
+        Assert.Contains("E1001", page.AdriErrorMessage);
+        Assert.Equal(ReadVitaleState.Bs05AdriManualRequest, page.VitaleState);
     }
 
     /// <summary>

@@ -2,13 +2,15 @@ using System.Diagnostics;
 using System.Runtime.InteropServices;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
+using LannoTix.Core;
+using LannoTix.Core.DataAccessLayer;
 using LannoTix.Core.Helpers.Billing.Assertions.cryptoki;
 using LannoTix.Core.Interfaces.Billing.Services;
 using LannoTix.Core.Models.Billing.USB;
+using LannoTix.Core.Models.Db;
 using LannoTix.Core.Services.Billing;
 using Mobile.Core.Helpers;
 using Mobile.Core.Interfaces;
-using Mobile.Core.Services;
 using Xunit;
 
 namespace Billing.Tests;
@@ -76,10 +78,22 @@ public sealed class Cartes : IDisposable
             racines.Add(X509CertificateLoader.LoadCertificate(CertificatAdri.RawData));
         }
 
-        MobileUnity.RegisterType<IDateTimeService, DateTimeService>();
-        MobileUnity.RegisterInstance<IVitaleService>(new VitaleService());
-        MobileUnity.RegisterInstance<IUsbMonitor>(new UsbMonitor());
+        // The app after a login: its services as App registers them (the SESAM-Vitale library and
+        // the card readers among them) and the user's local store, holding the insured's patient file.
+        AndroidStandIn.Essentials.Install();
+        App.IsTesting = true;
+        MobileUnity.RegisterInstance<IFileService>(new Fichiers(Directory.CreateTempSubdirectory("billing").FullName));
+        App.RegisterServices();
+        DbAccessor.Current.InitializeDb("billing").GetAwaiter().GetResult();
+        App.RegisterServicesAfterLocals();
+        DbAccessor.Current.InsertAllAsync(new object[] { Pierre }).GetAwaiter().GetResult();
     }
+
+    /// <summary>The insured's patient file: his NIR, rank and birth date as on the card.</summary>
+    public static readonly Patient Pierre = new()
+    {
+        Id = 41, LastName = "DUPONT", FirstName = "Pierre", Nir = "1850575123456", RangNaissance = 1, BirthDate = new DateTime(1985, 5, 12),
+    };
 
     /// <summary>
     /// A setting for the app and for the native libraries loaded in this process (PC/SC stand-in,
@@ -147,6 +161,16 @@ public sealed class Cartes : IDisposable
         106|202501010000|202812310000|0|0100
         """;
 
+    /// <summary>The child's own card: one beneficiary.</summary>
+    public const string CarteVitaleDeLea = """
+        VITALE
+        101|D|00112234|202812310000||||A|1850575123456|12|01|751|0000|10|
+        102|0|202501010000|202812310000
+        104|DUPONT||Léa|12 rue des Lilas||75011 PARIS|||2150575123456|34||201503020000|1|6|0|202501010000|202812310000|
+        105|202501010000|202812310000
+        106|202501010000|202812310000|0|0100
+        """;
+
     public void Dispose()
     {
         using (var racines = new X509Store(StoreName.Root, StoreLocation.CurrentUser))
@@ -156,6 +180,25 @@ public sealed class Cartes : IDisposable
         }
         Directory.Delete(Racine, true);
     }
+}
+
+/// <summary>The device's private files, as the app keeps them (one folder, plain files).</summary>
+internal sealed class Fichiers(string racine) : IFileService
+{
+    public string GetFilePath(string filename) => Path.Combine(racine, filename);
+    public string GetFilePath(string folder, string filename) => Path.Combine(GetFilePath(folder), filename);
+    public IEnumerable<string> GetFiles(string path) => Directory.GetFiles(GetFilePath(path ?? string.Empty));
+    public void Move(string from, string to) => File.Move(from, to, true);
+    public long GetFileSize(string path) => new FileInfo(path).Length;
+    public void WriteOrCreate(string filename, string content) => File.WriteAllText(GetFilePath(filename), content);
+    public string ReadFileContent(string filename) => File.ReadAllText(GetFilePath(filename));
+    public Task<string> ReadFileContentAsync(string fileName) => File.ReadAllTextAsync(GetFilePath(fileName));
+    public bool FileExists(string filename) => File.Exists(GetFilePath(filename));
+    public void Delete(string fileName) => File.Delete(GetFilePath(fileName));
+    public string CypherString(string value) => throw new NotSupportedException();
+    public string DecypherString(string value) => throw new NotSupportedException();
+    public void PreviewFile(string fileName, string path) => throw new NotSupportedException();
+    public Task<Stream> OpenAsync(FileAccess fileAccess, string fullPath, CancellationToken cancellationToken) => throw new NotSupportedException();
 }
 
 [CollectionDefinition("Cartes")]
