@@ -6,6 +6,7 @@ using Calnotia.Billing.Models.Beneficiary;
 using Calnotia.Billing.Models.Enums;
 using LannoTix.Core.Helpers.Billing;
 using LannoTix.Core.Interfaces.Api;
+using LannoTix.Core.Models.Billing.Enums;
 using LannoTix.Core.Models.Billing.FSVData.Billing;
 using LannoTix.Core.Models.Billing.FSVData.Billing.FormatIn;
 using LannoTix.Core.Models.Billing.FSVData.Enums;
@@ -192,6 +193,9 @@ public class BillingTests(Cartes cartes)
         // The child's own card: the page takes its one beneficiary without a choice.
         var page = await LireVitale(Cartes.CarteVitaleDeLea);
         await using var serveur = await Serveur();
+        // Read from the card: the C2S over her AMO rights period.
+        Assert.Equal(SituationSpecifique.C2S, page.SelectedBeneficiaire.SituationSpecifique);
+        Assert.Equal((new DateTime(2025, 1, 1), new DateTime(2028, 12, 31)), (page.SelectedBeneficiaire.SituationSpecifiqueStart, page.SelectedBeneficiaire.SituationSpecifiqueEnd));
 
         await page.UpdateAdriInfo();
 

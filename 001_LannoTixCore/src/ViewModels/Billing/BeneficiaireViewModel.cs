@@ -1705,7 +1705,7 @@ namespace LannoTix.Core.ViewModels.Billing
                         SituationSpecifiqueStart = beginDate;
                     }
 
-                    if (identite.DateDebutAmo.ToDateTime(out DateTime endDate))
+                    if (identite.DateFinAmo.ToDateTime(out DateTime endDate))
                     {
                         IsSituationSpecifiqueDateSet = true;
                         SituationSpecifiqueEnd = endDate;
