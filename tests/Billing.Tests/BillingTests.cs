@@ -193,7 +193,8 @@ public class BillingTests(Cartes cartes)
         // The child's own card: the page takes its one beneficiary without a choice.
         var page = await LireVitale(Cartes.CarteVitaleDeLea);
         await using var serveur = await Serveur();
-        // Read from the card: the C2S over her AMO rights period.
+        // Read from the card: the C2S managed by the AMO, over her AMO rights period.
+        Assert.Equal(SituationSpecifiqueC2S.C2SGereParAMO, page.SelectedBeneficiaire.SituationSpecifiqueC2S);
         Assert.Equal(SituationSpecifique.C2S, page.SelectedBeneficiaire.SituationSpecifique);
         Assert.Equal((new DateTime(2025, 1, 1), new DateTime(2028, 12, 31)), (page.SelectedBeneficiaire.SituationSpecifiqueStart, page.SelectedBeneficiaire.SituationSpecifiqueEnd));
 

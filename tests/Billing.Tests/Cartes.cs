@@ -161,15 +161,14 @@ public sealed class Cartes : IDisposable
         106|202501010000|202812310000|0|0100
         """;
 
-    /// <summary>The child's own card: one beneficiary, covered by the C2S (its contract id, 88888888).</summary>
+    /// <summary>The child's own card: one beneficiary, with the C2S managed by her AMO (service code 1).</summary>
     public const string CarteVitaleDeLea = """
         VITALE
         101|D|00112234|202812310000||||A|1850575123456|12|01|751|0000|10|
         102|0|202501010000|202812310000
-        104|DUPONT||Léa|12 rue des Lilas||75011 PARIS|||2150575123456|34||201503020000|1|6|0|202501010000|202812310000|
+        104|DUPONT||Léa|12 rue des Lilas||75011 PARIS|||2150575123456|34||201503020000|1|6|1|202501010000|202812310000|
         105|202501010000|202812310000
         106|202501010000|202812310000|0|0100
-        107|88888888|O|1|||
         """;
 
     public void Dispose()

@@ -1268,7 +1268,7 @@ namespace LannoTix.Core.ViewModels.Billing
                     if (vitaleBeneficiaire.Identite.CodeServiceAmo is not Models.Billing.FSVData.Enums.CodeServiceAmoBeneficiaire.PasDeServiceAMOSpécifique)
                     {
                         codeServiceAmoString =
-                            vitaleBeneficiaire.Identite.CodeServiceAmo.GetEnumDescription();
+                            ((int)vitaleBeneficiaire.Identite.CodeServiceAmo).ToString();
                     }
 
                     identifiantContratSpecifiqueString = vitaleBeneficiaire.Mutuelle?.IdentificationMutuelle;
