@@ -73,9 +73,27 @@ namespace Backend
                         db.Rows("tokens").First(t => t.S("t") == token)["exp"] = Store.F(Store.Now + TokenLife);
                         c.Items["user"] = user;
                     }
-                    await next();
-                    if (!HttpMethods.IsGet(c.Request.Method))
-                        db.Save();
+                    // A change is saved before its answer leaves (a client that has the answer finds it in the store),
+                    // and at the latest before the next request starts.
+                    var saved = HttpMethods.IsGet(c.Request.Method);
+                    void Save()
+                    {
+                        if (!saved) db.Save();
+                        saved = true;
+                    }
+                    c.Response.OnStarting(() =>
+                    {
+                        Save();
+                        return Task.CompletedTask;
+                    });
+                    try
+                    {
+                        await next();
+                    }
+                    finally
+                    {
+                        Save();
+                    }
                 }
                 finally
                 {
