@@ -103,6 +103,9 @@ namespace WebServices.Tests
             { "a": "8f0c5a52-0000-4000-8000-000000000004", "b": "BLANC Eve", "i": "BLANC", "j": "Eve", "login": "eblanc", "password": "kine-2024", "sms": true }
           ],
           "offices": [ { "a": 1, "b": "Cabinet des Lilas" }, { "a": 2, "b": "Cabinet du Port" } ],
+          "versions": [
+            { "a": "1.4.0.0", "b": 140, "_type": 4 }, { "a": "2.0.0.0", "b": 200, "d": "Rappels du cabinet", "_type": 4 }, { "a": "3.0.0.0", "b": 300, "_type": 2 }
+          ],
           "officeRelations": [
             { "a": "8f0c5a52-0000-4000-8000-000000000001", "b": 1, "d": false },
             { "a": "8f0c5a52-0000-4000-8000-000000000002", "b": 1, "d": false },

@@ -1,11 +1,15 @@
 using System.Net;
+using LannoTix.Core;
+using LannoTix.Core.Interfaces;
 using LannoTix.Core.Models.Api;
 using LannoTix.Core.Models.Api.Appointments;
 using LannoTix.Core.Models.Api.PatientModels;
 using LannoTix.Core.Models.Db;
 using LannoTix.Core.Models.Enums;
 using LannoTix.Core.Models.Local;
+using LannoTix.Core.ViewModels.Account;
 using LannoTix.Core.WebServices;
+using Mobile.Core.Helpers;
 using Xunit;
 
 namespace WebServices.Tests
@@ -39,6 +43,57 @@ namespace WebServices.Tests
 
             Assert.True(auth.IsSuccess);
             Assert.True(await auth.TestToken());
+        }
+
+        [Fact]
+        public async Task An_account_is_refused_with_the_reasons_the_page_lists_then_created()
+        {
+            await using var server = await Server.Start();
+            var service = new AccountWebService(Server.Rest());
+            var account = new CreateAccountViewModel { UserName = "amartin", Email = "zoe.legrand@example.org", Password = "kine", LastName = "LEGRAND", FirstName = "Zoé" };
+
+            await service.CreateAccount(account);
+            Assert.Equal(HttpStatusCode.PreconditionFailed, service.Status);
+            Assert.Equal(new[] { "Nom d'utilisateur déjà utilisé", "Mot de passe trop court", "Vous devez accepter les conditions d'utilisation" }, service.Client.GetErrorMessages().Select(x => x.Message));
+
+            account.UserName = "zlegrand";
+            account.Password = "kine-2025";
+            account.Accept = true;
+            await service.CreateAccount(account);
+            Assert.True(service.IsSuccess);
+            Assert.NotNull(await new AuthRestService(Server.Rest()).Post("zlegrand", "kine-2025"));
+        }
+
+        [Fact]
+        public async Task Only_the_versions_of_the_app_newer_than_the_installed_one_are_offered()
+        {
+            await using var server = await Server.Start();
+            MobileUnity.RegisterInstance<IAppLocalInfo>(new AppConfigMobile { AppType = AppType.PhysicianAndroidSms, VersionName = "1.5.0.0" });
+
+            var versions = await new VersionWebService(Server.Rest()).LastVersions();
+
+            Assert.Equal(new[] { "2.0.0.0" }, versions.Select(x => x.VersionName));
+        }
+
+        [Fact]
+        public async Task A_refreshed_push_token_replaces_the_old_one_with_the_sms_settings()
+        {
+            await using var server = await Server.Start();
+            await Server.SignIn();
+            AndroidStandIn.Essentials.Install();
+            AppConfigMobile.IsSmsApp = true;
+            UserSettings.Current.IsAutoSmsReminderActivated = true;
+            UserSettings.Current.MobileSmsTrigger = MobileSmsTrigger.LaunchTheDayBeforeFrom8;
+            var service = new PushTokenWebService(Server.Rest());
+
+            // As PushTokenService.SendPushToken after Firebase gave a new token: the new one sent, then the old one deleted.
+            Assert.True(await service.AddOrUpdate("jeton-1", PushNotificationType.NewOnlineAppointment, new LannoTix.Core.Models.Version("1.5.0.0"), "Pixel 7", "14"));
+            Assert.True(await service.AddOrUpdate("jeton-2", PushNotificationType.NewOnlineAppointment, new LannoTix.Core.Models.Version("1.5.0.0"), "Pixel 7", "14"));
+            Assert.True(await service.Delete("jeton-1"));
+
+            var token = Assert.Single(server.Stored("pushTokens"));
+            Assert.Equal(("jeton-2", (int)ApplicationType.AndroidAppSms, true, (int)MobileSmsTrigger.LaunchTheDayBeforeFrom8, Server.Martin),
+                ((string)token["a"], (int)token["b"], (bool)token["h"], (int)token["j"], (string)token["_u"]));
         }
 
         [Fact]
