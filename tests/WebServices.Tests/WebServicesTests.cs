@@ -1,5 +1,6 @@
 using System.Net;
 using LannoTix.Core;
+using LannoTix.Core.DataAccessLayer;
 using LannoTix.Core.Interfaces;
 using LannoTix.Core.Models.Api;
 using LannoTix.Core.Models.Api.Appointments;
@@ -252,6 +253,18 @@ namespace WebServices.Tests
             Assert.True(pushed);
             var trace = Assert.Single(server.Stored("smsTraces"));
             Assert.Equal((2, 3, Server.Martin), ((int)trace["b"], (int)trace["c"], (string)trace["_u"]));
+        }
+
+        [Fact]
+        public async Task A_contact_message_is_stored_without_signing_in()
+        {
+            await using var server = await Server.Start();
+            Environment.SetEnvironmentVariable("APPOINTMENTS_URL", AppConfigMobile.BaseUrl);
+
+            var response = await WebApiHelper.PostAsync(new ContactApiModel { Title = "Rappels", Text = "Les SMS ne partent plus", Username = "amartin" }, ApiAccessPoint.Contact);
+
+            Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+            Assert.Equal("Les SMS ne partent plus", (string)Assert.Single(server.Stored("contacts"))["d"]);
         }
     }
 }
