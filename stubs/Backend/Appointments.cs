@@ -139,7 +139,7 @@ namespace Backend
                     results.Add(new JsonObject
                     {
                         ["a"] = m.I("i"), ["b"] = k, ["c"] = Store.F(st), ["d"] = message, ["e"] = true, ["g"] = reason,
-                        ["h"] = st.ToString("dddd d MMMM", French), ["j"] = "dd/MM/yyyy",
+                        ["h"] = st.ToString("dddd d MMMM", French), ["j"] = st.ToString("dd-MM-yyyy", Store.Inv),
                     });
                 }
             }
