@@ -229,6 +229,25 @@ namespace WebServices.Tests
         }
 
         [Fact]
+        public async Task The_sms_summary_gives_each_patient_of_the_day_with_their_coming_appointments_and_changes()
+        {
+            await using var server = await Server.Start();
+            await Server.SignIn();
+            var service = new AppointmentWebService(Server.Rest());
+            await service.AppointmentAction(2, AppointmentShortAction.Confirm);
+
+            var office = await service.SmsSummary(Tomorrow, "-1", AppointmentSummaryCriteria.StartThatDay);
+            var mine = await service.SmsSummary(Tomorrow, null, AppointmentSummaryCriteria.StartThatDay);
+
+            Assert.Equal(new[] { 1, 2, 3 }, office.Summaries.Select(x => x.PatientId).Order());
+            var julie = office.Summaries.Single(x => x.PatientId == 1);
+            Assert.Equal("0612345678", julie.Patient.PhoneNumbers.Single().Phone);
+            Assert.Equal(new[] { 1 }, julie.Appointments.Select(x => x.Id));
+            Assert.Equal(1, office.Summaries.Single(x => x.PatientId == 2).ModificationsCount);
+            Assert.Equal(new[] { 1, 2 }, mine.Summaries.Select(x => x.PatientId).Order());
+        }
+
+        [Fact]
         public async Task Group_sms_counts_and_lists_the_patients_booked_in_the_period()
         {
             await using var server = await Server.Start();
