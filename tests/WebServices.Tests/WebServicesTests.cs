@@ -37,13 +37,18 @@ namespace WebServices.Tests
         {
             await using var server = await Server.Start();
             var auth = new AuthRestService(Server.Rest());
+            MobileUnity.RegisterInstance<IAppLocalInfo>(new AppConfigMobile { AppType = AppType.PhysicianAndroidSms, VersionName = "1.5.0.0" });
             Assert.False(await auth.TestToken());
+            Assert.False(await auth.TestTokenWithPayload());
 
             var login = await auth.Post("anne.martin@example.org", "kine-2024");
             UserSettings.Current.IdentityToken = login.Token;
 
             Assert.True(auth.IsSuccess);
             Assert.True(await auth.TestToken());
+            // As the auto-connect after an update: the token checked with the app's version.
+            Assert.True(await auth.TestTokenWithPayload());
+            Assert.Equal("1.5.0.0", (string)server.Stored("users")[0]["payload"]["b"]);
         }
 
         [Fact]
