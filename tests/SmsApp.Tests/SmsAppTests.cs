@@ -2,8 +2,10 @@ using Android.App;
 using Android.Content;
 using Android.Telephony;
 using AndroidStandIn;
+using Calnotia.SmsApp.Platforms.Android;
 using Calnotia.SmsApp.Platforms.Android.Services;
 using LannoTix.Core.Interfaces;
+using LannoTix.Core.Models.Local;
 using LannoTix.Core.Services;
 using LannoTix.Core.Views.Xaml.CrashReport;
 using LannoTix.Core.Views.Xaml.Login;
@@ -58,6 +60,31 @@ namespace SmsApp.Tests
             var next = alarms.Alarms.Single(a => a.Operation.Intent.Action == HourlyAlarm);
             Assert.NotSame(alarm, next);
             Assert.True(next.DueAt > DateTime.Now.AddSeconds(15), $"next alarm at {next.DueAt}");
+        }
+
+        [Fact]
+        public void The_background_service_alarm_runs_a_pass_and_sets_its_alarms_again()
+        {
+            BackgroundService.IsLaunched = false;
+            Host.Start();
+            // Un utilisateur déjà connecté : la passe ouvre sa base avant de synchroniser.
+            GlobalSettings.Current.AutoConnect = true;
+            GlobalSettings.Current.LastUsername = "kine";
+            GlobalSettings.Save();
+            try
+            {
+                var alarms = (AlarmManager)Android.App.Application.Context.GetSystemService(Context.AlarmService);
+                var alarm = alarms.Alarms.Where(a => a.Operation.Intent.ComponentType == typeof(BackgroundService)).MinBy(a => a.DueAt);
+
+                Assert.True(alarm.Fire().Wait(TimeSpan.FromSeconds(30)), "the pass blocked the main thread");
+
+                Assert.Equal(3, alarms.Alarms.Count(a => a.Operation.Intent.ComponentType == typeof(BackgroundService)));
+            }
+            finally
+            {
+                GlobalSettings.Current.AutoConnect = false;
+                GlobalSettings.Save();
+            }
         }
 
         [Fact]

@@ -106,8 +106,9 @@ public class BackgroundService : IntentService
 
             var cts = new CancellationTokenSource();
             // Blocks on the task: OnStartCommand runs on the main thread, so the UI thread is held
-            // until the pass ends.
-            SyncService.BackgroundTask(cts.Token).GetAwaiter().GetResult();
+            // until the pass ends. The pass runs on a worker thread: its awaits would otherwise
+            // resume on the blocked main thread and never end.
+            Task.Run(() => SyncService.BackgroundTask(cts.Token)).GetAwaiter().GetResult();
         }
         catch (Exception ex)
         {
