@@ -4,9 +4,13 @@ using Android.Telephony;
 using AndroidStandIn;
 using Calnotia.SmsApp.Platforms.Android;
 using Calnotia.SmsApp.Platforms.Android.Services;
+using LannoTix.Core.DataAccessLayer;
 using LannoTix.Core.Interfaces;
+using LannoTix.Core.Models.Db;
+using LannoTix.Core.Models.Enums;
 using LannoTix.Core.Models.Local;
 using LannoTix.Core.Services;
+using LannoTix.Core.ViewModels.Sms;
 using LannoTix.Core.Views.Xaml.CrashReport;
 using LannoTix.Core.Views.Xaml.Login;
 using Mobile.Core.Helpers;
@@ -84,6 +88,43 @@ namespace SmsApp.Tests
             {
                 GlobalSettings.Current.AutoConnect = false;
                 GlobalSettings.Save();
+            }
+        }
+
+        [Fact]
+        public async Task Tomorrows_reminder_sent_from_the_reminders_page_is_logged_and_its_trace_kept_offline()
+        {
+            Host.Start();
+            Phone.Grant("SEND_SMS");
+            Phone.Grant("READ_PHONE_STATE");
+            UserSettings.Logout();
+            UserSettings.Initialize("kine");
+            await DbAccessor.Current.InitializeDb("kine");
+            var start = DateTime.Today.AddDays(1).AddHours(9);
+            await DbAccessor.Current.InsertAllAsync(new object[]
+            {
+                new PhoneNumber { Id = 71, PatientId = 71, Phone = "0611223344", PhoneNumberType = PhoneNumberType.Mobile },
+                new Appointment { Id = 71, PatientId = 71, Subject = "BERNARD Julie", Status = AppointmentStatus.Confirmed, StartDateTime = start, EndDateTime = start.AddMinutes(30) },
+            });
+            Phone.NetworkConnected = false;
+            try
+            {
+                var viewModel = new SendRemindersViewModel();
+                viewModel.SelectedTrigger = viewModel.Trigger.Single(t => t.Key == MobileSmsTrigger.LaunchTheDayBeforeAt19);
+                viewModel.Text = "Rappel : rendez-vous le %%d.";
+                await viewModel.UpdateAppointments();
+
+                await viewModel.Send();
+                Phone.MainLoop.WaitIdle(Host.Timeout);
+
+                Assert.Equal("Un SMS envoyé.", viewModel.MessageBox.Message);
+                Assert.Contains(SmsManager.ReadOutbox(), s => s.To == "0611223344" && s.Text == "Rappel : rendez-vous le " + start.ToString("dddd d MMMM à H\\hmm", new System.Globalization.CultureInfo("fr-FR")) + ".");
+                Assert.True((await DbAccessor.Current.GetAllAsync<Appointment>(a => a.Id == 71)).Single().HasSentReminder);
+                Assert.Contains(UserSettings.Current.SmsTracesToSend, t => t.SmsSent == 1 && t.IsManual);
+            }
+            finally
+            {
+                Phone.NetworkConnected = true;
             }
         }
 
