@@ -9,6 +9,7 @@ using LannoTix.Core.Interfaces;
 using LannoTix.Core.Models.Db;
 using LannoTix.Core.Models.Enums;
 using LannoTix.Core.Models.Local;
+using LannoTix.Core.Models.Sync;
 using LannoTix.Core.Services;
 using LannoTix.Core.ViewModels.Sms;
 using LannoTix.Core.Views.Xaml.CrashReport;
@@ -126,6 +127,34 @@ namespace SmsApp.Tests
             {
                 Phone.NetworkConnected = true;
             }
+        }
+
+        [Fact]
+        public void A_push_message_shows_in_the_banner_of_the_page_shown()
+        {
+            Host.Start();
+            var push = new Intent(Firebase.Messaging.FirebaseMessagingService.ActionMessagingEvent)
+                .PutExtra("Title", "Cabinet").PutExtra("Body", "Rendez-vous annulé");
+
+            Assert.True(Delivery.StartService(push).Wait(Host.Timeout));
+            Phone.MainLoop.WaitIdle(Host.Timeout);
+
+            var banner = ((LannoTix.Core.ViewModels.ViewModelBase)Host.CurrentPage().BindingContext).MessageBox;
+            Assert.Equal(("Cabinet", "Rendez-vous annulé"), (banner.Title, banner.Message));
+        }
+
+        [Fact]
+        public void The_launcher_shortcut_runs_the_background_pass()
+        {
+            var activity = Host.Start();
+            var passes = GlobalSettings.Current.SyncTraces?.Count(t => t.SyncType == SyncType.BackgroundData) ?? 0;
+
+            new Instrumentation().CallActivityOnNewIntent(activity, new Intent(Microsoft.Maui.ApplicationModel.PlatformAndroidExtensions.ActionAppAction)
+                .PutExtra(Microsoft.Maui.ApplicationModel.PlatformAndroidExtensions.ExtraAppActionId, "launch_sms_reminders"));
+            Phone.MainLoop.WaitIdle(Host.Timeout);
+
+            // Chaque démarrage du test construit l'app une fois de plus : le raccourci peut lancer plusieurs passes.
+            Assert.True(GlobalSettings.Current.SyncTraces.Count(t => t.SyncType == SyncType.BackgroundData) > passes);
         }
 
         [Fact]
