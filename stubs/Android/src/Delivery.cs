@@ -21,9 +21,11 @@ namespace AndroidStandIn
         /// </summary>
         public static Task Broadcast(Intent intent, int resultCode = 0)
         {
-            var types = intent.ComponentType != null
+            // Android delivers only to the receivers the app's manifest declares ([BroadcastReceiver]).
+            var types = (intent.ComponentType != null
                 ? new[] { intent.ComponentType }
-                : Phone.ComponentsFor(intent.Action, typeof(BroadcastReceiver)).ToArray();
+                : Phone.ComponentsFor(intent.Action, typeof(BroadcastReceiver)).ToArray())
+                .Where(t => t.IsDefined(typeof(BroadcastReceiverAttribute), false)).ToArray();
             var done = new List<Task>();
             foreach (var type in types)
             {

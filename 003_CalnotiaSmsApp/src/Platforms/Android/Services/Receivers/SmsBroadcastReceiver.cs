@@ -17,6 +17,7 @@ namespace Calnotia.SmsApp.Platforms.Android.Services.Receivers
     /// Called with the result of each sent SMS; it only shows a toast, and codes not listed here
     /// show nothing.
     /// </summary>
+    [BroadcastReceiver(Enabled = true, Exported = false)]
     public class SmsSentBroadcastReceiver : BroadcastReceiver
     {
         public override void OnReceive(Context context, Intent intent)
@@ -48,6 +49,7 @@ namespace Calnotia.SmsApp.Platforms.Android.Services.Receivers
         }
     }
 
+    [BroadcastReceiver(Enabled = true, Exported = false)]
     public class SmsDeliveredReceiver : BroadcastReceiver
     {
         public override void OnReceive(Context context, Intent intent)
