@@ -61,7 +61,9 @@ namespace Pages.Tests
         [Fact]
         public async Task AppointmentEditLoadsTheAppointmentAndAMotiveSetsItsDuration()
         {
-            await Login("modification", At(601, 9, AppointmentStatus.Confirmed));
+            var toConfirm = At(601, 9, AppointmentStatus.ToBeConfirmed);
+            toConfirm.CanPatientConfirm = true;
+            await Login("modification", toConfirm);
             var page = OnMainThread(() => new AppointmentEdit(601, AppointmentAction.Update));
             var duration = page.FindByName<FrameEntry>("DurationEntry");
 
@@ -69,6 +71,12 @@ namespace Pages.Tests
             await Until(() => duration.Text == "30");
 
             Assert.Equal("Modifier un rendez-vous", page.Title);
+            // Le patient peut confirmer : la case lit et écrit le rendez-vous, et montre les envois.
+            var canConfirm = Find<CheckBoxLabel>(page).Single(x => x.Text == "Le patient peut confirmer");
+            Assert.True(canConfirm.IsToggled);
+            Assert.True(IsShown(Find<CheckBoxLabel>(page).Single(x => x.Text == "Envoyer un email")));
+            OnMainThread(() => canConfirm.IsToggled = false);
+            Assert.False(((AppointmentEditViewModel)page.BindingContext).EditRdvModel.Appointment.CanPatientConfirm);
             Call(page, "MotivesAssetsSelectorView_OnMotiveSelected", page, new Motive { UseDuration = true, Duration = 45 });
             Assert.Equal("45", duration.Text);
         }
