@@ -1,6 +1,7 @@
 using AndroidStandIn;
 using LannoTix.Core.Interfaces.Views;
 using LannoTix.Core.Models;
+using LannoTix.Core.Models.Db;
 using LannoTix.Core.Models.Local;
 using LannoTix.Core.ViewModels.Account;
 using LannoTix.Core.ViewModels.Billing;
@@ -90,7 +91,16 @@ namespace Pages.Tests
 
             Assert.Same(viewModel, details.BindingContext);
             Assert.Equal(3, Find<LannoTix.Core.Views.AwesomeButtonV6>(details).Count(x => x.Icon is AwesomeCharV6.FileLines or AwesomeCharV6.Envelope or AwesomeCharV6.LocationDot));
-            Assert.NotNull(Find<CustomList>(appointments).Single().ItemTemplate);
+            // Une ligne de la liste des rendez-vous, comme la liste la crée pour un rendez-vous du patient.
+            var appointment = new Appointment { Subject = "BERNARD Julie", PhysicianName = "MARTIN Anne", Motives = [new MotiveAppointmentRelation { Motive = new Motive { Title = "Lombalgie" } }] };
+            var cell = OnMainThread(() =>
+            {
+                var content = (ViewCell)Find<CustomList>(appointments).Single().ItemTemplate.CreateContent();
+                content.BindingContext = appointment;
+                return content;
+            });
+            Assert.Contains("Avec MARTIN Anne", Find<Label>(cell.View).Select(x => x.Text));
+            Assert.Contains("Lombalgie", Find<Label>(cell.View).Select(x => x.Text));
         }
     }
 }
