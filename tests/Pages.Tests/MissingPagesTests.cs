@@ -63,7 +63,8 @@ namespace Pages.Tests
             var page = OnMainThread(() => new PrescriptionEditView(7));
 
             Call(page, "OnAppearing");
-            await Until(() => page.Title == "Rééducation genou");
+            // Le titre est posé avant que le prescripteur soit lu.
+            await Until(() => page.Title == "Rééducation genou" && Find<Label>(page).Any(x => x.Text == "DUPONT Jean"));
             Assert.Contains(Find<FrameEntry>(page), x => x.Text == "Rééducation genou");
             var prescriber = Find<Label>(page).Single(x => x.Text == "DUPONT Jean");
             Assert.True(IsShown(prescriber));
