@@ -12,6 +12,7 @@ using LannoTix.Core.Views.UserControls;
 using LannoTix.Core.Views.Xaml.Billing;
 using LannoTix.Core.Views.Xaml.CreateAccount;
 using LannoTix.Core.Views.Xaml.Parameters;
+using LannoTix.Core.Views.Xaml.PatientsView;
 using LannoTix.Core.Views.Xaml.PatientViews;
 using Microsoft.Maui.Controls;
 using Mobile.Core.Views.AwesomeV6;
@@ -101,6 +102,21 @@ namespace Pages.Tests
             });
             Assert.Contains("Avec MARTIN Anne", Find<Label>(cell.View).Select(x => x.Text));
             Assert.Contains("Lombalgie", Find<Label>(cell.View).Select(x => x.Text));
+        }
+
+        [Fact]
+        public async Task PatientPickerListsTheWaitingQueueFromTheLocalStore()
+        {
+            await Login("queue", new Patient { Id = 41, LastName = "BERNARD", FirstName = "Julie" });
+            await LannoTix.Core.DataAccessLayer.DbAccessor.Current.InsertAllAsync(new[] { new PhysicianPatientRelation { Id = 1, PatientId = 41, PhysicianId = Session.Physician, IsOnQueue = true, QueueDate = DateTime.Today } });
+            var viewModel = new PatientsViewModel();
+            var page = OnMainThread(() => new PatientsListView(_ => Task.CompletedTask));
+            OnMainThread(() => page.SetViewModel(viewModel));
+
+            Call(page, "OnAppearing");
+            await Until(() => viewModel.QueueList?.Any() == true);
+
+            Assert.Equal(41, Assert.Single(viewModel.QueueList).PatientId);
         }
     }
 }

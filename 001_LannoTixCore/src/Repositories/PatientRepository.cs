@@ -282,7 +282,7 @@ public class PatientRepository(DbAccessor db, IConnectivityService connectivity)
         var queues = relations.OrderByDescending(x => x.QueueDate)
                               .GroupBy(x => x.PatientId)
                               .ToDictionary(x => x.Key, x => x.ToList());
-        var patientIds = queues.Select(x => x.Key).ToArray();
+        var patientIds = queues.Select(x => x.Key).ToList();
         var patients = await _db.GetAllAsync<Patient?>(x => patientIds.Contains(x.Id));
         var queueList = new List<PatientQueueModel>();
         var filtersByPatient = await GetQueueFiltersByPatient();
