@@ -200,6 +200,7 @@ public class MainActivity : MauiAppCompatActivity
             MobileUnity.RegisterType<IServiceManager, ServiceManagerImplementation>();
 
             MobileUnity.RegisterInstance<IFileService>(new FileService());
+            MobileUnity.RegisterInstance<IDownloadService>(new DownloadService());
             MobileUnity.RegisterType<IDeviceApi, AndroidDeviceApi>();
             MobileUnity.RegisterType<ISettingsAccessor, SettingsAccessor>();
             MobileUnity.RegisterType<ILocalNotifications, AndroidNotificationService>();

@@ -145,9 +145,12 @@ namespace WebServices.Tests
             Assert.Equal((100, UploadStatus.Uploaded), (upload.Progress, upload.UploadStatus));
             var listed = Assert.Single(await documents.LastFrom(default));
             Assert.Equal((info.Id, "Bilan", Path.GetFileName(path), "application/pdf", 150_000L, 1), (listed.Id, listed.Title, listed.FileName, listed.ContentType, listed.Size, listed.PatientId));
-            using var http = new HttpClient();
-            http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", UserSettings.Current.IdentityToken);
-            Assert.Equal(bytes, await http.GetByteArrayAsync(DocumentWebService.FileUrl(info.Id)));
+            // Fetched back as the documents pages of the SMS app download it.
+            var downloads = new Calnotia.SmsApp.Platforms.Android.Services.DownloadService();
+            Assert.True(await downloads.Download(info.Id, DocumentWebService.FileUrl(info.Id), path, listed.FileName));
+            Assert.Equal(bytes, await File.ReadAllBytesAsync(path));
+            Assert.Equal((DownloadStatus.Successful, 150_000L), (downloads.ProgressList().Single().DownloadStatus, downloads.ProgressList().Single().ByteDownloaded));
+            File.Delete(path);
 
             listed.Title = "Bilan initial";
             await documents.Update(listed);
