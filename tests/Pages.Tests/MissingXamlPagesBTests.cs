@@ -3,6 +3,7 @@ using LannoTix.Core.Interfaces.Views;
 using LannoTix.Core.Models;
 using LannoTix.Core.Models.Db;
 using LannoTix.Core.Models.Local;
+using LannoTix.Core.ViewModels;
 using LannoTix.Core.ViewModels.Account;
 using LannoTix.Core.ViewModels.Billing;
 using LannoTix.Core.ViewModels.Parameters;
@@ -15,6 +16,7 @@ using LannoTix.Core.Views.Xaml.Parameters;
 using LannoTix.Core.Views.Xaml.PatientsView;
 using LannoTix.Core.Views.Xaml.PatientViews;
 using Microsoft.Maui.Controls;
+using Mobile.Core.Models.Api;
 using Mobile.Core.Views.AwesomeV6;
 using Xunit;
 
@@ -117,6 +119,23 @@ namespace Pages.Tests
             await Until(() => viewModel.QueueList?.Any() == true);
 
             Assert.Equal(41, Assert.Single(viewModel.QueueList).PatientId);
+        }
+
+        [Fact]
+        public async Task MessageBannerShowsAMessageInItsColourThenIsCleared()
+        {
+            await Login("message");
+            var viewModel = new MessageBoxViewModel();
+            var box = OnMainThread(() => new MessageBox { BindingContext = viewModel });
+
+            viewModel.SetMessage(MessageType.Warning, "Pas de connexion internet");
+            await Until(() => viewModel.Message != null);
+            Assert.Equal(AwesomeCharV6.circle_exclamation, box.FindByName<LannoTix.Core.Views.AwesomeButtonV6>("Icon").Icon);
+            viewModel.Reset();
+            await Until(() => viewModel.Message == null);
+
+            Assert.Equal(MessageType.None, viewModel.MessageType);
+            Assert.Empty(Phone.MainLoop.Crashes);
         }
     }
 }
