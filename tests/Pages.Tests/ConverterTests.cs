@@ -30,6 +30,7 @@ namespace Pages.Tests
             Assert.Equal(false, Convert(new IsZeroToBoolConverter(), null));
             Assert.Equal(false, Convert(new PositiveToBoolConverter(), 0));
             Assert.Equal(false, Convert(new EnumToBoolConverter(), null, null));
+            Assert.Equal(LannoTix.Core.Views.Theme.CellForegroundColor, Convert(new PastDateToColorConverter(), null));
         }
 
         [Fact]
