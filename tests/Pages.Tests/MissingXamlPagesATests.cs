@@ -88,7 +88,7 @@ namespace Pages.Tests
             var page = OnMainThread(() => new NewSlotAddPatientView(DateTime.Today.AddHours(11), Physician, false));
             var vm = (NewSlotAddPatientViewModel)page.BindingContext;
             Call(page, "OnAppearing");
-            await Until(() => vm.Motives != null);
+            await Until(() => vm.Motives != null && !vm.IsBusy);
 
             Call(page, "NewPatientButton_OnClicked", page, EventArgs.Empty);
 
