@@ -81,10 +81,8 @@ public class DeviceSmsServiceImplementation : IDeviceSmsService
             return true;
 
         var context = Application.Context;
-        // Returns false here even though exact alarms are allowed, so callers must not read false
-        // as refused.
         if (((AlarmManager)context.GetSystemService(Context.AlarmService))?.CanScheduleExactAlarms() == true)
-            return false; // Pas besoin, déjà accordé
+            return true; // Pas besoin, déjà accordé
 
         try
         {
