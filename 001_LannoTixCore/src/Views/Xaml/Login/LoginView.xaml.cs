@@ -91,7 +91,7 @@ namespace LannoTix.Core.Views.Xaml.Login
             {
                 // connexion automatique
                 if (await _loginViewModel.CheckVersion())
-                    await Navigation.PushAsync(new NewVersionView(_pushData, _sharedFiles));
+                    await Navigation.PushAsync(new NewVersionView(_pushData, _sharedFiles, true));
                 else
                 {
 	                // HasSetPage is a static flag read once: when set, this appearance clears it
@@ -137,7 +137,7 @@ namespace LannoTix.Core.Views.Xaml.Login
                 // After a manual login the update page becomes the new root, so back cannot return
                 // to the login form, whereas the auto-connect path pushes it on the current stack.
                 if (Application.Current != null)
-                    Application.Current.MainPage = new NavigationPageBase(new NewVersionView(_pushData, _sharedFiles));
+                    Application.Current.MainPage = new NavigationPageBase(new NewVersionView(_pushData, _sharedFiles, true));
             }
             else
                 await NavigationService.ToHomePage(_pushData, _sharedFiles);
