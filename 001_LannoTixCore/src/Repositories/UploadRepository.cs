@@ -17,12 +17,14 @@ namespace LannoTix.Core.Repositories
         }
         
         /// <summary>
-        /// The queue is every upload whose status is New, Error, CompletedWithErrors, InProgress or
-        /// CompletedWithWarning; any other status is left out.
+        /// The queue is every upload whose status is None (waiting), LaterSent, New, Error,
+        /// CompletedWithErrors, InProgress or CompletedWithWarning; any other status is left out.
         /// </summary>
         public async Task<IList<UploadFile>> QueueList()
         {
-            return (await _db.GetAllAsync<UploadFile>(x=> x.UploadStatus == UploadStatus.New 
+            return (await _db.GetAllAsync<UploadFile>(x=> x.UploadStatus == UploadStatus.None
+                || x.UploadStatus == UploadStatus.LaterSent
+                || x.UploadStatus == UploadStatus.New 
                 || x.UploadStatus == UploadStatus.Error 
                 || x.UploadStatus == UploadStatus.CompletedWithErrors 
                 || x.UploadStatus ==  UploadStatus.InProgress 

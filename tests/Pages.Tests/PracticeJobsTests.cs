@@ -1,0 +1,43 @@
+using LannoTix.Core.Repositories;
+using LannoTix.Core.Services;
+using LannoTix.Core.ViewModels.Documents;
+using LannoTix.Core.Views.Xaml.Documents;
+using Mobile.Core.Helpers;
+using Mobile.Core.Interfaces;
+using Mobile.Core.Models.Enums;
+using Xunit;
+
+using static Pages.Tests.Session;
+
+namespace Pages.Tests
+{
+    /// <summary>
+    /// The practice jobs driven through their view models and services as the pages call them.
+    /// </summary>
+    public class PracticeJobsTests
+    {
+        [Fact]
+        public async Task ADocumentSentFromTheNewDocumentPageIsQueuedAndItsUploadTried()
+        {
+            await Login("uploads");
+            // Les fichiers de l'application (le document y est déplacé, puis lu pour l'envoi).
+            MobileUnity.RegisterInstance<IFileService>(new Calnotia.SmsApp.Platforms.Android.Services.FileService());
+            var shared = Path.Combine(Path.GetTempPath(), $"bilan-{Guid.NewGuid():N}.pdf");
+            await File.WriteAllTextAsync(shared, "bilan");
+            var newDocument = new NewDocumentViewModel();
+            await newDocument.Initialize(null, [shared]);
+
+            Assert.True(await newDocument.Send());
+            // La page des envois en cours : le document attend, son envoi est tenté (pas de serveur ici).
+            var page = OnMainThread(() => new CurrentUploadsView { Parent = Session.Application });
+            Call(page, "OnAppearing");
+            var uploads = MobileUnity.Resolve<UploadService>();
+            await Until(() => uploads.CanSendAll);
+
+            var queued = Assert.Single(uploads.Queue);
+            Assert.Equal(("bilan-", UploadStatus.Error, true, true), (queued.Title[..6], queued.UploadStatus, queued.CanRetry, uploads.CanSendAll));
+            Assert.Single(await MobileUnity.Resolve<UploadRepository>().QueueList());
+            Assert.Empty(AndroidStandIn.Phone.MainLoop.Crashes);
+        }
+    }
+}
