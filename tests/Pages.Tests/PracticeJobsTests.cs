@@ -1,6 +1,8 @@
+using LannoTix.Core.Models.Db;
 using LannoTix.Core.Repositories;
 using LannoTix.Core.Services;
 using LannoTix.Core.ViewModels.Documents;
+using LannoTix.Core.ViewModels.Patients;
 using LannoTix.Core.Views.Xaml.Documents;
 using Mobile.Core.Helpers;
 using Mobile.Core.Interfaces;
@@ -38,6 +40,19 @@ namespace Pages.Tests
             Assert.Equal(("bilan-", UploadStatus.Error, true, true), (queued.Title[..6], queued.UploadStatus, queued.CanRetry, uploads.CanSendAll));
             Assert.Single(await MobileUnity.Resolve<UploadRepository>().QueueList());
             Assert.Empty(AndroidStandIn.Phone.MainLoop.Crashes);
+        }
+
+        [Fact]
+        public async Task APatientIsFoundByHisNameTypedWithItsAccents()
+        {
+            await Login("search", new Patient { Id = 41, LastName = "Lefèvre", FirstName = "Hélène" }, new Patient { Id = 42, LastName = "BERNARD", FirstName = "Julie" });
+            var patients = new PatientsViewModel();
+            await patients.Initialize();
+
+            patients.TextFilter = "Hélène Lef";
+            await patients.Filter();
+
+            Assert.Equal(41, Assert.Single(patients.Patients!).Id);
         }
     }
 }

@@ -96,7 +96,7 @@ public class PatientsViewModel : PageViewModelBase, IHaveRefreshCommand
             return;
         }
 
-        var textFilter = TextFilter.Replace(" ", "").Replace("-", "").ToUpper();
+        var textFilter = TextFilter.RemoveDiacritics().Replace(" ", "").Replace("-", "").ToUpper();
         if (textFilter.IsPhoneNumber())
         {
             await FillPhoneNumbers();
