@@ -97,7 +97,7 @@ namespace LannoTix.Core.Repositories
 
             // A succeeded upload with this remote id means the file came from this device, so its
             // local copy can be reused.
-            var upload = await _db.GetItemAsync<UploadFile>(x => x.RemoteId == file.Id && x.UploadStatus == UploadStatus.Transmitted);
+            var upload = await _db.GetItemAsync<UploadFile>(x => x.RemoteId == file.Id && x.UploadStatus == UploadStatus.Succeeded);
 
             if (one != null)
             {

@@ -68,7 +68,7 @@ public class UploadService : PageViewModelBase
     /// <summary>
     /// Statuses for which the "send all" action is offered.
     /// </summary>
-    private readonly UploadStatus[] _statusToSend = [UploadStatus.None, UploadStatus.Error, UploadStatus.Cancelled];
+    private readonly UploadStatus[] _statusToSend = [UploadStatus.PreparingUpload, UploadStatus.UploadError, UploadStatus.UploadCancel];
 
     private IFileService FileService => _fileService ??= MobileUnity.Resolve<IFileService>();
 
@@ -116,16 +116,16 @@ public class UploadService : PageViewModelBase
             }
 
             // Each pass takes the first file still waiting. Every branch moves that file out of
-            // None, so the loop always ends.
+            // PreparingUpload, so the loop always ends.
             while (true)
             {
-                if (Queue.All(x => x.UploadFile.UploadStatus != UploadStatus.None))
+                if (Queue.All(x => x.UploadFile.UploadStatus != UploadStatus.PreparingUpload))
                 {
                     return;
                 }
 
                 var documentService = MobileUnity.Resolve<IDocumentWebService>();
-                var fileViewModel = Queue.First(x => x.UploadFile.UploadStatus == UploadStatus.None);
+                var fileViewModel = Queue.First(x => x.UploadFile.UploadStatus == UploadStatus.PreparingUpload);
 
                 fileViewModel.UploadStatus = UploadStatus.Uploading;
 
@@ -133,7 +133,7 @@ public class UploadService : PageViewModelBase
                 // status is not written to the repository here.
                 if (!FileService.FileExists(fileViewModel.LocalPath))
                 {
-                    fileViewModel.UploadStatus = UploadStatus.Error;
+                    fileViewModel.UploadStatus = UploadStatus.UploadError;
                     continue;
                 }
 
@@ -141,13 +141,13 @@ public class UploadService : PageViewModelBase
                 var model = fileViewModel.UploadFile;
                 if (documentService.IsSuccess)
                 {
-                    fileViewModel.UploadStatus = UploadStatus.Transmitted;
+                    fileViewModel.UploadStatus = UploadStatus.UploadSuccess;
                     model.RemoteId = fileInfo.Id;
                     model.LocalSize = FileService.GetFileSize(model.LocalPath);
                 }
                 else
                 {
-                    fileViewModel.UploadStatus = UploadStatus.Error;
+                    fileViewModel.UploadStatus = UploadStatus.UploadError;
                 }
 
                 // The result is persisted after every file, so a later restart sees progress
@@ -158,7 +158,7 @@ public class UploadService : PageViewModelBase
         }
         finally
         {
-            CanClean = Queue.Any(x => x.UploadStatus == UploadStatus.Transmitted);
+            CanClean = Queue.Any(x => x.UploadStatus == UploadStatus.UploadSuccess);
             CanSendAll = Queue.Any(x => _statusToSend.Contains(x.UploadStatus));
             IsUploading = false;
         }
@@ -170,7 +170,7 @@ public class UploadService : PageViewModelBase
     {
         // ToArray copies the matches first, because removing from the collection while enumerating
         // it would throw.
-        foreach (var item in Queue.Where(x => x.UploadStatus == UploadStatus.Transmitted).ToArray())
+        foreach (var item in Queue.Where(x => x.UploadStatus == UploadStatus.UploadSuccess).ToArray())
         {
             Queue.Remove(item);
         }
@@ -181,7 +181,7 @@ public class UploadService : PageViewModelBase
 
     public async Task Retry()
     {
-        var errorFiles = Queue.Where(x => x.UploadStatus is UploadStatus.Error or UploadStatus.Cancelled).ToArray();
+        var errorFiles = Queue.Where(x => x.UploadStatus is UploadStatus.UploadError or UploadStatus.UploadCancel).ToArray();
         foreach (var file in errorFiles)
         {
             await ResetFile(file);
@@ -197,12 +197,12 @@ public class UploadService : PageViewModelBase
     }
 
     /// <summary>
-    /// Sets the view model and the stored model to None (waiting) and saves it, so the upload loop
+    /// Sets the view model and the stored model to PreparingUpload and saves it, so the upload loop
     /// picks the file up again.
     /// </summary>
     private static async Task ResetFile(UploadFileViewModel uploadFileViewModel)
     {
-        uploadFileViewModel.UploadStatus = uploadFileViewModel.UploadFile.UploadStatus = UploadStatus.None;
+        uploadFileViewModel.UploadStatus = uploadFileViewModel.UploadFile.UploadStatus = UploadStatus.PreparingUpload;
         uploadFileViewModel.Progress = 0;
         await MobileUnity.Resolve<UploadRepository>().Update(uploadFileViewModel.UploadFile);
     }

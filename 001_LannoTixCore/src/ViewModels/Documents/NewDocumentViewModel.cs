@@ -245,11 +245,11 @@ namespace LannoTix.Core.ViewModels.Documents
 		}
 
 		/// <summary>
-		/// Queues the file with LaterSent, a state UploadFileViewModel treats as retryable.
+		/// Queues the file with SelectedLater, a state UploadFileViewModel treats as retryable.
 		/// </summary>
 		public async Task<bool> SendLater()
 		{
-			return await Send(UploadStatus.LaterSent);
+			return await Send(UploadStatus.SelectedLater);
 		}
 	}
 }

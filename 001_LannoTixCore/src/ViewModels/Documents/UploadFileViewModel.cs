@@ -53,9 +53,9 @@ namespace LannoTix.Core.ViewModels.Documents
 		}
 
 		/// <summary>
-		/// Failed uploads and those deferred with LaterSent can be retried.
+		/// Failed uploads and those deferred with SelectedLater can be retried.
 		/// </summary>
-		public bool CanRetry => UploadStatus is UploadStatus.Error or UploadStatus.LaterSent;
+		public bool CanRetry => UploadStatus is UploadStatus.Error or UploadStatus.SelectedLater;
 
 		/// <summary>
 		/// Progress shows one less until the upload ends, so 100 is shown as 99 while uploading.

@@ -2,18 +2,20 @@ namespace Mobile.Core.Models.Enums
 {
     /// <summary>
     /// État d'un envoi de fichier. Stocké en base comme entier : ne pas changer les valeurs.
+    /// Les noms de l'envoi des documents (UploadService, la page d'ajout, ProgressableStreamContent)
+    /// partagent les valeurs de ceux que la page des envois affiche (UploadStatusConverter).
     /// </summary>
     public enum UploadStatus
     {
         None = 0,
         New = 1,
-        SelectedLater = 2,
-        PreparingUpload = 3,
+        SelectedLater = LaterSent,
+        PreparingUpload = None,
         Uploading = 4,
-        Uploaded = 5,
-        UploadSuccess = 6,
-        UploadError = 7,
-        UploadCancel = 8,
+        Uploaded = Transmitted,
+        UploadSuccess = Transmitted,
+        UploadError = Error,
+        UploadCancel = Cancelled,
         Processing = 9,
         Transmitted = 10,
         Cancelling = 11,
@@ -22,7 +24,7 @@ namespace Mobile.Core.Models.Enums
         LaterSent = 14,
         InProgress = 15,
         Done = 16,
-        Succeeded = 17,
+        Succeeded = Transmitted,
         CompletedWithErrors = 18,
         CompletedWithWarning = 19,
         NoCompatibleDataFileFound = 20,
