@@ -1,6 +1,7 @@
 using System.Collections.Concurrent;
 using System.Net.Http;
 using System.Net.Http.Headers;
+using LannoTix.Core.Helpers;
 using LannoTix.Core.Interfaces;
 using LannoTix.Core.Models.Local;
 
@@ -9,7 +10,8 @@ namespace Calnotia.SmsApp.Platforms.Android.Services;
 /// <summary>
 /// Downloads a document's file for the documents pages: the signed-in user's token is sent, the
 /// file is written under a temporary name then moved to its final path. ProgressList reports each
-/// download by its id, with the status values of Android's download manager (DownloadStatus).
+/// download by its id, with the status values of Android's download manager (DownloadStatus), and
+/// DownloadProgressNotifier tells the documents pages when it ends.
 /// </summary>
 public class DownloadService : IDownloadService
 {
@@ -50,6 +52,10 @@ public class DownloadService : IDownloadService
             info.DownloadStatus = DownloadStatus.Failed;
             info.Message = exception.Message;
             return false;
+        }
+        finally
+        {
+            DownloadProgressNotifier.RaiseDownloadProgressEvent(downloadId, info);
         }
     }
 
