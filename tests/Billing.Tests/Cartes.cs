@@ -82,7 +82,7 @@ public sealed class Cartes : IDisposable
         // the card readers among them) and the user's local store, holding the insured's patient file.
         AndroidStandIn.Essentials.Install();
         App.IsTesting = true;
-        MobileUnity.RegisterInstance<IFileService>(new Fichiers(Directory.CreateTempSubdirectory("billing").FullName));
+        MobileUnity.RegisterInstance<IFileService>(new TestFiles.DeviceFiles(Directory.CreateTempSubdirectory("billing").FullName));
         App.RegisterServices();
         DbAccessor.Current.InitializeDb("billing").GetAwaiter().GetResult();
         App.RegisterServicesAfterLocals();
@@ -180,25 +180,6 @@ public sealed class Cartes : IDisposable
         }
         Directory.Delete(Racine, true);
     }
-}
-
-/// <summary>The device's private files, as the app keeps them (one folder, plain files).</summary>
-internal sealed class Fichiers(string racine) : IFileService
-{
-    public string GetFilePath(string filename) => Path.Combine(racine, filename);
-    public string GetFilePath(string folder, string filename) => Path.Combine(GetFilePath(folder), filename);
-    public IEnumerable<string> GetFiles(string path) => Directory.GetFiles(GetFilePath(path ?? string.Empty));
-    public void Move(string from, string to) => File.Move(from, to, true);
-    public long GetFileSize(string path) => new FileInfo(path).Length;
-    public void WriteOrCreate(string filename, string content) => File.WriteAllText(GetFilePath(filename), content);
-    public string ReadFileContent(string filename) => File.ReadAllText(GetFilePath(filename));
-    public Task<string> ReadFileContentAsync(string fileName) => File.ReadAllTextAsync(GetFilePath(fileName));
-    public bool FileExists(string filename) => File.Exists(GetFilePath(filename));
-    public void Delete(string fileName) => File.Delete(GetFilePath(fileName));
-    public string CypherString(string value) => throw new NotSupportedException();
-    public string DecypherString(string value) => throw new NotSupportedException();
-    public void PreviewFile(string fileName, string path) => throw new NotSupportedException();
-    public Task<Stream> OpenAsync(FileAccess fileAccess, string fullPath, CancellationToken cancellationToken) => throw new NotSupportedException();
 }
 
 [CollectionDefinition("Cartes")]

@@ -56,7 +56,7 @@ namespace Pages.Tests
             _ = Started.Value;
             Environment.SetEnvironmentVariable("APP_URL", "http://127.0.0.1:9/");
             App.IsTesting = true;
-            MobileUnity.RegisterInstance<IFileService>(new Files(Path.Combine(Root, user)));
+            MobileUnity.RegisterInstance<IFileService>(new TestFiles.DeviceFiles(Path.Combine(Root, user)));
             GlobalSettings.Initialize();
             App.RegisterServices();
             UserSettings.Logout();
@@ -97,24 +97,5 @@ namespace Pages.Tests
 
         public static bool IsShown(Element element) =>
             element is not VisualElement visual || visual.IsVisible && (element.Parent is null || IsShown(element.Parent));
-
-        /// <summary>The device's private files (one folder, plain files).</summary>
-        private sealed class Files(string root) : IFileService
-        {
-            public string GetFilePath(string filename) => Path.Combine(Directory.CreateDirectory(root).FullName, filename);
-            public string GetFilePath(string folder, string filename) => Path.Combine(GetFilePath(folder), filename);
-            public IEnumerable<string> GetFiles(string path) => Directory.GetFiles(GetFilePath(path ?? string.Empty));
-            public void Move(string from, string to) => File.Move(from, to, true);
-            public long GetFileSize(string path) => new FileInfo(path).Length;
-            public void WriteOrCreate(string filename, string content) => File.WriteAllText(GetFilePath(filename), content);
-            public string ReadFileContent(string filename) => File.ReadAllText(GetFilePath(filename));
-            public Task<string> ReadFileContentAsync(string fileName) => File.ReadAllTextAsync(GetFilePath(fileName));
-            public bool FileExists(string filename) => File.Exists(GetFilePath(filename));
-            public void Delete(string fileName) => File.Delete(GetFilePath(fileName));
-            public string CypherString(string value) => throw new NotSupportedException();
-            public string DecypherString(string value) => throw new NotSupportedException();
-            public void PreviewFile(string fileName, string path) => throw new NotSupportedException();
-            public Task<Stream> OpenAsync(FileAccess fileAccess, string fullPath, CancellationToken cancellationToken) => throw new NotSupportedException();
-        }
     }
 }
