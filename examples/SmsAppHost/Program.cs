@@ -74,6 +74,8 @@ for (var i = 0; i < args.Length; i++)
             Console.WriteLine("App action: launch_sms_reminders");
             instrumentation.CallActivityOnNewIntent(activity, new Intent(PlatformAndroidExtensions.ActionAppAction)
                 .PutExtra(PlatformAndroidExtensions.ExtraAppActionId, "launch_sms_reminders"));
+            // The pass runs in the app's handler, SMS after SMS: the process stays up until it ends.
+            Phone.MainLoop.WaitHandlers(timeout);
             break;
         case "--push":
             var push = new Intent(FirebaseMessagingService.ActionMessagingEvent);

@@ -254,7 +254,6 @@ namespace Backend
             else if (db.Rows("users").Any(u => string.Equals(u.S("mail"), mail, StringComparison.OrdinalIgnoreCase))) errors.Add("Email déjà utilisé");
             if ((password ?? "").Length < 6) errors.Add("Mot de passe trop court");
             if (password != b.S("cp")) errors.Add("Les mots de passe ne correspondent pas");
-            if (!b.B("ac")) errors.Add("Vous devez accepter les conditions d'utilisation");
             if (errors.Count > 0)
                 return Err(412, string.Join("\n", errors), errors);
 

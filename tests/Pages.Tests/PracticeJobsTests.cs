@@ -54,5 +54,20 @@ namespace Pages.Tests
 
             Assert.Equal(41, Assert.Single(patients.Patients!).Id);
         }
+
+        [Fact]
+        public async Task TheParametersPageDeletesTheCache()
+        {
+            await Login("cache");
+            var page = OnMainThread(() => new LannoTix.Core.Views.Xaml.Parameters.ParametersView { Parent = Session.Application });
+            var button = Find<Microsoft.Maui.Controls.Button>(page).Single(x => x.Text == "Supprimer le cache");
+            Assert.True(IsShown(button));
+
+            OnMainThread(() => ((Microsoft.Maui.Controls.IButtonController)button).SendClicked());
+            var viewModel = (LannoTix.Core.ViewModels.Parameters.ParametersViewModel)page.BindingContext;
+            await Until(() => viewModel.Message == "Cache supprimé");
+
+            Assert.Equal("Cache supprimé", viewModel.Message);
+        }
     }
 }

@@ -140,21 +140,34 @@ namespace SmsApp.Tests
             Phone.MainLoop.WaitIdle(Host.Timeout);
 
             var banner = ((LannoTix.Core.ViewModels.ViewModelBase)Host.CurrentPage().BindingContext).MessageBox;
-            Assert.Equal(("Cabinet", "Rendez-vous annulé"), (banner.Title, banner.Message));
+            // Le style et le tap du bandeau (ouvrir la page poussée) sont ceux d'une notification push.
+            Assert.Equal(("Cabinet", "Rendez-vous annulé", Mobile.Core.Models.Api.MessageType.PushNotification), (banner.Title, banner.Message, banner.MessageType));
         }
 
         [Fact]
         public void The_launcher_shortcut_runs_the_background_pass()
         {
             var activity = Host.Start();
-            var passes = GlobalSettings.Current.SyncTraces?.Count(t => t.SyncType == SyncType.BackgroundData) ?? 0;
+            // Un utilisateur déjà connecté : la passe va jusqu'à son étape SMS.
+            GlobalSettings.Current.AutoConnect = true;
+            GlobalSettings.Current.LastUsername = "kine";
+            GlobalSettings.Save();
+            UserSettings.Initialize("kine");
+            UserSettings.Current.Save();
+            try
+            {
+                new Instrumentation().CallActivityOnNewIntent(activity, new Intent(Microsoft.Maui.ApplicationModel.PlatformAndroidExtensions.ActionAppAction)
+                    .PutExtra(Microsoft.Maui.ApplicationModel.PlatformAndroidExtensions.ExtraAppActionId, "launch_sms_reminders"));
+                // Comme le démarrage (SmsAppHost) : attendre la fin de la passe.
+                Phone.MainLoop.WaitHandlers(Host.Timeout);
 
-            new Instrumentation().CallActivityOnNewIntent(activity, new Intent(Microsoft.Maui.ApplicationModel.PlatformAndroidExtensions.ActionAppAction)
-                .PutExtra(Microsoft.Maui.ApplicationModel.PlatformAndroidExtensions.ExtraAppActionId, "launch_sms_reminders"));
-            Phone.MainLoop.WaitIdle(Host.Timeout);
-
-            // Chaque démarrage du test construit l'app une fois de plus : le raccourci peut lancer plusieurs passes.
-            Assert.True(GlobalSettings.Current.SyncTraces.Count(t => t.SyncType == SyncType.BackgroundData) > passes);
+                Assert.Equal(SyncType.Sms, GlobalSettings.Current.SyncTraces.Last().SyncType);
+            }
+            finally
+            {
+                GlobalSettings.Current.AutoConnect = false;
+                GlobalSettings.Save();
+            }
         }
 
         [Fact]

@@ -15,7 +15,7 @@ using Mobile.Core.Services;
 namespace WebServices.Tests
 {
     /// <summary>
-    /// The stand-in backend (stubs/Backend) started in the test process from Seed, one per test, on the port APP_URL names,
+    /// The stand-in backend (stubs/Backend) started in the test process from Seed, one per test, on the port APP_URL and APPOINTMENTS_URL name,
     /// with the clients built as App.RegisterWebServices builds them.
     /// </summary>
     internal sealed class Server : IAsyncDisposable
@@ -30,6 +30,7 @@ namespace WebServices.Tests
         static Server()
         {
             Environment.SetEnvironmentVariable("APP_URL", $"http://127.0.0.1:{Port}/");
+            Environment.SetEnvironmentVariable("APPOINTMENTS_URL", $"http://127.0.0.1:{Port}/");
             MobileUnity.RegisterType<IDateTimeService, DateTimeService>();
             MobileUnity.RegisterInstance(DispatchProxy.Create<IFileService, NoFiles>());
         }

@@ -60,11 +60,10 @@ namespace WebServices.Tests
 
             await service.CreateAccount(account);
             Assert.Equal(HttpStatusCode.PreconditionFailed, service.Status);
-            Assert.Equal(new[] { "Nom d'utilisateur déjà utilisé", "Mot de passe trop court", "Vous devez accepter les conditions d'utilisation" }, service.Client.GetErrorMessages().Select(x => x.Message));
+            Assert.Equal(new[] { "Nom d'utilisateur déjà utilisé", "Mot de passe trop court" }, service.Client.GetErrorMessages().Select(x => x.Message));
 
             account.UserName = "zlegrand";
             account.Password = "kine-2025";
-            account.Accept = true;
             await service.CreateAccount(account);
             Assert.True(service.IsSuccess);
             Assert.NotNull(await new AuthRestService(Server.Rest()).Post("zlegrand", "kine-2025"));
@@ -283,12 +282,42 @@ namespace WebServices.Tests
         public async Task A_contact_message_is_stored_without_signing_in()
         {
             await using var server = await Server.Start();
-            Environment.SetEnvironmentVariable("APPOINTMENTS_URL", AppConfigMobile.BaseUrl);
 
             var response = await WebApiHelper.PostAsync(new ContactApiModel { Title = "Rappels", Text = "Les SMS ne partent plus", Username = "amartin" }, ApiAccessPoint.Contact);
 
             Assert.Equal(HttpStatusCode.OK, response.StatusCode);
             Assert.Equal("Les SMS ne partent plus", (string)Assert.Single(server.Stored("contacts"))["d"]);
+        }
+
+        [Fact]
+        public async Task A_resync_right_after_the_sign_in_sync_refills_the_patients()
+        {
+            await using var server = await Server.Start();
+            await Server.SignIn();
+            AndroidStandIn.Essentials.Install();
+            MobileUnity.RegisterInstance<Mobile.Core.Interfaces.IFileService>(new TestFiles.DeviceFiles(server.DataDir + "-app"));
+            GlobalSettings.Initialize();
+            App.RegisterServices();
+            await DbAccessor.Current.InitializeDb(UserSettings.Current.Username);
+            App.RegisterServicesAfterLocals();
+
+            // La synchronisation qui suit la connexion, puis « Resynchroniser les données locales » aussitôt.
+            await new LannoTix.Core.ViewModels.SynchronizationViewModel(true).RefreshAll();
+            await new LannoTix.Core.ViewModels.SynchronizationViewModel(true).ReSync();
+
+            Assert.NotEmpty(await DbAccessor.Current.GetAllAsync<Patient>());
+        }
+
+        [Fact]
+        public async Task An_error_reported_while_the_server_is_down_is_sent_at_the_next_start()
+        {
+            MobileUnity.RegisterInstance<Mobile.Core.Interfaces.IFileService>(new TestFiles.DeviceFiles(Path.Combine(Path.GetTempPath(), "errors-" + Guid.NewGuid().ToString("N"))));
+            await LannoTix.Core.Helpers.LogHelper.ReportErrorOrSave("Sync", "Erreur hors ligne");
+
+            await using var server = await Server.Start();
+            await LannoTix.Core.Helpers.LogHelper.SendExceptions();
+
+            Assert.Equal("Erreur hors ligne", (string)Assert.Single(server.Stored("errors"))["m"]);
         }
     }
 }

@@ -99,11 +99,9 @@ namespace LannoTix.Core.Helpers
         public static async Task SendExceptions()
         {
             if (ReportsToSend == null || !ReportsToSend.Any()) return;
-            // ToList takes a snapshot because each send rewrites the pending file.
+            // ToList takes a snapshot because each send rewrites the pending file; a report stays
+            // in it until its post succeeds.
             foreach (var r in ReportsToSend.ToList()) await ReportErrorOrSave(r, true);
-            // The pending file is deleted once the loop ends, whatever the individual sends
-            // returned.
-            MobileUnity.Resolve<IFileService>().Delete(ReportsToSendFileName);
         }
 
         public static Task ReportErrorOrSave(string type, string message, bool force = false)
@@ -130,11 +128,13 @@ namespace LannoTix.Core.Helpers
             {
                 // The report is written to the pending file before posting, so it stays on the
                 // device if the send never completes, and it is removed only after a successful
-                // post.
-                var id = AddToTemp(e);
-                await new RestServiceBase().PostJson<object>(
+                // post (a failed post answers IsSuccess false, it doesn't throw).
+                AddToTemp(e);
+                var restService = new RestServiceBase();
+                await restService.PostJson<object>(
                     AccessPoint.ApiName[ApiAccessPoint.Error], e);
-                RemoveFromTemp(id);
+                if (restService.IsSuccess)
+                    RemoveFromTemp(e.Id);
             }
             catch (Exception)
             {

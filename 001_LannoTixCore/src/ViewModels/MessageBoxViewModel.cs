@@ -89,7 +89,7 @@ public class MessageBoxViewModel : PropertyNotification
         PushData = pushData;
         App.InvokeOnMainThread(() =>
         {
-            MessageType = MessageType.Info;
+            MessageType = MessageType.PushNotification;
             Message = pushData.Body;
             Title = pushData.Title;
 

@@ -201,6 +201,8 @@ namespace LannoTix.Core.ViewModels
             await DbAccessor.Current.DeleteDatabase();
             var userSettings = UserSettings.Current;
             await DbAccessor.Current.InitializeDb(userSettings.Username);
+            // La base est vide : les patients sont rechargés même juste après une autre synchronisation.
+            await MobileUnity.Resolve<PatientRepository>().Refresh(true);
             await RefreshAll();
         }
 

@@ -262,6 +262,7 @@ namespace AndroidStandIn
         private readonly BlockingCollection<Action> _queue = new();
         private readonly Thread _thread;
         private int _pending;
+        private int _operations;
         private long _lastRun;
 
         internal MainLoop()
@@ -338,6 +339,19 @@ namespace AndroidStandIn
             return true;
         }
 
+        /// <summary>Waits until the async void handlers started on the main thread have ended, or the timeout passes.</summary>
+        public bool WaitHandlers(TimeSpan timeout)
+        {
+            var end = DateTime.UtcNow + timeout;
+            while (Volatile.Read(ref _operations) > 0)
+            {
+                if (DateTime.UtcNow > end)
+                    return false;
+                Thread.Sleep(10);
+            }
+            return true;
+        }
+
         private void Run()
         {
             SynchronizationContext.SetSynchronizationContext(new LoopContext(this));
@@ -375,6 +389,11 @@ namespace AndroidStandIn
             public override void Send(SendOrPostCallback d, object state) => _loop.Invoke(() => d(state));
 
             public override SynchronizationContext CreateCopy() => this;
+
+            // An async void handler started on the main thread (a tap, an app action) until it ends.
+            public override void OperationStarted() => Interlocked.Increment(ref _loop._operations);
+
+            public override void OperationCompleted() => Interlocked.Decrement(ref _loop._operations);
         }
     }
 }
