@@ -206,6 +206,7 @@ public class BillingTests(Cartes cartes)
         Assert.Equal("ADRi", beneficiaire.Medium.ToString());
         Assert.Equal("Léa", beneficiaire.InfoADRi.Droits.Reponse.BeneficiaireDeSoins.Prenom);
         Assert.Equal(new DateTime(2027, 12, 31), beneficiaire.PeriodeDroitAmo.Single().DateFin);
+        Assert.Equal("Droits AMO ouverts", beneficiaire.AdriDroitAmoString);
         Assert.Equal("Enfant", beneficiaire.SituationAdministrativeAmo.CodeQualite.ToString());
     }
 

@@ -1158,6 +1158,13 @@ namespace LannoTix.Core.ViewModels.Billing
             PeriodeCodeCouvertures =
                 BsPeriodeCodeCouverture.ToBsPeriodeDroitAmo(beneficiaireDeSoinsSeInfoAdr
                     .PeriodesDeCodeCouverture);
+            // The rights text is built as the card's DroitAmoString, from the first AMO rights period
+            // and the regime and management code the service answered.
+            AdriDroitAmoString = RgBeneficiaireDeSoins.DroitAmoString(
+                PeriodeDroitAmo?.Select(x => new BillingDroitAmo { DateDebutAmo = x.DateDebut, DateFinAmo = x.DateFin })
+                    .FirstOrDefault(),
+                OrganismeAmo?.CodeRegime,
+                Assure?.CodeGestionAM);
 
             if (beneficiaireDeSoinsSeInfoAdr.SituationAdministrativeAMO is not null)
             {
