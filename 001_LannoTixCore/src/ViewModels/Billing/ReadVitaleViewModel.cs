@@ -18,6 +18,7 @@ using LannoTix.Core.ViewModels;
 using Mobile.Core.Helpers;
 using Mobile.Core.Interfaces;
 using Calnotia.Billing.Helpers;
+using Calnotia.Billing.Models.Beneficiary;
 using Calnotia.Billing.Models.Enums;
 using CardType = LannoTix.Core.Models.Billing.USB.CardType;
 
@@ -475,7 +476,7 @@ namespace LannoTix.Core.ViewModels.Billing
                 IsAdriWorking = true;
                 // The request is rebuilt from the card data on every call. Invalid data switches
                 // to manual entry instead of calling the service.
-                AdRiRequestInfo = new ADRiRequestInfo(Card.VitaleCard.DonneesAssure, SelectedBeneficiaire.VitaleBeneficiaire);
+                AdRiRequestInfo = new ADRiRequestInfo(SelectedBeneficiaire.VitaleDonneesAssure, SelectedBeneficiaire.VitaleBeneficiaire);
 
                 if (!AdRiRequestInfo.IsValid())
                 {
@@ -513,11 +514,61 @@ namespace LannoTix.Core.ViewModels.Billing
                 return;
             }
 
+            // A manual request has no card beneficiary: the one typed is built from the request and
+            // the answer, matched with its patient files and shown as after a card read (Bs02).
+            if (SelectedBeneficiaire == null)
+            {
+                await SetAdriBeneficiaire(adriDroits.Droits.Reponse.BeneficiaireDeSoins);
+                SelectedBeneficiaire.Bs20InformationsDroitsAmo(adriDroits);
+                SetVitaleState(ReadVitaleState.Bs02ShowBeneficiaryInfo);
+                return;
+            }
+
             SelectedBeneficiaire.Bs20InformationsDroitsAmo(adriDroits);
             if (next)
             {
                 Next();
             }
+        }
+
+        private async Task SetAdriBeneficiaire(AdriServiceReference.BeneficiaireDeSoins_SE_INFO_ADR reponse)
+        {
+            var organismeAmo = reponse.Assure?.OrganismeAMO;
+            var vitaleCard = new VitaleCard
+            {
+                DonneesAssure = new VitaleDonneesAssure
+                {
+                    NumeroNationalImmatriculation = AdRiRequestInfo.AssureNir,
+                    CleNir = AdRiRequestInfo.AssureCleNir,
+                    CodeRegime = int.TryParse(organismeAmo?.CodeRegime, out var regime) ? (CodeRegime)regime : default,
+                    CaisseGestionnaire = short.TryParse(organismeAmo?.CodeCaisseGestionnaire, out var caisse) ? caisse : default,
+                    CentreGestionnaire = short.TryParse(organismeAmo?.CodeCentreGestionnaire, out var centre) ? centre : default,
+                    CodeGestion = reponse.Assure?.CodeGestionAMassure,
+                },
+                Beneficiaires =
+                [
+                    new VitaleBeneficiaire
+                    {
+                        Identite = new VitaleIdentite
+                        {
+                            NomUsuel = reponse.NomUsuel,
+                            NomDeFamille = reponse.NomdeFamille,
+                            Prenom = reponse.Prenom,
+                            Nir = AdRiRequestInfo.BeneficiaireNir,
+                            CleNir = AdRiRequestInfo.BeneficiaireCleNir,
+                            DateNaissance = AdRiRequestInfo.BirthDate.ToVitaleString(),
+                            RangNaissance = AdRiRequestInfo.RangNaissance,
+                            Qualite = int.TryParse(reponse.SituationAdministrativeAMO?.CodeQualite, out var qualite) ? (Qualite)qualite : default,
+                        },
+                        PeriodesCodeCouverture = [],
+                    },
+                ],
+            };
+            Beneficiaires = vitaleCard.Beneficiaires.Select(x => new BeneficiaireViewModel(vitaleCard, x)).ToList();
+            await SetPatients(AdRiRequestInfo.AssureNir);
+            // Billing takes the CPS data from here, as after a card read.
+            InfoPS = _cpsCard.InfoPS;
+            SelectedBeneficiaire = Beneficiaires.First();
         }
 
         private async Task<ADRiDroitsResponse> GetAdriInfo(InfoPS infoPS, ADRiRequestInfo requestInfo)
