@@ -2,7 +2,8 @@
 // net10.0 they throw NotImplementedInReferenceAssemblyException), and for Android's main-thread
 // dispatcher. Installed through Essentials' own hooks (SetCurrent / SetDefault, reached by
 // reflection); the permission check, request and rationale, which have no hook, are patched with
-// Harmony to answer from the permissions the device has granted.
+// Harmony to answer from the permissions the device has granted, and so is the reading of a picked
+// file (FileBase), which reads it from its path as Android's does.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,6 +18,7 @@ using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Internals;
 using Microsoft.Maui.Devices;
 using Microsoft.Maui.Dispatching;
+using Microsoft.Maui.Media;
 using Microsoft.Maui.Networking;
 using Microsoft.Maui.Storage;
 
@@ -64,6 +66,8 @@ namespace AndroidStandIn
             Set(typeof(Clipboard), "SetDefault", new ClipboardImplementation());
             Set(typeof(HapticFeedback), "SetDefault", new HapticFeedbackImplementation());
             Set(typeof(DeviceDisplay), "SetCurrent", new DeviceDisplayImplementation());
+            Set(typeof(FilePicker), "SetDefault", new FilePickerImplementation());
+            Set(typeof(MediaPicker), "SetDefault", new MediaPickerImplementation());
 
             DependencyService.RegisterSingleton<IFontNamedSizeService>(new FontNamedSizeService());
 
@@ -80,6 +84,8 @@ namespace AndroidStandIn
                 prefix: new HarmonyMethod(typeof(Essentials), nameof(PermissionRequestPrefix)));
             harmony.Patch(basePermission.GetMethod(nameof(Permissions.BasePlatformPermission.ShouldShowRationale)),
                 prefix: new HarmonyMethod(typeof(Essentials), nameof(ShouldShowRationalePrefix)));
+            harmony.Patch(typeof(FileBase).GetMethod("PlatformOpenReadAsync", BindingFlags.Instance | BindingFlags.NonPublic),
+                prefix: new HarmonyMethod(typeof(Essentials), nameof(OpenReadPrefix)));
         }
 
         private static void Set(Type essentials, string method, object implementation) =>
@@ -112,6 +118,13 @@ namespace AndroidStandIn
         {
             lock (Refused)
                 __result = AndroidNames(__instance).Any(x => Refused.Contains(x) && !Phone.IsGranted(x));
+            return false;
+        }
+
+        /// <summary>As Android's FileBase.PlatformOpenReadAsync for a file on the device: the file at its path.</summary>
+        private static bool OpenReadPrefix(FileBase __instance, ref Task<System.IO.Stream> __result)
+        {
+            __result = Task.FromResult<System.IO.Stream>(System.IO.File.OpenRead(__instance.FullPath));
             return false;
         }
 
@@ -334,6 +347,32 @@ namespace AndroidStandIn
             }
 
             public event EventHandler<DisplayInfoChangedEventArgs> MainDisplayInfoChanged;
+        }
+
+        /// <summary>The user's next choice in a picker (Phone.Picks): the file chosen, or null when the user cancels.</summary>
+        private static Task<FileResult> NextPick() =>
+            Task.FromResult(Phone.Picks.TryDequeue(out var path) && path != null ? new FileResult(path) : null);
+
+        private static async Task<List<FileResult>> NextPicks() => await NextPick() is { } file ? new List<FileResult> { file } : new List<FileResult>();
+
+        /// <summary>Android's document picker: the file the user chooses on the phone.</summary>
+        private sealed class FilePickerImplementation : IFilePicker
+        {
+            public Task<FileResult> PickAsync(PickOptions options) => NextPick();
+
+            public async Task<IEnumerable<FileResult>> PickMultipleAsync(PickOptions options) => await NextPicks();
+        }
+
+        /// <summary>The phone's gallery and camera: the photo or video the user chooses or takes.</summary>
+        private sealed class MediaPickerImplementation : IMediaPicker
+        {
+            public bool IsCaptureSupported => true;
+            public Task<FileResult> PickPhotoAsync(MediaPickerOptions options) => NextPick();
+            public Task<List<FileResult>> PickPhotosAsync(MediaPickerOptions options) => NextPicks();
+            public Task<FileResult> CapturePhotoAsync(MediaPickerOptions options) => NextPick();
+            public Task<FileResult> PickVideoAsync(MediaPickerOptions options) => NextPick();
+            public Task<List<FileResult>> PickVideosAsync(MediaPickerOptions options) => NextPicks();
+            public Task<FileResult> CaptureVideoAsync(MediaPickerOptions options) => NextPick();
         }
 
         private sealed class ClipboardImplementation : IClipboard

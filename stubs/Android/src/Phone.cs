@@ -126,6 +126,12 @@ namespace AndroidStandIn
 
         internal static string ClipboardText { get; set; }
 
+        /// <summary>
+        /// What the user chooses in the next pickers (files, gallery, camera), in order: the path of a
+        /// file the phone holds, or null for a picker the user leaves without choosing (as when none is left).
+        /// </summary>
+        public static ConcurrentQueue<string> Picks { get; } = new();
+
         // -- Permissions, as set in Android's settings --
 
         private static string GrantsFile => PathOf("system", "granted-permissions");
@@ -202,6 +208,7 @@ namespace AndroidStandIn
                 Toasts.Clear();
                 Dialogs.Clear();
                 ClipboardText = null;
+                Picks.Clear();
                 CurrentActivity = null;
                 Services.Reset();
             }
