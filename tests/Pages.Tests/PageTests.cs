@@ -19,6 +19,7 @@ using LannoTix.Core.Views.UserControls;
 using LannoTix.Core.Views.WPF.Parameters;
 using LannoTix.Core.Views.Xaml;
 using LannoTix.Core.Views.Xaml.Agenda;
+using LannoTix.Core.Views.Xaml.Agenda.NewSlotViews;
 using LannoTix.Core.Views.Xaml.AppointmentViews;
 using LannoTix.Core.Views.Xaml.Billing;
 using LannoTix.Core.Views.Xaml.CrashReport;
@@ -49,8 +50,8 @@ namespace Pages.Tests
     /// model or argument included) on the phone's main thread after a login, with the app's resources:
     /// a missing type, converter or resource key makes the construction throw. The views a page builds
     /// itself (cells, user controls) are built with it. Left out: the pages only a page nothing opens
-    /// would open (NewSlotDispatcher's, the desktop host's SyncView panels and SyncParametersView,
-    /// whose menu item never shows).
+    /// would open (the desktop host's SyncView panels and SyncParametersView, whose menu item never
+    /// shows).
     /// </summary>
     public class PageTests
     {
@@ -106,6 +107,10 @@ namespace Pages.Tests
             { "AgendaConfigView", () => new AgendaConfigView(Agenda()) },
             { "AgendaSelectPhysician", () => new AgendaSelectPhysician(Agenda()) },
             { "SerieInfoView", () => { var agenda = Agenda(); agenda.StartSerie(); return new SerieInfoView(agenda.SerieInfo); } },
+            { "NewSlotDispatcher", () => new NewSlotDispatcher(DateTime.Today.AddHours(14), Physician) },
+            { "NewSlotView", () => new NewSlotView(DateTime.Today.AddHours(14), Physician) },
+            { "NewSlotAddPatientView", () => new NewSlotAddPatientView(DateTime.Today.AddHours(14), Physician, true) },
+            { "AssignWeek", () => new AssignWeek(DateTime.Today.AddHours(14), Physician) },
             // Rendez-vous.
             { "AppointmentTabbedView", () => new AppointmentTabbedView(1, 31, true) },
             { "AppointmentEdit", () => new AppointmentEdit(1, AppointmentAction.Cancel) },

@@ -6,14 +6,15 @@ using LannoTix.Core.Models.Local;
 using LannoTix.Core.Views.PagesBase;
 using LannoTix.Core.Views.Xaml.Agenda.Canvas;
 using LannoTix.Core.Views.Xaml.Agenda.Header;
+using LannoTix.Core.Views.Xaml.Agenda.NewSlotViews;
 
 namespace LannoTix.Core.Views.Xaml.Agenda
 {
     /// <summary>
     /// Les jours de l'agenda d'AgendaViewV2 (x:Name AgendaDay) : l'en-tête de chaque jour (statistiques
     /// et notes) au-dessus de la grille que dessine AgendaCanvas, dans un RefreshView.
-    /// Pendant une série, un appui est passé à la page (AppointmentSerieTapped). Le double appui et le
-    /// glissement sont passés à la page.
+    /// Pendant une série, un appui est passé à la page (AppointmentSerieTapped). Le double appui sur un
+    /// rendez-vous et le glissement sont passés à la page ; sur une case vide, il ouvre NewSlotDispatcher.
     /// </summary>
     public class AgendaDayView : ContentView
     {
@@ -162,11 +163,16 @@ namespace LannoTix.Core.Views.Xaml.Agenda
             }
         }
 
-        private void Canvas_OnDoubleTapped(object? sender, TappedEventArgs e)
+        private async void Canvas_OnDoubleTapped(object? sender, TappedEventArgs e)
         {
             if (e.GetPosition(_canvas) is Point point && FindAppointment(point) is { } appointment)
             {
                 DoubleTapped?.Invoke(this, appointment);
+            }
+            // Une case vide : un nouveau créneau à son jour et son heure, pour le praticien de ce jour (hors série).
+            else if (!IsAppointmentSerie && ParentPage != null && e.GetPosition(_canvas) is Point cell && SlotAt(cell) is { } slot)
+            {
+                await ParentPage.Navigation.PushModalAsync(new NavigationPageBase(new NewSlotDispatcher(slot.Start, slot.Day.UserId)));
             }
         }
 

@@ -1,0 +1,70 @@
+using System.Reflection;
+using LannoTix.Core.Models.Db;
+using LannoTix.Core.Models.Local;
+using LannoTix.Core.ViewModels.Agenda;
+using LannoTix.Core.Views.PagesBase;
+using LannoTix.Core.Views.UserControls;
+using LannoTix.Core.Views.Xaml.Agenda;
+using LannoTix.Core.Views.Xaml.Agenda.Canvas;
+using LannoTix.Core.Views.Xaml.Agenda.NewSlotViews;
+using Microsoft.Maui;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Graphics;
+using Xunit;
+
+using static Pages.Tests.Session;
+
+namespace Pages.Tests
+{
+    /// <summary>
+    /// The agenda's way in to a new slot (NewSlotDispatcher and its forms) and its date bar (issue 20),
+    /// driven through the pages' handlers and gestures on the stand-in phone's main thread; no server.
+    /// </summary>
+    public class AgendaNewSlotTests
+    {
+        private static Appointment At(int id, int hour) => new()
+        {
+            Id = id, Subject = "BERNARD Julie", Status = AppointmentStatus.Confirmed, PhysicianId = Physician,
+            StartDateTime = DateTime.Today.AddHours(hour), EndDateTime = DateTime.Today.AddHours(hour).AddMinutes(30)
+        };
+
+        /// <summary>The agenda of one day per screen, shown from the local store, its grid laid out.</summary>
+        private static async Task<(AgendaViewV2 Page, AgendaDayView Day)> Agenda(string user, params object[] rows)
+        {
+            await Login(user, rows);
+            UserSettings.Current.AgendaDayCountPortrait = 1;
+            var page = OnMainThread(() => new AgendaViewV2 { Parent = Session.Application });
+            var day = page.FindByName<AgendaDayView>("AgendaDay");
+            OnMainThread(() => Find<AgendaCanvas>(day).Single().Layout(new Rect(0, 0, 400, 1300)));
+            Call(page, "OnAppearing");
+            await Until(() => day.AppointmentsInfo?.Any(x => x.Date == DateTime.Today) == true);
+            return (page, day);
+        }
+
+        /// <summary>A double tap on the grid at (x, y), as its gesture recognizer reports it.</summary>
+        private static void DoubleTap(AgendaDayView day, double x, double y) => OnMainThread(() =>
+        {
+            var canvas = Find<AgendaCanvas>(day).Single();
+            var recognizer = canvas.GestureRecognizers.OfType<TapGestureRecognizer>().Single(t => t.NumberOfTapsRequired == 2);
+            typeof(TapGestureRecognizer).GetMethod("SendTapped", BindingFlags.Instance | BindingFlags.NonPublic)!
+                .Invoke(recognizer, [canvas, (Func<IElement?, Point?>)(_ => new Point(x, y))]);
+        });
+
+        [Fact]
+        public async Task ADoubleTapOnAnEmptyCellOpensTheNewSlotChoicesForItsTimeAndPractitioner()
+        {
+            var (page, day) = await Agenda("case-vide", At(511, 9));
+
+            // 09:00 est le rendez-vous : son panneau, pas de créneau ; 14:00 est vide (7 h × 2 lignes × 40 sous 07:00).
+            DoubleTap(day, 75, 170);
+            await Until(() => page.FindByName<StackLayout>("ActionsPanel").Count > 0);
+            Assert.Empty(page.Navigation.ModalStack);
+            DoubleTap(day, 75, 570);
+
+            var modal = Assert.IsType<NavigationPageBase>(Assert.Single(page.Navigation.ModalStack));
+            var dispatcher = Assert.IsType<NewSlotDispatcher>(modal.RootPage);
+            Assert.Equal(DateTime.Today.AddHours(14), ((NewSlotDispatcherViewModel)dispatcher.BindingContext).DateTime);
+            Assert.Equal(Physician, typeof(NewSlotDispatcher).GetField("_userId", BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(dispatcher));
+        }
+    }
+}
