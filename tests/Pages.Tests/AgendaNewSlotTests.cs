@@ -66,5 +66,31 @@ namespace Pages.Tests
             Assert.Equal(DateTime.Today.AddHours(14), ((NewSlotDispatcherViewModel)dispatcher.BindingContext).DateTime);
             Assert.Equal(Physician, typeof(NewSlotDispatcher).GetField("_userId", BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(dispatcher));
         }
+
+        [Fact]
+        public async Task APatientPickedInTheListKeepsTheTimeAndDurationTyped()
+        {
+            await Login("choix-patient");
+            var tomorrow = DateTime.Today.AddDays(1);
+            var page = OnMainThread(() => new NewSlotAddPatientView(tomorrow.AddHours(14), Physician, false));
+            var vm = (NewSlotAddPatientViewModel)page.BindingContext;
+            Call(page, "OnAppearing");
+            await Until(() => vm.Motives != null && !vm.IsBusy);
+            OnMainThread(() =>
+            {
+                Find<FrameTimePicker>(page).Single().Time = new TimeSpan(15, 30, 0);
+                Find<FrameEntry>(page).Single(x => x.Placeholder == "Durée du créneau (en min)").Text = "45";
+            });
+
+            // « Sélectionner », un patient choisi dans la liste : elle se ferme et la page réapparaît.
+            Call(page, "SelectPatientButton_OnClicked", page, EventArgs.Empty);
+            var picker = Assert.IsType<LannoTix.Core.Views.Xaml.PatientsView.PatientsListView>(Assert.Single(page.Navigation.ModalStack));
+            OnMainThread(() => picker.FindByName<CollectionView>("PatientList").SelectedItem = new Patient { Id = 51, LastName = "PETIT", FirstName = "Louis" });
+            await Until(() => vm.IsPatientDefined && page.Navigation.ModalStack.Count == 0);
+            Call(page, "OnAppearing");
+            await Until(() => !vm.IsBusy);
+
+            Assert.Equal(("PETIT Louis", tomorrow.AddHours(15.5), 45), (vm.PatientName, vm.Date.Add(vm.Time), vm.Duration));
+        }
     }
 }

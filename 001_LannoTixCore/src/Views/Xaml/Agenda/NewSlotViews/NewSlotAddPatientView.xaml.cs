@@ -28,6 +28,7 @@ public partial class NewSlotAddPatientView : ContentPageBase
     private readonly string _userId;
     private readonly bool _isPrivate;
     private bool _isLock;
+    private bool _isLoaded;
 
     /// <summary>
     /// Rendez-vous patient (isPrivate false) ou personnel (true) sur le créneau choisi dans NewSlotDispatcher.
@@ -46,6 +47,9 @@ public partial class NewSlotAddPatientView : ContentPageBase
     protected override async void OnAppearing()
     {
         base.OnAppearing();
+        // Une seule fois : la page réapparaît à la fermeture du choix du patient, la saisie est gardée.
+        if (_isLoaded) return;
+        _isLoaded = true;
         await _viewModel.Initialize(_dateTime, _isPrivate, _userId);
     }
 
