@@ -92,5 +92,23 @@ namespace Pages.Tests
 
             Assert.Equal(("PETIT Louis", tomorrow.AddHours(15.5), 45), (vm.PatientName, vm.Date.Add(vm.Time), vm.Duration));
         }
+
+        [Fact]
+        public async Task DatesPickedInTheWeekTemplateRecheckTheBankHolidays()
+        {
+            await Login("semaine-type");
+            var page = OnMainThread(() => new AssignWeek(new DateTime(2025, 12, 10, 14, 0, 0), Physician));
+            var vm = (AssignWeekViewModel)page.BindingContext;
+            Call(page, "OnAppearing");
+            await Until(() => vm.BankHolidays != null && !vm.IsBusy);
+            Assert.Empty(vm.BankHolidays);
+
+            // La semaine de Noël choisie dans les deux sélecteurs de dates.
+            var pickers = Find<DatePicker>(page).ToList();
+            OnMainThread(() => pickers[0].Date = new DateTime(2025, 12, 22));
+            OnMainThread(() => pickers[1].Date = new DateTime(2025, 12, 28));
+
+            Assert.Equal("25-12-2025", Assert.Single(vm.BankHolidays).DateFormat);
+        }
     }
 }

@@ -38,7 +38,7 @@ public partial class AssignWeek : ContentPageBase
         }
     }
     
-    private void DatePicker_OnDateSelected(object sender, DateChangedEventArgs e)
+    private void DatePicker_OnDateSelected(object sender, EventArgs e)
     {
         // The null-conditional guards against DateSelected firing while InitializeComponent sets
         // the picker dates, before the view model field is assigned.
