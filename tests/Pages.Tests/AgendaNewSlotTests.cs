@@ -110,5 +110,18 @@ namespace Pages.Tests
 
             Assert.Equal("25-12-2025", Assert.Single(vm.BankHolidays).DateFormat);
         }
+
+        [Fact]
+        public async Task AfterAPickedDateASwipeMovesFromIt()
+        {
+            var (page, day) = await Agenda("barre-dates");
+
+            Call(page, "SwipeLayout_OnDateSelected", DateTime.Today.AddDays(8));
+            await Until(() => day.AppointmentsInfo.Single().Date == DateTime.Today.AddDays(8));
+            Call(page, "AgendaDay_OnSwiped", day, new SwipedEventArgs(null, SwipeDirection.Left));
+            await Until(() => day.AppointmentsInfo.Single().Date == DateTime.Today.AddDays(9));
+
+            Assert.Equal(DateTime.Today.AddDays(9), day.AppointmentsInfo.Single().Date);
+        }
     }
 }

@@ -910,6 +910,8 @@ namespace LannoTix.Core.ViewModels.Agenda
                     return;
                 }
 
+                // Comme NavigateToDate : les glissements et le rafraîchissement partent de la date choisie.
+                App.InvokeOnMainThread(() => CurrentDate = date);
                 await SetAppointments(date, false);
 
                 await AddStats(date.AddDays(-DatesSpan), date.AddDays(DatesSpan));
