@@ -318,39 +318,22 @@ namespace AndroidStandIn
         }
 
         /// <summary>Waits until the main thread has nothing left to run now (delayed work not counted), or the timeout passes.</summary>
-        public bool WaitIdle(TimeSpan timeout)
-        {
-            var end = DateTime.UtcNow + timeout;
-            while (Volatile.Read(ref _pending) > 0)
-            {
-                if (DateTime.UtcNow > end)
-                    return false;
-                Thread.Sleep(10);
-            }
-            return true;
-        }
+        public bool WaitIdle(TimeSpan timeout) => WaitUntil(() => Volatile.Read(ref _pending) == 0, timeout);
 
         /// <summary>
         /// Waits until the main thread has had nothing to run for the whole quiet period, or the
         /// timeout passes: work the app awaits off the main thread (a web call) resumes there.
         /// </summary>
-        public bool WaitQuiet(TimeSpan quiet, TimeSpan timeout)
-        {
-            var end = DateTime.UtcNow + timeout;
-            while (Volatile.Read(ref _pending) > 0 || DateTime.UtcNow - new DateTime(Volatile.Read(ref _lastRun), DateTimeKind.Utc) < quiet)
-            {
-                if (DateTime.UtcNow > end)
-                    return false;
-                Thread.Sleep(10);
-            }
-            return true;
-        }
+        public bool WaitQuiet(TimeSpan quiet, TimeSpan timeout) =>
+            WaitUntil(() => Volatile.Read(ref _pending) == 0 && DateTime.UtcNow - new DateTime(Volatile.Read(ref _lastRun), DateTimeKind.Utc) >= quiet, timeout);
 
         /// <summary>Waits until the async void handlers started on the main thread have ended, or the timeout passes.</summary>
-        public bool WaitHandlers(TimeSpan timeout)
+        public bool WaitHandlers(TimeSpan timeout) => WaitUntil(() => Volatile.Read(ref _operations) == 0, timeout);
+
+        private static bool WaitUntil(Func<bool> done, TimeSpan timeout)
         {
             var end = DateTime.UtcNow + timeout;
-            while (Volatile.Read(ref _operations) > 0)
+            while (!done())
             {
                 if (DateTime.UtcNow > end)
                     return false;
