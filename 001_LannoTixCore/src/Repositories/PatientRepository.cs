@@ -117,6 +117,9 @@ public class PatientRepository(DbAccessor db, IConnectivityService connectivity)
 
     public Task<IWebServiceBase> Refresh() => Refresh(false);
 
+    /// <summary>Ends the ten second quiet period: the next refresh downloads (the local store was wiped).</summary>
+    public static void ResetLastRefresh() => _lastRefresh = DateTime.MinValue;
+
     public async Task<IWebServiceBase> Refresh(bool force)
     {
         // One static semaphore serialises refreshes across every repository instance, so two syncs

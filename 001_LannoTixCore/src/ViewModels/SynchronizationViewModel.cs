@@ -201,8 +201,8 @@ namespace LannoTix.Core.ViewModels
             await DbAccessor.Current.DeleteDatabase();
             var userSettings = UserSettings.Current;
             await DbAccessor.Current.InitializeDb(userSettings.Username);
-            // La base est vide : les patients sont rechargés même juste après une autre synchronisation.
-            await MobileUnity.Resolve<PatientRepository>().Refresh(true);
+            // La base est vide : RefreshAll recharge les patients même juste après une autre synchronisation.
+            PatientRepository.ResetLastRefresh();
             await RefreshAll();
         }
 
