@@ -289,10 +289,9 @@ namespace WebServices.Tests
             Assert.Equal("Les SMS ne partent plus", (string)Assert.Single(server.Stored("contacts"))["d"]);
         }
 
-        [Fact]
-        public async Task A_resync_right_after_the_sign_in_sync_refills_the_patients()
+        /// <summary>The app after the sign-in: its services and the user's local store.</summary>
+        static async Task SignedInApp(Server server)
         {
-            await using var server = await Server.Start();
             await Server.SignIn();
             AndroidStandIn.Essentials.Install();
             MobileUnity.RegisterInstance<Mobile.Core.Interfaces.IFileService>(new TestFiles.DeviceFiles(server.DataDir + "-app"));
@@ -300,12 +299,34 @@ namespace WebServices.Tests
             App.RegisterServices();
             await DbAccessor.Current.InitializeDb(UserSettings.Current.Username);
             App.RegisterServicesAfterLocals();
+        }
+
+        [Fact]
+        public async Task A_resync_right_after_the_sign_in_sync_refills_the_patients()
+        {
+            await using var server = await Server.Start();
+            await SignedInApp(server);
 
             // La synchronisation qui suit la connexion, puis « Resynchroniser les données locales » aussitôt.
             await new LannoTix.Core.ViewModels.SynchronizationViewModel(true).RefreshAll();
             await new LannoTix.Core.ViewModels.SynchronizationViewModel(true).ReSync();
 
             Assert.NotEmpty(await DbAccessor.Current.GetAllAsync<Patient>());
+            Assert.Contains("PatientRepository : success", GlobalSettings.Current.SyncTraces.Last().Timer);
+        }
+
+        [Fact]
+        public async Task The_sms_summaries_rows_come_selected_in_the_sms_app()
+        {
+            await using var server = await Server.Start();
+            await SignedInApp(server);
+            AppConfigMobile.IsSmsApp = true;
+            var summaries = new LannoTix.Core.ViewModels.Sms.SmsSummariesViewModel();
+
+            await summaries.Initialize();
+
+            Assert.NotEmpty(summaries.Items);
+            Assert.All(summaries.Items, x => Assert.True(x.IsSelected));
         }
 
         [Fact]

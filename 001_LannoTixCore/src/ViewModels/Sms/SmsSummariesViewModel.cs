@@ -243,7 +243,7 @@ public class SmsSummariesViewModel : SmsSelectionViewModel<PatientAppointmentSum
                     return;
                 }
 
-                var summaries = appointments.Summaries.Select(x => new SelectionViewModel<PatientAppointmentSummary>(x)).ToList();
+                var summaries = appointments.Summaries.Select(x => new SelectionViewModel<PatientAppointmentSummary>(x) { IsSelected = AppConfigMobile.IsSmsApp }).ToList();
                 summaries.ForEach(x => x.SetPhoneNumber(x.Info.Patient.PhoneNumbers));
                 // The server's practitioner list may differ from the saved one, so the picker is
                 // resynchronised.
