@@ -2,6 +2,7 @@ using System.Reflection;
 using LannoTix.Core.Models.Db;
 using LannoTix.Core.Models.Local;
 using LannoTix.Core.ViewModels.Agenda;
+using LannoTix.Core.Views.Layout;
 using LannoTix.Core.Views.PagesBase;
 using LannoTix.Core.Views.UserControls;
 using LannoTix.Core.Views.Xaml.Agenda;
@@ -41,14 +42,16 @@ namespace Pages.Tests
             return (page, day);
         }
 
-        /// <summary>A double tap on the grid at (x, y), as its gesture recognizer reports it.</summary>
-        private static void DoubleTap(AgendaDayView day, double x, double y) => OnMainThread(() =>
+        /// <summary>A tap (taps: 1) or double tap (2) on the view at (x, y), as its gesture recognizer reports it.</summary>
+        private static void Tap(View view, int taps, double x, double y) => OnMainThread(() =>
         {
-            var canvas = Find<AgendaCanvas>(day).Single();
-            var recognizer = canvas.GestureRecognizers.OfType<TapGestureRecognizer>().Single(t => t.NumberOfTapsRequired == 2);
+            var recognizer = view.GestureRecognizers.OfType<TapGestureRecognizer>().Single(t => t.NumberOfTapsRequired == taps);
             typeof(TapGestureRecognizer).GetMethod("SendTapped", BindingFlags.Instance | BindingFlags.NonPublic)!
-                .Invoke(recognizer, [canvas, (Func<IElement?, Point?>)(_ => new Point(x, y))]);
+                .Invoke(recognizer, [view, (Func<IElement?, Point?>)(_ => new Point(x, y))]);
         });
+
+        /// <summary>A double tap on the day's grid at (x, y).</summary>
+        private static void DoubleTap(AgendaDayView day, double x, double y) => Tap(Find<AgendaCanvas>(day).Single(), 2, x, y);
 
         [Fact]
         public async Task ADoubleTapOnAnEmptyCellOpensTheNewSlotChoicesForItsTimeAndPractitioner()
@@ -112,11 +115,12 @@ namespace Pages.Tests
         }
 
         [Fact]
-        public async Task AfterAPickedDateASwipeMovesFromIt()
+        public async Task AfterADateTappedInTheDateBarASwipeMovesFromIt()
         {
             var (page, day) = await Agenda("barre-dates");
 
-            Call(page, "SwipeLayout_OnDateSelected", DateTime.Today.AddDays(8));
+            // Les cases de la barre font 60 de large, aujourd'hui à gauche : x 510 est dans celle de J+8.
+            Tap(page.FindByName<SwipeDateLayout>("SwipeDateLayout"), 1, 510, 30);
             await Until(() => day.AppointmentsInfo.Single().Date == DateTime.Today.AddDays(8));
             Call(page, "AgendaDay_OnSwiped", day, new SwipedEventArgs(null, SwipeDirection.Left));
             await Until(() => day.AppointmentsInfo.Single().Date == DateTime.Today.AddDays(9));

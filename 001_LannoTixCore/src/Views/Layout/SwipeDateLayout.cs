@@ -107,6 +107,14 @@ public class SwipeDateLayout : Microsoft.Maui.Controls.Compatibility.Layout<View
         var panRecognizer = new PanGestureRecognizer();
         panRecognizer.PanUpdated += PanGestureRecognizerOnPanUpdated;
         GestureRecognizers.Add(panRecognizer);
+
+        var tapRecognizer = new TapGestureRecognizer();
+        tapRecognizer.Tapped += (_, e) =>
+        {
+            if ((e as TappedEventArgs)?.GetPosition(this) is { } position)
+                LocatedTappedRecognizerOnTapped((float)position.X, (float)position.Y);
+        };
+        GestureRecognizers.Add(tapRecognizer);
     }
 
     /*
