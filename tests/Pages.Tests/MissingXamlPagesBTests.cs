@@ -67,12 +67,15 @@ namespace Pages.Tests
         }
 
         [Fact]
-        public async Task AccountCreationPageValidatesItsFirstStep()
+        public async Task AccountCreationPageOffersTheCountriesAndValidatesItsFirstStep()
         {
             await Login("account");
 
             var page = OnMainThread(() => new PhysicianAccountCreation());
             var viewModel = Assert.IsType<CreateAccountViewModel>(page.BindingContext);
+            await Until(() => viewModel.SelectedCountry != null);
+            Assert.Equal("France", viewModel.SelectedCountry?.DisplayValue);
+            Assert.Equal(8, viewModel.CountryList.Count);
             var continueButton = Find<ButtonLocked>(page).First(x => x.Text == "Continuer");
 
             OnMainThread(() => ((IButtonController)continueButton).SendClicked());

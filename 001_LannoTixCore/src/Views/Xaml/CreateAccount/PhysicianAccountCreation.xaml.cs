@@ -21,6 +21,7 @@ public partial class PhysicianAccountCreation : ContentPage
         InitializeComponent();
 
         _createAccountViewModel = (ViewModels.Account.CreateAccountViewModel)BindingContext;
+        _createAccountViewModel.Initialize();
 
         // One shared lock for every button, so a tap on any of them is discarded while another
         // button's action is still running.
