@@ -25,14 +25,18 @@ public class AdriSansCarteTests(Cartes cartes)
         Environment.SetEnvironmentVariable("ADRI_URL", serveur.Url);
         var page = new ReadVitaleViewModel();
         await page.InitializeVitaleCard();
-        page.AdRiRequestInfo.AssureNir = "1850575123456";
+        // A first request with a mistyped NIR is refused; the NIR corrected, the request is made again.
+        page.AdRiRequestInfo.AssureNir = "1850575999999";
         page.AdRiRequestInfo.AssureCleNir = "12";
         page.AdRiRequestInfo.BirthDate = new DateTime(1985, 5, 12);
+        await page.GetAdriInfo(true);
+        Assert.Equal(ReadVitaleState.Bs05AdriManualRequest, page.VitaleState);
+        page.AdRiRequestInfo.AssureNir = "1850575123456";
 
         await page.GetAdriInfo(true);
 
         Assert.Equal(ReadVitaleState.Bs02ShowBeneficiaryInfo, page.VitaleState);
-        Assert.Equal("DUPONT Pierre", page.SelectedBeneficiaire.ToString());
+        Assert.Equal(("DUPONT Pierre", "1850575123456"), (page.SelectedBeneficiaire.ToString(), page.SelectedBeneficiaire.VitaleBeneficiaire.Identite.Nir));
         Assert.Equal(new DateTime(2027, 12, 31), page.SelectedBeneficiaire.PeriodeDroitAmo.Single().DateFin);
         var fiche = page.SelectedBeneficiaire.Patients.Single();
         Assert.Equal(Cartes.Pierre.Id, fiche.Patient.Id);

@@ -496,10 +496,9 @@ namespace LannoTix.Core.ViewModels.Billing
 
         public async Task GetAdriInfo(bool next)
         {
-            // When the beneficiary is the insured person and no beneficiary NIR was entered, the
-            // insured's NIR and key are reused.
-            if (string.IsNullOrEmpty(AdRiRequestInfo.BeneficiaireNir) &&
-                !AdRiRequestInfo.IsBeneficiaireDifferent)
+            // When the beneficiary is the insured person, the insured's NIR and key are used, as
+            // typed for this request.
+            if (!AdRiRequestInfo.IsBeneficiaireDifferent)
             {
                 AdRiRequestInfo.BeneficiaireNir = AdRiRequestInfo.AssureNir;
                 AdRiRequestInfo.BeneficiaireCleNir = AdRiRequestInfo.AssureCleNir;
