@@ -56,6 +56,23 @@ namespace Pages.Tests
         }
 
         [Fact]
+        public async Task ConsulterOpensTheDownloadedDocumentInAViewer()
+        {
+            await Login("consulter");
+            MobileUnity.RegisterInstance<IFileService>(new Calnotia.SmsApp.Platforms.Android.Services.FileService());
+            // Un document téléchargé, hors du dossier des données du téléphone (le root-path du FileProvider le couvre).
+            var path = Path.Combine(Path.GetTempPath(), $"documents-{Guid.NewGuid():N}", "1-bilan.pdf");
+            Directory.CreateDirectory(Path.GetDirectoryName(path)!);
+            await File.WriteAllTextAsync(path, "bilan");
+
+            await new FileViewModel(new PhysicianFile { Id = 1, FileName = "bilan.pdf", LocalPath = path }).VisualizeOrDownload();
+
+            var viewer = AndroidStandIn.Phone.StartedActivities.Last();
+            Assert.Equal(("android.intent.action.VIEW", "application/pdf", "content://com.calnotia.monrdvkine.androidsms.fileprovider/root" + path),
+                (viewer.Action, viewer.Type, viewer.Data.ToString()));
+        }
+
+        [Fact]
         public async Task TheParametersPageDeletesTheCache()
         {
             await Login("cache");

@@ -44,14 +44,27 @@ namespace AndroidX.Core.Content
 
     public class FileProvider : Java.Lang.Object
     {
-        /// <summary>A content URI for a file of the app's data folder, as the app's FileProvider gives.</summary>
+        /// <summary>
+        /// A content URI for a file, as the app's FileProvider gives it from the roots its file_paths.xml
+        /// declares (shipped beside the assemblies): the most specific root holding the file names it.
+        /// root-path is the device's root, which on the stand-in holds the app's home folder too.
+        /// </summary>
         public static Android.Net.Uri GetUriForFile(Context context, string authority, Java.IO.File file)
         {
-            var root = Path.GetFullPath(Phone.DataDirectory);
-            if (!file.AbsolutePath.StartsWith(root, StringComparison.Ordinal))
-                throw new Java.Lang.IllegalArgumentException("Failed to find configured root that contains " + file.AbsolutePath);
-            var relative = Path.GetRelativePath(root, file.AbsolutePath).Replace(Path.DirectorySeparatorChar, '/');
-            return Android.Net.Uri.Parse($"content://{authority}/root/{Uri.EscapeDataString(relative).Replace("%2F", "/")}");
+            var path = Path.GetFullPath(file.AbsolutePath);
+            var roots = System.Xml.Linq.XDocument.Load(Path.Combine(System.AppContext.BaseDirectory, "file_paths.xml")).Root!.Elements()
+                .Select(e => (Name: (string)e.Attribute("name"), Folder: Path.GetFullPath(Path.Combine(e.Name.LocalName switch
+                {
+                    "files-path" => context.FilesDir.AbsolutePath,
+                    "external-path" => Path.Combine(Phone.DataDirectory, "storage", "emulated", "0"),
+                    _ => "/", // root-path
+                }, (string)e.Attribute("path") ?? "."))))
+                .Where(r => path.StartsWith(r.Folder, StringComparison.Ordinal));
+            if (!roots.Any())
+                throw new Java.Lang.IllegalArgumentException("Failed to find configured root that contains " + path);
+            var (name, folder) = roots.MaxBy(r => r.Folder.Length);
+            var relative = Path.GetRelativePath(folder, path).Replace(Path.DirectorySeparatorChar, '/');
+            return Android.Net.Uri.Parse($"content://{authority}/{name}/{Uri.EscapeDataString(relative).Replace("%2F", "/")}");
         }
     }
 }
