@@ -59,8 +59,8 @@ namespace AndroidX.Core.Content
                     "external-path" => Path.Combine(Phone.DataDirectory, "storage", "emulated", "0"),
                     _ => "/", // root-path
                 }, (string)e.Attribute("path") ?? "."))))
-                .Where(r => path.StartsWith(r.Folder, StringComparison.Ordinal));
-            if (!roots.Any())
+                .Where(r => path.StartsWith(r.Folder, StringComparison.Ordinal)).ToList();
+            if (roots.Count == 0)
                 throw new Java.Lang.IllegalArgumentException("Failed to find configured root that contains " + path);
             var (name, folder) = roots.MaxBy(r => r.Folder.Length);
             var relative = Path.GetRelativePath(folder, path).Replace(Path.DirectorySeparatorChar, '/');
