@@ -35,9 +35,9 @@ namespace LannoTix.Core.Extensions
                 var scalingRatioX =
                     ((canvas as SKCanvasView)?.CanvasSize.Width ?? (canvas as SKGLView).CanvasSize.Width) /
                     (float)canvas.Width;
-                // The ratio is cast to int before multiplying, so a ratio of 2.75 is truncated to
-                // 2.
-                return (int)scalingRatioX * point;
+                // The product is cast to int after multiplying, so a ratio of 2.75 is applied in
+                // full.
+                return (int)(scalingRatioX * point);
 
             }
 
