@@ -136,11 +136,11 @@ namespace LannoTix.Core.Helpers
                 return;
             try
             {
-                // With handleVisibility, a hidden element is made visible at once without fading,
-                // and the next line then keeps it visible only if opacity is above zero.
+                // With handleVisibility, a hidden element is made visible before fading,
+                // and the lines after the fade then keep it visible only if opacity is above zero.
                 if (handleVisibility && !visualElement.IsVisible)
                     visualElement.IsVisible = true;
-                else await visualElement.FadeTo(opacity, duration);
+                await visualElement.FadeTo(opacity, duration);
                 if (handleVisibility)
                     visualElement.IsVisible = opacity > 0;
             }
