@@ -265,7 +265,7 @@ internal static class FSVConverter
     private static T Deserialize<T>(this IntPtr buffer, int taille)
         where T : new()
     {
-        var groups = buffer.ParseGroups(taille);
+        var groups = buffer.ParseGroups(taille) ?? new List<FSVDataGroup>();
         var obj = new T();
 
         return DeserializeGroups(groups, obj);
@@ -678,6 +678,20 @@ internal static class FSVConverter
             {
                 i--;
                 break;
+            }
+
+            // A group not mapped here belongs to the parent when inside a list item, and is
+            // skipped at the top level.
+            if (prop is null)
+            {
+                if (groupId != 0)
+                {
+                    i--;
+                    break;
+                }
+
+                i++;
+                continue;
             }
 
             var propInfo = prop.PropertyInfo;
