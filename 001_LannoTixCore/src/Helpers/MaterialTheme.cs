@@ -356,7 +356,7 @@ public class MaterialTheme
                 ConfirmedText = "#212121",
                 ToBeConfirmed = "#cea946",
                 ToBeConfirmedText = "#212121",
-                ToBeCancelled = "#d000d0",
+                ToBeCancelled = "#d8bc6f",
                 ToBeCancelledText = "#212121",
                 Cancelled = "#d8bc6f",
                 CancelledText = "#212121",
