@@ -53,9 +53,9 @@ public class PushNotificationHelper
                         return page;
                     if (!MobileUnity.Resolve<IConnectivityService>().IsConnected)
                         return null;
-                    // A patient miss refreshes the appointment repository, then the patient lookup
+                    // A patient miss refreshes the patient repository, then the patient lookup
                     // is retried.
-                    await MobileUnity.Resolve<AppointmentRepository>().Refresh();
+                    await MobileUnity.Resolve<PatientRepository>().Refresh();
                     return await PatientPage(patientId, pushData.NotificationRedirection);
                 }
             case NotificationRedirection.SmsReminder:
