@@ -24,7 +24,7 @@ namespace LannoTix.Core.Helpers
 
             public override string ToString()
             {
-                var target = Subscriber.Target;
+                var target = Subscriber?.Target;
                 return target?.ToString() ?? base.ToString();
             }
         }
@@ -47,9 +47,9 @@ namespace LannoTix.Core.Helpers
 
         public void Add(object target, MethodInfo methodInfo)
         {
-            // Always wraps the target, so static handlers get a reference with a null Target and
-            // are then treated as collected in HandleEvent.
-            _listeners.Add(new Subscription(new WeakReference(target), methodInfo));
+            // Static handlers have no target and are stored without a reference, so HandleEvent
+            // always keeps them alive.
+            _listeners.Add(new Subscription(target == null ? null : new WeakReference(target), methodInfo));
         }
 
         public void HandleEvent(object sender, params object[] parameters)
