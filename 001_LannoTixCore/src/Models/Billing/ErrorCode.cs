@@ -17,11 +17,12 @@ internal class ErrorCode
 	}
 
 	/// <summary>
-	/// Marks IsRange though no EndCode is given, so EndCode stays 0.
+	/// Marks IsRange with no EndCode given, so EndCode equals code.
 	/// </summary>
 	public ErrorCode(ushort code, string diagnostic, int index = 0)
 	{
 		Code = code;
+		EndCode = code;
 		Diagnostic = diagnostic;
 		IsRange = true;
 		Index = index;
