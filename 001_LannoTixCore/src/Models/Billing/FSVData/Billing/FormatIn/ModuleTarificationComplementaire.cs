@@ -17,6 +17,6 @@ namespace LannoTix.Core.Models.Billing.FSVData.Billing.FormatIn
         /// Version table de votation du module STS
         /// </summary>
         [DataMapping(1)]
-        public string VersionTableModuleSts { get; }
+        public string VersionTableModuleSts { get; set; }
     }
 }
