@@ -45,7 +45,16 @@ namespace LannoTix.Core.Models.Local
                 {
                     var buffer = new byte[stream.Length];
                     // A single Read may return fewer bytes than asked for.
-                    stream.Read(buffer, 0, (int)stream.Length);
+                    int offset = 0;
+                    while (offset < buffer.Length)
+                    {
+                        int read = stream.Read(buffer, offset, buffer.Length - offset);
+                        if (read == 0)
+                        {
+                            break;
+                        }
+                        offset += read;
+                    }
                     return buffer;
                 }
             }
