@@ -410,6 +410,7 @@ namespace LannoTix.Core.Models.Local
 				catch (JsonReaderException)
 				{
 					// "Current" to be overwritten
+					Current = null;
 				}
 				// Covers JSON that deserializes to null, for example the literal "null", as well
 				// as a malformed file.
@@ -640,8 +641,8 @@ namespace LannoTix.Core.Models.Local
 			}
 			else
 			{
-				// The fallback text is the same reminder wording used by GetReminderSmsText.
-				return "Bonjour, c'est votre kiné. Pour rappel, vous avez rendez-vous le %%d. Bonne journée!";
+				// The fallback text is the built-in suggestion wording.
+				return "Bonjour, c'est votre kiné. Je vous propose un rendez-vous le %%d. Bonne journée!";
 			}
 		}
 
