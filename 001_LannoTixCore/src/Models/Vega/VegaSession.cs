@@ -50,7 +50,7 @@ public class VegaSession
                 if (words[1].StartsWith("D"))
                     travelType = "D";
                 else if (words[1].StartsWith("IF"))
-                    travelType = words[1].Substring(0, 3);
+                    travelType = words[1].Substring(0, Math.Min(3, words[1].Length));
             }
         }
         return new SessionPrice
