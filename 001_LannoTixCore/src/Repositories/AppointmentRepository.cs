@@ -219,6 +219,7 @@ public class AppointmentRepository(DbAccessor db,IAppointmentWebService appointm
         
         await DeleteMotiveAndAssetRelation(appointmentToDelete);
         await db.DeleteAllAsync(appointmentToDelete);
+        LocalAppointmentIds?.ExceptWith(appointmentToDelete.Select(x => x.Id));
     }
     
     private async Task UpdateMotivesAndAssetsRelations(IEnumerable<Appointment> appointments)
