@@ -360,6 +360,7 @@ public class CreateAccountViewModel : PageViewModelBase
                 }
                 catch (System.FormatException)
                 {
+                    Zipcode = null;
                 }
             }
         }
