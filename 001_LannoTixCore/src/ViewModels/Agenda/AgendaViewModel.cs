@@ -549,12 +549,18 @@ namespace LannoTix.Core.ViewModels.Agenda
             }
             else
             {
+                var serieAppointment = SerieInfo.Appointments.FirstOrDefault(x => x.Id == appointment.Id);
                 var currentAppointment = appointments.FirstOrDefault(x => x.Id == appointment.Id);
 
                 if (currentAppointment != null)
                 {
-                    appointment.EndDateTime = currentAppointment.OldEndForSerie;
-                    SerieInfo.Appointments.Remove(currentAppointment);
+                    currentAppointment.EndDateTime = (serieAppointment ?? currentAppointment).OldEndForSerie;
+                    currentAppointment.IsSelected = false;
+                }
+
+                if (serieAppointment != null)
+                {
+                    SerieInfo.Appointments.Remove(serieAppointment);
                 }
             }
 
@@ -941,24 +947,24 @@ namespace LannoTix.Core.ViewModels.Agenda
             }
 
             // When the request reaches earlier than the loaded range, only the missing head is
-            // fetched by ending it at the current lower bound. In that branch _minStart itself is
-            // not moved.
+            // fetched by ending it the day before the current lower bound. In that branch
+            // _minStart itself is not moved.
             if (startDate < _minStart && _minStart != DateTime.MaxValue)
             {
-                endDate = _minStart;
+                endDate = _minStart.AddDays(-1);
             }
-            else if (endDate > _maxEnd)
+            else if (endDate > _maxEnd && _maxEnd == DateTime.MinValue)
             {
                 _maxEnd = endDate;
             }
 
             // When the request reaches later than the loaded range, only the missing tail is
-            // fetched by starting it at the current upper bound. Because the block above may
-            // already have moved _maxEnd to endDate, this condition and the one above interact;
-            // keep their order.
+            // fetched by starting it the day after the current upper bound, which then moves to
+            // endDate. The block above moves _maxEnd only on the first call.
             if (endDate > _maxEnd && _maxEnd != DateTime.MinValue)
             {
-                startDate = _maxEnd;
+                startDate = _maxEnd.AddDays(1);
+                _maxEnd = endDate;
             }
             else if (startDate < _minStart)
             {
@@ -1025,7 +1031,7 @@ namespace LannoTix.Core.ViewModels.Agenda
         /// </summary>
         private async Task SetAppointments(DateTime date, bool force)
         {
-            _date = date;
+            _date = date.Date;
 
             var start = EndCalendarDate(_date, out var end);
 
@@ -1256,7 +1262,7 @@ namespace LannoTix.Core.ViewModels.Agenda
 
                 // Rebuilt with force set because the range is usually unchanged but the data
                 // behind it is not.
-                await SetAppointments(EndCalendarDate(CurrentDate, out _), true);
+                await SetAppointments(CurrentDate, true);
 
                 await RefreshDatesStats();
             }
@@ -1332,7 +1338,7 @@ namespace LannoTix.Core.ViewModels.Agenda
 
             if (dates.Any())
             {
-                Dates.AddRange(dates);
+                App.InvokeOnMainThread(() => Dates.AddRange(dates));
             }
         }
     }
