@@ -161,6 +161,8 @@ namespace LannoTix.Core.ViewModels.Billing
 						if (ips.SituationsPS?.Count == 1)
 						{
 							ips.SelectedSituationPS = ips.SituationsPS.First();
+							App.InvokeInMainThread(() => card.SetSituationPS(ips.SelectedSituationPS));
+							SetCpsState(ReadCpsState.CardOk);
 							return true;
 						}
 						SetCpsState(ReadCpsState.SelectSituation);
