@@ -363,9 +363,8 @@ namespace LannoTix.Core.ViewModels.Billing
         private async Task SetPatients(string nir)
         {
             var patients = await MobileUnity.Resolve<PatientRepository>().AllByNirAssure(nir);
-            // When no patient record carries this NIR, the beneficiaries' patient lists and errors
-            // are left as they were.
-            if (!patients.Any()) return;
+            // When no patient record carries this NIR, every beneficiary ends up with an empty
+            // patient list and is no longer selected.
             Bs02ShowBeneficiaryMessage = null;
             foreach (var beneficiaireViewModel in Beneficiaires)
             {
