@@ -327,7 +327,7 @@ namespace LannoTix.Core.ViewModels.Documents
                 default:
                     return;
             }
-            var document = Documents.FirstOrDefault(x => x.File.Id == info.DownloadId);
+            var document = Documents?.FirstOrDefault(x => x.File.Id == info.DownloadId);
             if (document == null)
             {
                 return;
