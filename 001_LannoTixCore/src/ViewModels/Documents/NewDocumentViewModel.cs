@@ -237,9 +237,9 @@ namespace LannoTix.Core.ViewModels.Documents
 		private string MoveFile()
 		{
 			var fileService = MobileUnity.Resolve<IFileService>();
-			// The destination is keyed only by file name, so two files with the same name map to
-			// the same path.
-			var finalPath = fileService.GetFilePath("photos", FileData.Filename);
+			// Each file gets its own folder, so two files with the same name map to different
+			// paths and keep their name, which the upload sends.
+			var finalPath = fileService.GetFilePath(System.IO.Path.Combine("photos", Guid.NewGuid().ToString("N")), FileData.Filename);
 			fileService.Move(FileData.Path, finalPath);
 			return finalPath;
 		}
