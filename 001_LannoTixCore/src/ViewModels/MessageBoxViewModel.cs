@@ -120,7 +120,7 @@ public class MessageBoxViewModel : PropertyNotification
         // Each short message moves the deadline, so only the last timer clears the banner.
         // Example: sent at t=0 it clears at about 5 s, and one sent again at t=3 s keeps it until
         // about 8 s.
-        _dismissDateTime = DateTime.Now.AddMilliseconds(1900);
+        _dismissDateTime = DateTime.Now.AddMilliseconds(4900);
         Task.Run(AutoDestruction);
     }
 
@@ -152,7 +152,7 @@ public class MessageBoxViewModel : PropertyNotification
     {
         await Task.Delay(5000);
 
-        // The 5 s delay is always longer than the 1.9 s deadline, so only a newer message that
+        // The 5 s delay is always longer than the 4.9 s deadline, so only a newer message that
         // pushed the deadline forward keeps the banner.
         if (!_shortLife || _dismissDateTime > DateTime.Now)
             return;
