@@ -65,6 +65,7 @@ namespace LannoTix.Core.ViewModels
             await _notificationSemaphore.WaitAsync();
             try
             {
+                LastNotifications.NoMoreData = false;
                 var results = await GetNotifications(0);
                 // Reset after reloading the first page so the next load-more starts at 50.
                 _notificationSkipPosition = NotificationBulkCount;
