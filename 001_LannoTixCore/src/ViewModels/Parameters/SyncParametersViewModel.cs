@@ -151,7 +151,7 @@ public class SyncParametersViewModel : PageViewModelBase
             {
                 // The new entry is added even when no local physician matches, leaving
                 // LocalPhysician null for a manual choice.
-                physicianMapping = new PhysicianMapping {OfficePhysician = physician};
+                physicianMapping ??= new PhysicianMapping {OfficePhysician = physician};
                 // Names are compared upper-cased with hyphens as spaces, so "Jean-Pierre" is
                 // turned into "JEAN PIERRE" before the Contains test on the local name.
                 var upperLastName = physician.LastName.ToUpper().Replace('-', ' ');
@@ -159,7 +159,8 @@ public class SyncParametersViewModel : PageViewModelBase
                 physicianMapping.LocalPhysician = localPhysicians
                     .FirstOrDefault(x => x.LastName.ToUpper().Contains(upperLastName) && x.FirstName.ToUpper().Contains(upperFirstName));
 
-                localMapping.Add(physicianMapping);
+                if (!localMapping.Contains(physicianMapping))
+                    localMapping.Add(physicianMapping);
             }
             // Every mapping, old or new, gets the same filtered list as its selectable choices.
             physicianMapping.LocalPhysicians = localPhysicians;
