@@ -383,6 +383,7 @@ namespace LannoTix.Core.ViewModels.Patients
 			try
 			{
 				var notifications = await GetNotifications(_notificationSkipPosition);
+				SetPhysicianName(notifications);
 				// The position moves forward even when the page is short or empty.
 				_notificationSkipPosition += NotificationBulkCount;
 				LastNotifications.AddRange(notifications);
