@@ -53,6 +53,7 @@ public class PatientsViewModel : PageViewModelBase, IHaveRefreshCommand
     private async Task GetCachedData()
     {
         _allPatients = await GetPatients();
+        _isPhoneNumbersFilled = false;
 
         var tasks = await _patientRepository.GetQueueList();
         var queues = tasks;
@@ -151,6 +152,7 @@ public class PatientsViewModel : PageViewModelBase, IHaveRefreshCommand
         queues = SetQueueOrder(queues);
 
         _allPatients = await GetPatients();
+        _isPhoneNumbersFilled = false;
 
         // Run on main thread to avoid access exception
         App.InvokeOnMainThread(() =>
@@ -310,8 +312,9 @@ public class PatientsViewModel : PageViewModelBase, IHaveRefreshCommand
         {
             if (_isPhoneNumbersFilled || _allPatients is null)
                 return;
-            await MobileUnity.Resolve<PatientRepository>().FillPhonesForSearch(_allPatients);
-            _isPhoneNumbersFilled = true;
+            var patients = _allPatients;
+            await MobileUnity.Resolve<PatientRepository>().FillPhonesForSearch(patients);
+            _isPhoneNumbersFilled = ReferenceEquals(patients, _allPatients);
         }
         finally 
         { 
