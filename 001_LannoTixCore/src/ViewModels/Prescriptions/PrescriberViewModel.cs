@@ -408,6 +408,9 @@ namespace LannoTix.Core.ViewModels.Prescriptions
             _prescriber.City = City;
             _prescriber.ZipCode = ZipCode;
             _prescriber.Rpps = Rpps;
+            _prescriber.CleRPPSPrescripteur = CleRPPSPrescripteur;
+            _prescriber.IdentificationFacturationPrescripteur = IdentificationFacturationPrescripteur;
+            _prescriber.CleFacturationPrescripteur = CleFacturationPrescripteur;
             _prescriber.Phone = Phone;
             _prescriber.Email = Email;
             _prescriber.Score = Score;
