@@ -216,7 +216,7 @@ namespace LannoTix.Core.ViewModels.Prescriptions
                 // from the stored prescription, so an unsaved choice made on this screen is kept.
                 var prescriberId = PrescriptionsSelectorViewModel.Prescriber?.Id;
 
-                if (prescriberId == null)
+                if (prescriberId == null || prescriberId == 0)
                 {
                     return;
                 }
