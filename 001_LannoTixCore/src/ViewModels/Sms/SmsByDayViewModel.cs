@@ -167,6 +167,7 @@ public class SmsByDayViewModel : SmsSelectionViewModel<Appointment>
                 // With no connection, the list is cleared rather than left showing stale
                 // appointments.
                 Items = null;
+                IsRefreshing = false;
                 return;
             }
 
@@ -282,6 +283,9 @@ public class SmsByDayViewModel : SmsSelectionViewModel<Appointment>
                 MessageBox.SetMessage(MessageType.Warning, "Veuillez saisir un message à envoyer.");
                 return;
             }
+
+            if (Items == null)
+                return;
 
             FeedBack = "Envoi en cours";
             // Only selected appointments that have a phone are sent, and that filtered count is
