@@ -295,7 +295,7 @@ public class SmsSummariesViewModel : SmsSelectionViewModel<PatientAppointmentSum
             FeedBack = "Envoi en cours";
             
             // Rows without a phone are silently skipped even when selected.
-            var patients = Items.Where(x => x.IsSelected && x.HasPhone).ToList();
+            var patients = Items?.Where(x => x.IsSelected && x.HasPhone).ToList() ?? new List<SelectionViewModel<PatientAppointmentSummary>>();
             var isForOffice = SelectedPhysician?.Key == "-1";
             var physicianName = isForOffice ? null : SelectedPhysician?.DisplayValue;
             // The bulk log is stored before sending so each item can reference it; counts reflect
