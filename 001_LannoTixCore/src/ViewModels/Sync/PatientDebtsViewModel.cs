@@ -162,6 +162,11 @@ public class PatientDebtsViewModel : PageViewModelBase
     /// </summary>
     public void FilterPatientDebts()
     {
+        if (_patientDebts == null)
+        {
+            return;
+        }
+
         IEnumerable<PatientDebts> patientDebtsView = _patientDebts;
 
         patientDebtsView = OrderPatientList(patientDebtsView);
