@@ -235,15 +235,16 @@ namespace LannoTix.Core.ViewModels.Sync
                                 continue;
                             }
                         }
-                        // Reached also when FirstName is null, which throws here and ends the
-                        // whole verification in the catch.
-                        var localFirstName = localPatient.FirstName.RemoveDiacritics().Replace(" ", "").Replace("-", "").ToUpper();
-                        var localLastName = localPatient.LastName.RemoveDiacritics().Replace(" ", "").Replace("-", "").ToUpper();
+                        // Reached also when FirstName is null; such a patient is not matched by
+                        // name below and counts as new.
+                        var localFirstName = localPatient.FirstName?.RemoveDiacritics().Replace(" ", "").Replace("-", "").ToUpper();
+                        var localLastName = localPatient.LastName?.RemoveDiacritics().Replace(" ", "").Replace("-", "").ToUpper();
                         // Third pass: either name may contain the other, so "JEAN" and
                         // "JEANPIERRE" match. Only remote patients not yet linked to a local
                         // reference are candidates.
                         patientFromDb = patientsFromDb
-                                            .Where(x => string.IsNullOrEmpty(x.LocalRef) &&
+                                            .Where(x => localFirstName is not null && localLastName is not null &&
+                                                        string.IsNullOrEmpty(x.LocalRef) &&
                                                         x.FirstName is not null &&
                                                         (x.FirstNameUpper.Contains(localFirstName) || localFirstName.Contains(x.FirstNameUpper)) &&
                                                         (x.LastNameUpper.Contains(localLastName) || localLastName.Contains(x.LastNameUpper))
