@@ -247,7 +247,7 @@ namespace LannoTix.Core.ViewModels
 
                     // Same rule here: the office step is excluded and only the repository calls
                     // below are counted against this total.
-                    TotalTaskCount = 6;
+                    TotalTaskCount = 8;
                     cacheServices = new List<bool>();
 
                     await RefreshOffice(syncTrace);
