@@ -17,7 +17,7 @@ namespace LannoTix.Core.Views
         /// <summary>
         /// Span order fixes the layout: icon first, then title.
         /// </summary>
-        public LabelIcon() { _icon = new AwesomeSpanV6(); _text = new Span(); FormattedText = new FormattedString(); FormattedText.Spans.Add(_icon); FormattedText.Spans.Add(_text); }
+        public LabelIcon() { _icon = new AwesomeSpanV6(); _text = new Span(); FormattedText = new FormattedString(); FormattedText.Spans.Add(_icon); FormattedText.Spans.Add(_text); _icon.Icon = Icon; _icon.AwesomeStyle = AwesomeStyle; _icon.FontSize = IconSize; _text.FontSize = TitleSize; }
 
         /// <summary>
         /// Setters skip equal values and raise change themselves, which is what pushes values into
