@@ -54,13 +54,11 @@ public class HomeLayout : Microsoft.Maui.Controls.Layout, ILayoutManager
             return new Microsoft.Maui.SizeRequest(new Size(0, 0));
         }
 
-        // If the width is below MinimumWidth, this is 0, and the divisions that follow give
-        // infinite values.
-        var nbItemsInARow           = double.IsInfinity(widthConstraint) ? count : (int)Math.Floor(widthConstraint / MinimumWidth);
-        var sizeChildBasedOnPercent = double.IsInfinity(widthConstraint) ? MinimumWidth : widthConstraint / nbItemsInARow;
-        // This is the number of rows. For example, with a width of 300 there are 2 columns of 150;
-        // 5 items give 150*5/300 = 2.5, which rounds up to 3 rows of 140, so 420.
-        var nbItemsPerPercentage    = double.IsInfinity(widthConstraint) ? 1 : (sizeChildBasedOnPercent * count) / widthConstraint;
+        // If the width is below MinimumWidth, a single column is used.
+        var nbItemsInARow           = double.IsInfinity(widthConstraint) ? count : Math.Max(1, (int)Math.Floor(widthConstraint / MinimumWidth));
+        // This is the number of rows. For example, with a width of 300 there are 2 columns;
+        // 5 items give 5/2 = 2.5, which rounds up to 3 rows of 140, so 420.
+        var nbItemsPerPercentage    = double.IsInfinity(widthConstraint) ? 1 : (double)count / nbItemsInARow;
         // Separator height is not included here, although ArrangeChildren adds SeperatorSize
         // between rows.
         var height                  = Math.Ceiling(nbItemsPerPercentage) * RowHeight;
@@ -76,7 +74,7 @@ public class HomeLayout : Microsoft.Maui.Controls.Layout, ILayoutManager
             return new Size(0, 0);
         }
 
-        var nbItemsInARow = (int)Math.Floor(bounds.Width / MinimumWidth);
+        var nbItemsInARow = Math.Max(1, (int)Math.Floor(bounds.Width / MinimumWidth));
         var nbSeperator   = nbItemsInARow - 1;
         // For example, a width of 300 gives 2 columns with 1 separator, so each child is (300-1)/2
         // = 149.5 wide.
