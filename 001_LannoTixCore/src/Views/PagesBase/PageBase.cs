@@ -12,7 +12,7 @@ public class PageBase : ContentPage
     public Task ShellBackToRoot()
     {
         // Index 1 is removed repeatedly until only the root and the top page remain.
-        while (Navigation.NavigationStack.Count > 1)
+        while (Navigation.NavigationStack.Count > 2)
         {
             var pageIntermediaire = Navigation.NavigationStack[1];
             Navigation.RemovePage(pageIntermediaire);
@@ -30,7 +30,7 @@ public class PageBase : ContentPage
     {
         // This stops at the first page of type T above the root. If no such page exists, every
         // page except the root and the top is removed, and the pop returns to the root.
-        while (Navigation.NavigationStack.Count > 1)
+        while (Navigation.NavigationStack.Count > 2)
         {
             var s = Navigation.NavigationStack[1];
 
