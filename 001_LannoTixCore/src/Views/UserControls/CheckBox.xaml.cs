@@ -8,10 +8,10 @@ namespace LannoTix.Core.Views.UserControls;
 public partial class CheckBox
 {
     /// <summary>
-    /// Shared by TextColor and CheckColor, so setting one also changes what the other getter
-    /// returns.
+    /// Backing field for TextColor.
     /// </summary>
     private Color _textColor;
+    private Color _checkColor;
     private double _fontSize;
 
     public static readonly BindableProperty IsToggledProperty =
@@ -101,14 +101,12 @@ public partial class CheckBox
 
     public Color CheckColor
     {
-        get => _textColor;
+        get => _checkColor;
         set
         {
-            // Because the field is shared, setting CheckColor to the current TextColor returns
-            // here and leaves CheckMark's colour unchanged.
-            if (Equals(_textColor, value))
+            if (Equals(_checkColor, value))
                 return;
-            _textColor = value;
+            _checkColor = value;
             OnPropertyChanged();
 
             CheckMark.TextColor = value;
