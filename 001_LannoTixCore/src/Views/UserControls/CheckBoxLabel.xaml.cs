@@ -87,7 +87,7 @@ namespace LannoTix.Core.Views.UserControls
             defaultBindingMode: BindingMode.OneWay);
 
         private BoxView _colorBox;
-        private LineBreakMode _lineBreakMode;
+        private LineBreakMode _lineBreakMode = LineBreakMode.WordWrap;
         private object _key;
         private bool _isRadio;
 
