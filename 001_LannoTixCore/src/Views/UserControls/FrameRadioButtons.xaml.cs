@@ -108,7 +108,7 @@ public partial class FrameRadioButtons : Grid
                     {
                         Text = $" {pickerItem.DisplayValue}",
                         IsRadio = true,
-                        IsToggled = this.SelectedItem?.ToString() == pickerItem.DisplayValue,
+                        IsToggled = this.SelectedItem?.ToString() == ((object) pickerItem.Key)?.ToString(),
                         Key = pickerItem.Key
                     };
                     checkBoxLabel.Toggled += new EventHandler<ToggledEventArgs>(this.CheckBoxOnToggled);
