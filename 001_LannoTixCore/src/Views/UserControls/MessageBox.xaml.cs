@@ -79,8 +79,8 @@ public partial class MessageBox : ContentView
         VerticalOptions = LayoutOptions.Start;
         Icon.AwesomeStyle = AwesomeStyleV6.solid;
 
-        // Every kind starts from the ShowCloseButton value here; only the PushNotification case
-        // below overrides it.
+        // Every kind starts from the ShowCloseButton value here; only the WorkInProgress and
+        // PushNotification cases below override it.
         CloseButton.IsVisible = ShowCloseButton;
         Margin = new Thickness(0);
 
@@ -105,6 +105,7 @@ public partial class MessageBox : ContentView
                 // the top of this method restores the icon for the next message kind.
                 Icon.IsVisible = false;
                 ActivityIndicator.IsVisible = true;
+                CloseButton.IsVisible = false;
                 break;
             case MessageType.PushNotification:
                 SetColorAndIcon("#1976D2", AwesomeCharV6.bell);
