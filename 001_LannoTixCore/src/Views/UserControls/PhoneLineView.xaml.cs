@@ -92,12 +92,9 @@ public partial class PhoneLineView : Grid
 				PhoneLabel.Text = PhoneNumber.Phone?.ToWhiteSpacePhone() ?? string.Empty;
 				PhoneButton.IsVisible = true;
 				CommentButton.IsVisible = true;
-				// Buttons are only ever switched on here, never off, so clearing Appointment or
-				// emptying NextAppointments later leaves the alert and summary buttons visible.
-				if (Appointment != null)
-					AlertButton.IsVisible = true;
-				if (NextAppointments?.Any() == true)
-					SummaryButton.IsVisible = true;
+				// The alert and summary buttons follow the current Appointment and NextAppointments.
+				AlertButton.IsVisible = Appointment != null;
+				SummaryButton.IsVisible = NextAppointments?.Any() == true;
 			}
 		}
 		
