@@ -65,7 +65,7 @@ public class Calendar : Grid
 	#endregion
 
 	#region Fields
-	private DateTime _dateDisplayed;
+	private DateTime _dateDisplayed = DateTime.Now;
 	private Grid _daylabelsGrid;
 	private ActivityIndicator _activityIndicator;
 	private IEnumerable<DayStatistic> _statistics;
