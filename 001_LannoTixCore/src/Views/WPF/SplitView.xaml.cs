@@ -9,6 +9,7 @@ using Mobile.Core.Views.Materials;
 using Microsoft.Maui;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Xaml;
+using Microsoft.Maui.Graphics;
 
 namespace LannoTix.Core.Views.WPF;
 
@@ -20,6 +21,10 @@ public partial class SplitView : ContentPage
     private IWrappedView? _currentView;
 
     private readonly Dictionary<string, View> _cacheView = new Dictionary<string, View>();
+
+    private VisualElement? _selectedItem;
+
+    private Color? _selectedItemColor;
 
     /// <inheritdoc />
     public View PageMenu
@@ -131,10 +136,18 @@ public partial class SplitView : ContentPage
     }
 
     /// <summary>
-    /// The item is only highlighted here; earlier selections keep their color. A null item throws.
+    /// The item is highlighted here; the earlier selection gets its own color back. A null item throws.
     /// </summary>
     private void SetSelectedItem(VisualElement item)
     {
+        if (this._selectedItem != item)
+        {
+            Color? previousColor = item.BackgroundColor;
+            if (this._selectedItem != null)
+                this._selectedItem.BackgroundColor = this._selectedItemColor;
+            this._selectedItemColor = previousColor;
+            this._selectedItem = item;
+        }
         item.BackgroundColor = MaterialHelper.EnumToColor(MaterialColorEnum.Blue400);
     }
 }
