@@ -207,6 +207,7 @@ public partial class AgendaCalendar : RefreshView
         });
         
         CalendarGrid.RemoveAndAddRange(viewsToRemove, viewsToAdd, true);
+        _currentColCount = colCount;
     }
 
     private void DefineRowsAndColumns(int hourCount, int colCount)
@@ -283,7 +284,7 @@ public partial class AgendaCalendar : RefreshView
     {
         var colCount = AppointmentsInfo.Count;
         var views = new List<View>();
-        for (var i = 0; i < colCount; i++)
+        for (var i = _currentColCount; i < colCount; i++)
         {
             // A column built before is reused with its tap handler already attached, so the
             // handler is never subscribed twice.
@@ -468,6 +469,7 @@ public partial class AgendaCalendar : RefreshView
                     : new AgendaSlot();
 
                 slot.Position(timeSlot, _agendaInfo, i);
+                slot.Clicked -= AgendaSlotOnClicked;
                 slot.Clicked += AgendaSlotOnClicked;
                 views.Add(slot);
             }
