@@ -98,6 +98,12 @@ public class AgendaCanvas : SKCanvasView
         // away from zero.
         _nbColumns = AppointmentsInfo?.Any() == true ? AppointmentsInfo.Count : 1;
 
+        if (_isInitialize == false)
+        {
+            _isInitialize = true;
+            Initialize();
+        }
+
         e.Surface.Canvas.Clear();
         // The grid must run first: it sets the scaling factor and the column width that the slot
         // drawing reads.
@@ -172,6 +178,7 @@ public class AgendaCanvas : SKCanvasView
 
         if (AppointmentsInfo?.Any() != true)
         {
+            _slots = new AgendaSlotCanvas[0][];
             return;
         }
 
@@ -244,9 +251,9 @@ public class AgendaCanvas : SKCanvasView
     public AgendaSlotCanvas? CheckForTouches(double xSkia, double ySkia)
     {
         var slots = _slots.SelectMany(x => x).Where(x => x != null);
-        // SingleOrDefault throws if two drawn slots share the touched point, for example on a
-        // shared edge.
-        return slots.SingleOrDefault(a => xSkia >= a.X
+        // The first drawn slot containing the touched point is returned, even when two slots
+        // share it, for example on a shared edge.
+        return slots.FirstOrDefault(a => xSkia >= a.X
             && xSkia <= a.XMax
             && ySkia >= a.Y
             && ySkia <= a.YMax);
