@@ -170,6 +170,7 @@ namespace LannoTix.Core.Views.Xaml.Agenda.Canvas
                 {
                     var v = text.Substring(0, newLength);
                     canvas.DrawText(v, x, y, _agendaPaints.Text);
+                    _agendaPaints.Text.MeasureText(v, ref bounds);
 
                     // A second line is drawn only when the box is at least two text lines high.
                     if (Height >= 2 * _agendaPaints.TextSize)
@@ -177,6 +178,7 @@ namespace LannoTix.Core.Views.Xaml.Agenda.Canvas
                 }
                 else
                 {
+                    bounds = SKRect.Empty;
                     if (Height >= 2 * _agendaPaints.TextSize)
                         DrawLine2(canvas, text, 0, bounds, firstX, y);
                 }
