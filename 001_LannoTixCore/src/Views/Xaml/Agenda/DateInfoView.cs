@@ -46,7 +46,7 @@ public partial class DateInfoView : Grid
                 // Same day and same origin: only the day name is refreshed, plus the background
                 // when the selection flag differs. The badge and binding context are kept as they
                 // are.
-                if ((dateInfo.DateTime.DayOfYear == _dateInfo.DateTime.DayOfYear) && (dateInfo.IsFromViewModel == _dateInfo.IsFromViewModel))
+                if ((dateInfo.DateTime.Date == _dateInfo.DateTime.Date) && (dateInfo.IsFromViewModel == _dateInfo.IsFromViewModel))
                 {
                     if (dateInfo.IsSelected != _dateInfo.IsSelected)
                     {
@@ -65,6 +65,7 @@ public partial class DateInfoView : Grid
             SetBadge();
             SetBackgroundColor();
         });
+        dateInfo.PropertyChanged -= DateInfoOnPropertyChanged;
         dateInfo.PropertyChanged += DateInfoOnPropertyChanged;
     }
 
