@@ -82,6 +82,7 @@ public partial class AppointmentDetailsView : global::LannoTix.Core.Views.PagesB
         else
         {
             RemoveAction("Mettre un patient", NavigateToAddPatient);
+            RemoveAction("RDV privé", NavigateToAddPrivate);
             RemoveAction("Supprimer", DeleteSlot);
         }
     }
@@ -120,6 +121,7 @@ public partial class AppointmentDetailsView : global::LannoTix.Core.Views.PagesB
             _appointmentViewModel.Appointment.Status == AppointmentStatus.Cancelled)
         {
             AddAction(AwesomeCharV6.ArrowRotateLeft, "Remettre", ResetAppointment, -1);
+            RemoveAction("Déplacer", NavigateToMoveAppointment);
         }
         else
         {
