@@ -26,7 +26,9 @@ public partial class AppointmentEdit : ContentPage
                     {
                         // A fresh AppointmentCheck is resolved for each entry, so the child count
                         // always matches the number of check DTOs.
-                        AppointmentChecks.Children.Add(ServiceHelper.GetRequiredService<AppointmentCheck>());
+                        var appointmentCheck = ServiceHelper.GetRequiredService<AppointmentCheck>();
+                        appointmentCheck.BindingContext = dto;
+                        AppointmentChecks.Children.Add(appointmentCheck);
                     });
                 }
             };
