@@ -285,7 +285,7 @@ public partial class HomeView
 			}
 			else
 			{
-				if (!MobileUnity.Resolve<IConnectivityService>().IsConnected)
+				if (MobileUnity.Resolve<IConnectivityService>().IsConnected)
 				{
 					await ShowRateQuestion();
 				}
