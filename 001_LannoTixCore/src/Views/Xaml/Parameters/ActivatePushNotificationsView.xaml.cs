@@ -50,8 +50,8 @@ namespace LannoTix.Core.Views.Xaml.Parameters
                 if (Equals(_parentPage, value)) return;
                 _parentPage = value;
                 OnPropertyChanged();
-                // Runs on every new value, so ParentPage must not be set to null.
-                _parentPage.AddPopModalToolbarItem();
+                // Runs on every new value when shown as a modal, so ParentPage must not then be set to null.
+                if (_fromPopup) _parentPage.AddPopModalToolbarItem();
             }
         }
 
