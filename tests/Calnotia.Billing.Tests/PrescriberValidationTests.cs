@@ -16,9 +16,9 @@ public class PrescriberValidationTests
         public string City { get; set; } = "";
         public string ZipCode { get; set; } = "";
         public string Rpps { get; set; } = "10003456789";
-        public string CleRPPSPrescripteur { get; set; } = "9";
+        public string CleRPPSPrescripteur { get; set; } = "7";
         public string IdentificationFacturationPrescripteur { get; set; } = "751234567";
-        public string CleFacturationPrescripteur { get; set; } = "3";
+        public string CleFacturationPrescripteur { get; set; } = "1";
         public string Phone { get; set; } = "";
         public string Email { get; set; } = "";
         public int Score { get; set; }
@@ -36,6 +36,7 @@ public class PrescriberValidationTests
     public void ValidPrescriberHasNoError()
     {
         Assert.Empty(RGInformationPrestation.PrescriberValidation(new Prescriber { CodeExercicePrescripteur = CodeExercice.L }));
+        Assert.Empty(RGInformationPrestation.PrescriberValidation(new Prescriber { Rpps = "80003456789", CleRPPSPrescripteur = "0", CodeExercicePrescripteur = CodeExercice.L }));
     }
 
     [Fact]

@@ -58,11 +58,11 @@ class RGInformationPrestation
             for (var i = 0; i < rpps.Length; i++)
             {
                 // Walks from the rightmost character. Even positions count once and odd positions
-                // count double; doubled values are added whole, not digit-summed.
+                // count double; doubled values are digit-summed.
                 var rppsChar = rpps[rpps.Length - i - 1];
                 // A letter maps to its code modulo 32, so 'A' and 'a' both give 1.
                 var rppsInt = char.IsDigit(rppsChar) ? int.Parse(rppsChar.ToString()) : rppsChar % 32;
-                sum += i % 2 == 0 ? rppsInt : rppsInt * 2;
+                sum += i % 2 == 0 ? rppsInt : rppsInt * 2 / 10 + rppsInt * 2 % 10;
             }
 
             keyRpps = int.Parse(cle);
@@ -72,9 +72,9 @@ class RGInformationPrestation
             return false;
         }
 
-        // |sum%10 - 10| gives 10 when sum%10 is 0. For example, sum 23 gives 7, and sum 30 gives
-        // 10, which no single-digit key can match.
-        sum = Math.Abs((sum % 10) - 10);
+        // (10 - sum%10) % 10 gives 0 when sum%10 is 0. For example, sum 23 gives 7, and sum 30
+        // gives 0.
+        sum = (10 - sum % 10) % 10;
         return sum == keyRpps;
     }
 
