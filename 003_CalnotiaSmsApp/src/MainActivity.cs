@@ -213,11 +213,17 @@ public class MainActivity : MauiAppCompatActivity
     /// <summary>
     /// https://docs.microsoft.com/en-us/xamarin/android/deploy-test/crash-reporting
     /// </summary>
-    private void RegisterExceptionHandlers()
+    private static void RegisterExceptionHandlers()
     {
+        // The handlers are static and removed before being added, so a MainActivity created again
+        // in the same process keeps a single registration, and crashes in background work after
+        // the activity is destroyed are still recorded.
         // unhandled exception not raised by system
+        AndroidEnvironment.UnhandledExceptionRaiser -= HandleAndroidException;
         AndroidEnvironment.UnhandledExceptionRaiser += HandleAndroidException;
+        AppDomain.CurrentDomain.UnhandledException -= CurrentDomainOnUnhandledException;
         AppDomain.CurrentDomain.UnhandledException += CurrentDomainOnUnhandledException;
+        TaskScheduler.UnobservedTaskException -= TaskSchedulerOnUnobservedTaskException;
         TaskScheduler.UnobservedTaskException += TaskSchedulerOnUnobservedTaskException; //implict too (async void)
     }
 
@@ -244,7 +250,7 @@ public class MainActivity : MauiAppCompatActivity
         Platform.OnNewIntent(intent);
     }
 
-    private void TaskSchedulerOnUnobservedTaskException(object? sender, UnobservedTaskExceptionEventArgs e)
+    private static void TaskSchedulerOnUnobservedTaskException(object? sender, UnobservedTaskExceptionEventArgs e)
     {
         try
         {
@@ -261,7 +267,7 @@ public class MainActivity : MauiAppCompatActivity
         }
     }
 
-    private void CurrentDomainOnUnhandledException(object? sender, UnhandledExceptionEventArgs e)
+    private static void CurrentDomainOnUnhandledException(object? sender, UnhandledExceptionEventArgs e)
     {
         try
         {
@@ -281,7 +287,7 @@ public class MainActivity : MauiAppCompatActivity
         }
     }
 
-    private void HandleAndroidException(object? sender, RaiseThrowableEventArgs e)
+    private static void HandleAndroidException(object? sender, RaiseThrowableEventArgs e)
     {
         // Marking the exception as handled keeps the runtime from ending the process through this
         // path.
