@@ -56,9 +56,9 @@ public class AndroidDeviceApi : IDeviceApi
         }
         else
         {
-            // Building a dialog on the application context rather than an activity may fail to
-            // show on recent Android versions.
-            new AlertDialog.Builder(Platform.AppContext)
+            // The dialog is built on the current activity, since the application context has no
+            // window to show it in.
+            new AlertDialog.Builder(Platform.CurrentActivity)
                 .SetPositiveButton("OK", (sender, args) => { })
                 .SetMessage("Numéro de téléphone invalide.")
                 .SetTitle("Erreur")
@@ -81,7 +81,7 @@ public class AndroidDeviceApi : IDeviceApi
         }
         else
         {
-            new AlertDialog.Builder(Platform.AppContext)
+            new AlertDialog.Builder(Platform.CurrentActivity)
                 .SetPositiveButton("OK", (sender, args) => { })
                 .SetMessage("Numéro de téléphone invalide.")
                 .SetTitle("Erreur")
