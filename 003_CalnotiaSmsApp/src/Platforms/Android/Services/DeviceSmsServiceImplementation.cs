@@ -90,6 +90,7 @@ public class DeviceSmsServiceImplementation : IDeviceSmsService
             intent.SetData(global::Android.Net.Uri.Parse("package:" + context.PackageName));
             intent.SetFlags(ActivityFlags.NewTask);
             context.StartActivity(intent);
+            return false;
         }
         catch (Exception ex)
         {
