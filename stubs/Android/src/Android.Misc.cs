@@ -93,7 +93,12 @@ namespace Android.Media
 
         public static MediaPlayer Create(Context context, Android.Net.Uri uri) => uri == null ? null : new MediaPlayer(uri);
 
+        /// <summary>Raised when playback reaches the end; nothing plays here, so it is never raised.</summary>
+        public event EventHandler Completion;
+
         public void Start() => IsPlaying = true;
+
+        public void Release() => IsPlaying = false;
     }
 }
 

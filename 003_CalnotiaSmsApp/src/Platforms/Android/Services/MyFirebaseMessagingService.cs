@@ -49,8 +49,8 @@ class MyFirebaseMessagingService : FirebaseMessagingService
         if (mainPage is not NavigationPage navigationPage)
             return;
 
-        // Last throws when no page in the stack has a ViewModelBase binding context.
-        if (navigationPage.Navigation.NavigationStack.Last(x => x.BindingContext is ViewModelBase).BindingContext is not ViewModelBase
+        // Returns early when no page in the stack has a ViewModelBase binding context.
+        if (navigationPage.Navigation.NavigationStack.LastOrDefault(x => x.BindingContext is ViewModelBase)?.BindingContext is not ViewModelBase
             currentViewModel)
             return;
 
@@ -64,11 +64,11 @@ class MyFirebaseMessagingService : FirebaseMessagingService
     {
         var resourceId = ChannelSound(pushData);
 
-        // The player is disposed when this method returns, right after Start, which may stop
-        // playback early.
-        using var playtone =  MediaPlayer.Create(Platform.AppContext, Uri.Parse($@"android.resource://{Platform.AppContext.PackageName}/{resourceId}"));
+        // The player is released once playback completes.
+        var playtone =  MediaPlayer.Create(Platform.AppContext, Uri.Parse($@"android.resource://{Platform.AppContext.PackageName}/{resourceId}"));
         
-        playtone!.Start();
+        playtone!.Completion += (_, _) => playtone.Release();
+        playtone.Start();
     }
 
     private static int ChannelSound(PushNotificationDataModel pushData)
