@@ -363,6 +363,7 @@ namespace LannoTix.Core.ViewModels.Patients
 			await _notificationSemaphore.WaitAsync();
 			try
 			{
+				LastNotifications.NoMoreData = false;
 				var lastNotifications = await GetNotifications(0);
 				// A first-page load always resets paging, so the next LoadMoreNotifications skips
 				// 30.
