@@ -23,10 +23,10 @@ namespace Pages.Tests
     /// </summary>
     public class AgendaNewSlotTests
     {
-        private static Appointment At(int id, int hour) => new()
+        private static Appointment At(int id, double hour, int day = 0) => new()
         {
             Id = id, Subject = "BERNARD Julie", Status = AppointmentStatus.Confirmed, PhysicianId = Physician,
-            StartDateTime = DateTime.Today.AddHours(hour), EndDateTime = DateTime.Today.AddHours(hour).AddMinutes(30)
+            StartDateTime = DateTime.Today.AddDays(day).AddHours(hour), EndDateTime = DateTime.Today.AddDays(day).AddHours(hour).AddMinutes(30)
         };
 
         /// <summary>The agenda of one day per screen, shown from the local store, its grid laid out.</summary>
@@ -68,6 +68,19 @@ namespace Pages.Tests
             var dispatcher = Assert.IsType<NewSlotDispatcher>(modal.RootPage);
             Assert.Equal(DateTime.Today.AddHours(14), ((NewSlotDispatcherViewModel)dispatcher.BindingContext).DateTime);
             Assert.Equal(Physician, typeof(NewSlotDispatcher).GetField("_userId", BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(dispatcher));
+        }
+
+        [Fact]
+        public async Task ADoubleTapOnTheLineBetweenTwoAppointmentsOpensTheActionsOfOne()
+        {
+            var (page, day) = await Agenda("bord", At(513, 9), At(514, 9.5));
+
+            // 09:30 (200 sous 07:00) : le bas de la case de 09:00, haute d'un point de plus, et le haut de celle de 09:30.
+            DoubleTap(day, 75, 200);
+            await Until(() => page.FindByName<StackLayout>("ActionsPanel").Count > 0);
+
+            Assert.Empty(AndroidStandIn.Phone.MainLoop.Crashes);
+            Assert.NotEmpty(page.FindByName<StackLayout>("ActionsPanel"));
         }
 
         [Fact]
@@ -126,6 +139,24 @@ namespace Pages.Tests
             await Until(() => day.AppointmentsInfo.Single().Date == DateTime.Today.AddDays(9));
 
             Assert.Equal(DateTime.Today.AddDays(9), day.AppointmentsInfo.Single().Date);
+        }
+
+        [Fact]
+        public async Task ASwipeMarksTheDayItShowsAsCurrentAndListsEachDateOnceInTheBar()
+        {
+            // La barre compte les créneaux libres : un à J+20, un à J+31.
+            var (free20, free31) = (At(515, 9, 20), At(516, 9, 31));
+            free20.Status = free31.Status = AppointmentStatus.Available;
+            var (page, day) = await Agenda("glissement", free20, free31);
+            var vm = (AgendaViewModel)page.BindingContext;
+            AndroidStandIn.Phone.MainLoop.WaitHandlers(TimeSpan.FromSeconds(5));
+
+            // Le lendemain : la barre reçoit le jour qui lui manque, J+31.
+            Call(page, "AgendaDay_OnSwiped", day, new SwipedEventArgs(null, SwipeDirection.Left));
+            await Until(() => vm.Dates.Any(x => x.DateTime == DateTime.Today.AddDays(31)));
+
+            var shown = day.AppointmentsInfo.Single();
+            Assert.Equal((DateTime.Today.AddDays(1), true, 1), (shown.Date, shown.IsCurrent, vm.Dates.Count(x => x.DateTime == DateTime.Today.AddDays(20))));
         }
     }
 }

@@ -1,4 +1,5 @@
 using System.Reflection;
+using LannoTix.Core.DataAccessLayer;
 using LannoTix.Core.Helpers;
 using LannoTix.Core.Models.Agenda;
 using LannoTix.Core.Models.Api.Appointments;
@@ -82,6 +83,28 @@ namespace Pages.Tests
         }
 
         [Fact]
+        public async Task AppointmentDetailsDropsTheActionsTheNewStatusNoLongerAllows()
+        {
+            await Login("details", At(611, 9, AppointmentStatus.Available));
+            var page = OnMainThread(() => new AppointmentTabbedView(611, 0));
+            var details = page.FindByName<AppointmentDetailsView>("AppointmentDetailsView");
+            List<string> Actions() => Find<SmallActionButton>(details).Select(x => x.Text).ToList();
+            Call(page, "OnAppearing");
+            await Until(() => Actions().Contains("RDV privé"));
+
+            // Un patient mis sur le créneau, puis le rendez-vous annulé : chaque fois enregistré, la page réapparaît.
+            await DbAccessor.Current.InsertOrReplaceAsync(At(611, 9, AppointmentStatus.Confirmed));
+            Call(page, "OnAppearing");
+            await Until(() => Actions().Contains("Annuler"));
+            await DbAccessor.Current.InsertOrReplaceAsync(At(611, 9, AppointmentStatus.Cancelled));
+            Call(page, "OnAppearing");
+            await Until(() => Actions().SequenceEqual(["Remettre", "Modifier"]));
+
+            // « Modifier » (de la page) et « Remettre » : ni « RDV privé » sur un créneau pris, ni « Déplacer » pour un rendez-vous annulé.
+            Assert.Equal(["Remettre", "Modifier"], Actions());
+        }
+
+        [Fact]
         public async Task NewSlotAddPatientShowsTheNewPatientFormOnItsButton()
         {
             await Login("creneau");
@@ -111,6 +134,24 @@ namespace Pages.Tests
             Call(page, "MotivesAssetsSelectorView_OnMotiveSelected", page, new Motive { UseDuration = true, Duration = 40 });
 
             Assert.Equal(DateTime.Today.AddHours(14).AddMinutes(40), agenda.SerieInfo.Appointments.Single().EndDateTime);
+        }
+
+        [Fact]
+        public async Task SerieInfoRemovesFromTheSeriesAnAppointmentOfADayNoLongerShown()
+        {
+            await Login("serie-retrait", At(901, 9, AppointmentStatus.Available));
+            UserSettings.Current.AgendaDayCountPortrait = 1;
+            var agenda = new AgendaViewModel();
+            await agenda.Initialize();
+            agenda.StartSerie();
+            agenda.UpdateSerie(new TimeAppointment(agenda.Appointments.Single()));
+            await agenda.Next();
+            var page = OnMainThread(() => new SerieInfoView(agenda.SerieInfo));
+
+            // Le lendemain affiché, la croix du rendez-vous d'aujourd'hui dans la liste de la série.
+            Call(page, "RemoveAppointmentButton_OnClicked", new Button { BindingContext = agenda.SerieInfo.Appointments.Single() }, EventArgs.Empty);
+
+            Assert.Empty(agenda.SerieInfo.Appointments);
         }
 
         [Fact]
