@@ -75,6 +75,26 @@ namespace Pages.Tests
         }
 
         [Fact]
+        public async Task PrescriptionEditKeepsTheNewPrescriberTypedWhenThePageAppearsAgain()
+        {
+            await Login("nouveau-prescripteur");
+            await DbAccessor.Current.InsertAllAsync(new object[] { new Prescription { Id = 8, PatientId = 31, Title = "Rééducation épaule" } });
+            var page = OnMainThread(() => new PrescriptionEditView(8));
+            Call(page, "OnAppearing");
+            await Until(() => page.Title == "Rééducation épaule");
+
+            // « Nouveau prescripteur », son nom saisi, puis la page réapparaît (retour d'une autre page).
+            Call(page, "NewPrescriberButton_OnClicked", page, EventArgs.Empty);
+            var name = Find<FrameEntry>(page).Single(x => x.Placeholder == "Nom");
+            OnMainThread(() => name.Text = "DURAND");
+            Call(page, "OnAppearing");
+            AndroidStandIn.Phone.MainLoop.WaitHandlers(TimeSpan.FromSeconds(5));
+
+            Assert.Equal("DURAND", name.Text);
+            Assert.Equal("DURAND", ((PrescriptionEditViewModel)page.BindingContext).PrescriptionsSelectorViewModel.Prescriber.LastName);
+        }
+
+        [Fact]
         public async Task PrescriptionsSelectorTicksThePatientsPrescriptionsAndOpensANewOne()
         {
             await Login("selecteur");

@@ -8,6 +8,7 @@ using LannoTix.Core.Models.Billing.FSVData.Vitale;
 using LannoTix.Core.Models.Billing.USB;
 using LannoTix.Core.Models.Db;
 using LannoTix.Core.Models.Sync;
+using LannoTix.Core.ViewModels.Account;
 using LannoTix.Core.ViewModels.Agenda;
 using LannoTix.Core.ViewModels.Appointments;
 using LannoTix.Core.ViewModels.Billing;
@@ -158,6 +159,24 @@ namespace Pages.Tests
             var page = OnMainThread(Factories[name]);
 
             Assert.NotNull(page);
+        }
+
+        [Fact]
+        public async Task AccountCreationStopsOnAPostalCodeErasedAtTheLocationStep()
+        {
+            await Login("compte");
+            var page = OnMainThread(() => new PhysicianAccountCreation());
+            var account = (CreateAccountViewModel)page.BindingContext;
+            // Le formulaire rempli ; le code postal tapé puis effacé pour être retapé.
+            foreach (var (placeholder, text) in new[] { ("Nom", "MARTIN"), ("Prénom", "Anne"), ("Identifiant", "amartin"), ("Mot de passe", "kine-2024"),
+                         ("Email", "anne.martin@example.org"), ("Ville", "Toulouse"), ("Code postal", "31000"), ("Code postal", "") })
+                OnMainThread(() => Find<FrameEntry>(page).Single(x => x.Placeholder == placeholder).Text = text);
+
+            Assert.True(await OnMainThread(account.ValidateStep));
+            Assert.True(await OnMainThread(account.ValidateStep));
+            // « Continuer » de la localisation : pas de récapitulatif avec l'ancien code, qui serait envoyé.
+            Assert.False(await OnMainThread(account.ValidateStep));
+            Assert.Equal(AccountCreationStep.Step3, account.Step);
         }
     }
 }

@@ -43,6 +43,27 @@ namespace Pages.Tests
         }
 
         [Fact]
+        public async Task TwoDocumentsOfTheSameNameAreQueuedEachWithItsOwnContent()
+        {
+            await Login("homonymes");
+            MobileUnity.RegisterInstance<IFileService>(new Calnotia.SmsApp.Platforms.Android.Services.FileService());
+            // Deux « bilan.pdf » partagés l'un après l'autre, chacun de son dossier.
+            foreach (var content in new[] { "genou", "dos" })
+            {
+                var shared = Path.Combine(Path.GetTempPath(), $"partage-{Guid.NewGuid():N}", "bilan.pdf");
+                Directory.CreateDirectory(Path.GetDirectoryName(shared)!);
+                await File.WriteAllTextAsync(shared, content);
+                var newDocument = new NewDocumentViewModel();
+                await newDocument.Initialize(null, [shared]);
+                Assert.True(await newDocument.Send());
+            }
+
+            // Chaque envoi en attente lit encore son propre fichier.
+            var queue = await MobileUnity.Resolve<UploadRepository>().QueueList();
+            Assert.Equal(new[] { "genou", "dos" }, queue.Select(x => File.ReadAllText(x.LocalPath)));
+        }
+
+        [Fact]
         public async Task APatientIsFoundByHisNameTypedWithItsAccents()
         {
             await Login("search", new Patient { Id = 41, LastName = "Lefèvre", FirstName = "Hélène" }, new Patient { Id = 42, LastName = "BERNARD", FirstName = "Julie" });
@@ -53,6 +74,22 @@ namespace Pages.Tests
             await patients.Filter();
 
             Assert.Equal(41, Assert.Single(patients.Patients!).Id);
+        }
+
+        [Fact]
+        public async Task APatientIsFoundByHisPhoneOnceTheListIsReloaded()
+        {
+            await Login("telephone", new Patient { Id = 43, LastName = "PETIT", FirstName = "Louis" }, new PhoneNumber { Id = 1, PatientId = 43, Phone = "06 12 34 56 78" });
+            var patients = new PatientsViewModel();
+            await patients.Initialize();
+            patients.TextFilter = "0612";
+            await patients.Filter();
+
+            // La liste réapparaît (retour de la fiche du patient) : relue du stockage, la recherche refaite.
+            await patients.Initialize();
+            await patients.Filter();
+
+            Assert.Equal(43, Assert.Single(patients.Patients!).Id);
         }
 
         [Fact]
