@@ -130,6 +130,34 @@ namespace SmsApp.Tests
         }
 
         [Fact]
+        public void The_bell_of_an_appointment_to_confirm_texts_a_proposal_to_the_patient()
+        {
+            Host.Start();
+            UserSettings.Logout();
+            UserSettings.Initialize("kine");
+            // « Varier le texte » décoché et aucun texte personnalisé : le texte du rappel vient de l'app.
+            UserSettings.Current.UseMorphing = false;
+            var start = DateTime.Today.AddDays(2).AddHours(10);
+            Phone.StartedActivities.Clear();
+
+            // Le panneau des téléphones du détail d'un rendez-vous proposé au patient, puis la cloche touchée.
+            Phone.MainLoop.Invoke(() =>
+            {
+                var panel = new LannoTix.Core.Views.UserControls.PhonePanel
+                {
+                    PhoneNumbers = [new PhoneNumber { Id = 72, PatientId = 72, Phone = "0611223344", PhoneNumberType = PhoneNumberType.Mobile }],
+                    Appointment = new Appointment { Id = 72, PatientId = 72, Status = AppointmentStatus.ToBeConfirmed, StartDateTime = start, EndDateTime = start.AddMinutes(30) },
+                };
+                panel.PhoneViews.Single().FindByName<Microsoft.Maui.Controls.Button>("AlertButton").SendClicked();
+            });
+            Phone.MainLoop.WaitHandlers(Host.Timeout);
+
+            var sms = Assert.Single(Phone.StartedActivities);
+            Assert.Equal("Bonjour, c'est votre kiné. Je vous propose un rendez-vous le " + start.ToString("dddd d MMMM à H\\hmm", new System.Globalization.CultureInfo("fr-FR")) + ". Bonne journée!",
+                sms.GetStringExtra("sms_body"));
+        }
+
+        [Fact]
         public void A_push_message_shows_in_the_banner_of_the_page_shown()
         {
             Host.Start();
@@ -142,6 +170,29 @@ namespace SmsApp.Tests
             var banner = ((LannoTix.Core.ViewModels.ViewModelBase)Host.CurrentPage().BindingContext).MessageBox;
             // Le style et le tap du bandeau (ouvrir la page poussée) sont ceux d'une notification push.
             Assert.Equal(("Cabinet", "Rendez-vous annulé", Mobile.Core.Models.Api.MessageType.PushNotification), (banner.Title, banner.Message, banner.MessageType));
+        }
+
+        [Fact]
+        public void A_push_message_while_the_crash_report_is_shown_is_dropped_without_a_crash()
+        {
+            Host.Start();
+            CrashReportService.SaveCrashReport(new InvalidOperationException("boom"), "Android", "kine");
+            try
+            {
+                Host.Start();
+                var push = new Intent(Firebase.Messaging.FirebaseMessagingService.ActionMessagingEvent)
+                    .PutExtra("Title", "Cabinet").PutExtra("Body", "Rendez-vous annulé");
+
+                // La page du rapport n'a pas de bandeau : le service rend la main sans erreur.
+                Assert.True(Delivery.StartService(push).Wait(Host.Timeout));
+                Phone.MainLoop.WaitIdle(Host.Timeout);
+
+                Assert.IsType<CrashReportPage>(Host.CurrentPage());
+            }
+            finally
+            {
+                CrashReportService.ClearCrashReport();
+            }
         }
 
         [Fact]

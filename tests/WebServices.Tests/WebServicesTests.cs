@@ -316,6 +316,57 @@ namespace WebServices.Tests
         }
 
         [Fact]
+        public async Task A_push_for_a_patient_not_yet_synced_opens_the_patients_page()
+        {
+            await using var server = await Server.Start();
+            // L'app sur le téléphone : ses pages prennent les styles de son App.xaml.
+            AndroidStandIn.Phone.DataDirectory = server.DataDir + "-phone";
+            new Android.App.Instrumentation().CallApplicationOnCreate(new Calnotia.SmsApp.MainApplication(IntPtr.Zero, Android.Runtime.JniHandleOwnership.DoNotTransfer));
+            await SignedInApp(server);
+            // Comme dans les tests de l'app : pas de pause de dix secondes entre deux synchronisations des patients.
+            App.IsTesting = true;
+            // Les praticiens du cabinet, que la synchronisation de la connexion enregistre ; le patient 1 n'est pas encore
+            // dans le stockage local.
+            await MobileUnity.Resolve<LannoTix.Core.Repositories.OfficeRepository>().Get(true);
+            var push = new LannoTix.Core.Models.Api.Push.PushNotificationDataModel(new Dictionary<string, string>
+                { ["Title"] = "Nouveau patient", ["PatientId"] = "1", ["NotificationRedirection"] = ((int)LannoTix.Core.Models.Api.Push.NotificationRedirection.Patient).ToString() });
+
+            // Ce que le tap sur le bandeau de la push ouvre, sur le fil principal du téléphone.
+            var opening = new TaskCompletionSource<Task<Microsoft.Maui.Controls.Page>>();
+            AndroidStandIn.Phone.MainLoop.Post(() => opening.SetResult(LannoTix.Core.Helpers.PushNotificationHelper.GetPageToOpen(push)));
+            var page = await await opening.Task;
+
+            var patient = Assert.IsType<LannoTix.Core.ViewModels.Patients.PatientViewModel>(Assert.IsType<LannoTix.Core.Views.Xaml.PatientViews.PatientTabbedView>(page).BindingContext);
+            Assert.Equal((1, "BERNARD", "Julie"), (patient.PatientId, patient.LastName, patient.FirstName));
+        }
+
+        [Fact]
+        public async Task The_rpps_key_and_billing_identification_typed_on_the_prescriber_edit_page_are_saved()
+        {
+            await using var server = await Server.Start();
+            await SignedInApp(server);
+            // Un prescripteur salarié créé avec une ordonnance, RPPS saisi sans sa clé, puis synchronisé.
+            await new PrescriptionWebService(Server.Rest()).Edit(new PrescriptionModel { Prescription = new Prescription { Title = "Lombalgie", PatientId = 1 }, IsNewPrescriber = true,
+                Prescriber = new Prescriber { LastName = "LAMBERT", Rpps = "10003456789", CodeExercicePrescripteur = Calnotia.Billing.Models.Enums.CodeExercice.S }, PrescriptionVersion = PrescriptionVersion.V1 });
+            await MobileUnity.Resolve<LannoTix.Core.Repositories.PrescriberRepository>().Refresh(true);
+            var id = Assert.Single(await DbAccessor.Current.GetAllAsync<Prescriber>()).Id;
+
+            // La page d'édition (son modèle est interne) : chargée pour ce prescripteur, les clés saisies, « Valider ».
+            var type = typeof(App).Assembly.GetType("LannoTix.Core.ViewModels.Prescribers.PrescriberEditViewModel");
+            var edit = Activator.CreateInstance(type);
+            await (Task)type.GetMethod("Initialize").Invoke(edit, new object[] { id });
+            var panel = (LannoTix.Core.ViewModels.Prescriptions.PrescriberViewModel)type.GetProperty("PrescriberViewModel").GetValue(edit);
+            panel.CleRPPSPrescripteur = "7";
+            panel.IdentificationFacturationPrescripteur = "751234567";
+            panel.CleFacturationPrescripteur = "1";
+            Assert.True(await (Task<bool>)type.GetMethod("Update").Invoke(edit, null));
+
+            var saved = Assert.Single(await new PrescriberWebService(Server.Rest()).LastFrom(default));
+            Assert.Equal(("LAMBERT", "10003456789", "7", "751234567", "1"),
+                (saved.LastName, saved.Rpps, saved.CleRPPSPrescripteur, saved.IdentificationFacturationPrescripteur, saved.CleFacturationPrescripteur));
+        }
+
+        [Fact]
         public async Task The_sms_summaries_rows_come_selected_in_the_sms_app()
         {
             await using var server = await Server.Start();
