@@ -66,6 +66,18 @@ public class BillingTests(Cartes cartes)
     }
 
     [Fact]
+    public async Task LeCodeSaisiSurUneCpsAUneSituationLaRendPrete()
+    {
+        cartes.Inserer(cartes.LecteurCps, Cartes.CarteCps);
+        var page = new ReadCPSViewModel(cartes.Lecteur(cartes.LecteurCps)) { Password = Cartes.Pin };
+
+        Assert.True(await page.ReadCPS());
+
+        // The page leaves the PIN entry: no situation to choose, the card is ready.
+        Assert.Equal(ReadCpsState.CardOk, page.CpsState);
+    }
+
+    [Fact]
     public async Task UnMauvaisCodePorteurEstRefuseParLaBibliotheque()
     {
         cartes.Inserer(cartes.LecteurCps, Cartes.CarteCps);
@@ -113,6 +125,17 @@ public class BillingTests(Cartes cartes)
         Assert.Empty(page.Beneficiaires[1].Patients);
         Assert.True(cartes.Vitale.GetVitaleSerialNumber(Cartes.LecteurVitale, out var serie));
         Assert.Equal("00112233", serie);
+    }
+
+    [Fact]
+    public async Task UnGroupeDeLaCarteVitaleQueLAppliNeLitPasNEmpechePasSaLecture()
+    {
+        // The child's card with a group 110 after her coverage, one the app maps to nothing.
+        var page = await LireVitale(Cartes.CarteVitaleDeLea + "\n110|1|202501010000|202812310000");
+
+        var lea = page.SelectedBeneficiaire.VitaleBeneficiaire;
+        Assert.Equal("Léa", lea.Identite.Prenom);
+        Assert.Equal(100, lea.PeriodesCodeCouverture.Single().CodeSituation);
     }
 
     /// <summary>

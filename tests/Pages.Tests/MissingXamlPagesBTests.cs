@@ -8,6 +8,7 @@ using LannoTix.Core.ViewModels.Account;
 using LannoTix.Core.ViewModels.Billing;
 using LannoTix.Core.ViewModels.Parameters;
 using LannoTix.Core.ViewModels.Patients;
+using LannoTix.Core.ViewModels.Sms;
 using LannoTix.Core.Views;
 using LannoTix.Core.Views.UserControls;
 using LannoTix.Core.Views.Xaml.Billing;
@@ -15,6 +16,7 @@ using LannoTix.Core.Views.Xaml.CreateAccount;
 using LannoTix.Core.Views.Xaml.Parameters;
 using LannoTix.Core.Views.Xaml.PatientsView;
 using LannoTix.Core.Views.Xaml.PatientViews;
+using LannoTix.Core.Views.Xaml.SMS;
 using Microsoft.Maui.Controls;
 using Mobile.Core.Models.Api;
 using Mobile.Core.Views.AwesomeV6;
@@ -86,6 +88,25 @@ namespace Pages.Tests
         }
 
         [Fact]
+        public async Task AccountCreationFadesTheSecondStepInOnceTheNamesAreTyped()
+        {
+            await Login("account2");
+            var page = OnMainThread(() => new PhysicianAccountCreation());
+            var viewModel = (CreateAccountViewModel)page.BindingContext;
+            Call(page, "OnAppearing");
+            viewModel.FirstName = "Zoé";
+            viewModel.LastName = "LEGRAND";
+
+            OnMainThread(() => ((IButtonController)Find<ButtonLocked>(page).First(x => x.Text == "Continuer")).SendClicked());
+            var step2 = (View)Find<Label>(page).Single(x => x.Text == "Identifiants").Parent;
+            await Until(() => step2.Opacity == 1);
+
+            Assert.Equal(AccountCreationStep.Step2, viewModel.Step);
+            Assert.True(IsShown(step2));
+            Assert.Equal(1, step2.Opacity);
+        }
+
+        [Fact]
         public async Task PatientPagesShowThePatientAndItsAppointments()
         {
             await Login("patient");
@@ -122,6 +143,54 @@ namespace Pages.Tests
             await Until(() => viewModel.QueueList?.Any() == true);
 
             Assert.Equal(41, Assert.Single(viewModel.QueueList).PatientId);
+        }
+
+        [Fact]
+        public async Task SummariesSentBeforeAnyListCameSendNothingWithoutCrashing()
+        {
+            await Login("summaries");
+            foreach (var permission in new[] { "SEND_SMS", "READ_SMS", "RECEIVE_SMS", "RECEIVE_MMS", "RECEIVE_WAP_PUSH", "READ_PHONE_STATE" })
+                Phone.Grant(permission);
+            var page = OnMainThread(() => new SmsSummariesView());
+            var viewModel = (SmsSummariesViewModel)page.BindingContext;
+            // No server: the summaries never come and the list stays empty.
+            Call(page, "OnAppearing");
+            await Until(() => !viewModel.IsRefreshing);
+            viewModel.Text = "Bonjour, votre prochain rendez-vous : %%r";
+
+            OnMainThread(() => page.FindByName<Button>("SendButton").SendClicked());
+            await Until(() => viewModel.FeedBack == "Messages envoyés");
+
+            Assert.Equal("Messages envoyés", viewModel.FeedBack);
+            Assert.Empty(Phone.MainLoop.Crashes);
+        }
+
+        [Fact]
+        public async Task DaySmsSentOfflineStopTheRefreshAndSendNothingWithoutCrashing()
+        {
+            await Login("byday");
+            foreach (var permission in new[] { "SEND_SMS", "READ_SMS", "RECEIVE_SMS", "RECEIVE_MMS", "RECEIVE_WAP_PUSH", "READ_PHONE_STATE" })
+                Phone.Grant(permission);
+            Phone.NetworkConnected = false;
+            try
+            {
+                var page = OnMainThread(() => new SmsByDayView(SmsType.ByDay));
+                var viewModel = (SmsByDayViewModel)page.BindingContext;
+                Call(page, "OnAppearing");
+                await Until(() => !viewModel.IsRefreshing);
+                Assert.False(viewModel.IsRefreshing);
+                viewModel.Message = "Bonjour";
+
+                OnMainThread(() => Find<Button>(page).Single(x => x.Text == "Envoyer").SendClicked());
+                Phone.MainLoop.WaitHandlers(TimeSpan.FromSeconds(10));
+
+                Assert.Null(viewModel.Items);
+                Assert.Empty(Phone.MainLoop.Crashes);
+            }
+            finally
+            {
+                Phone.NetworkConnected = true;
+            }
         }
 
         [Fact]
