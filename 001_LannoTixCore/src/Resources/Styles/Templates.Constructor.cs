@@ -7,13 +7,17 @@ namespace LannoTix.Core.Resources.Styles
 {
 	public partial class Templates : ResourceDictionary
 	{
+		/// <summary>
+		/// Must run InitializeComponent so the XAML templates exist when merged.
+		/// </summary>
 		public Templates()
 		{
+			// Loads the XAML-declared templates; without it the dictionary stays empty.
 			InitializeComponent();
 			// This runs after InitializeComponent so the XAML-defined SlotColorConverter is
 			// already in the dictionary when rows look it up.
 			Add("AppointmentAssetRelationTemplate", CreateAppointmentAssetRelationTemplate());
-			// Les autres modèles construits en code (Templates.5, .8, .9), que les cellules de
+			// Les autres modèles construits en code (Templates.MotiveRelationTemplate, .WeekDayFilterTemplate, .PhysicianRelationTemplate), que les cellules de
 			// Templates.xaml demandent par clé.
 			Add("MotiveAppointmentRelationTemplate", new DataTemplate(LoadMotiveRelationTemplate));
 			Add("PhysicianPatientRelationTemplate", new DataTemplate(LoadPhysicianRelationTemplate));
