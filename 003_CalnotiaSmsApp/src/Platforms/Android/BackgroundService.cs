@@ -3,8 +3,7 @@ using Android.Content;
 using Android.OS;
 using Android.Runtime;
 using Java.Util;
-using Log = Calnotia.SmsApp.Platforms.Android.Helpers.DebugHelper;
-using IntentService = Android.App.Service;
+using Calnotia.SmsApp.Platforms.Android.Helpers;
 using Calnotia.SmsApp.Platforms.Android.Services;
 using System.Threading;
 using System;
@@ -21,7 +20,7 @@ namespace Calnotia.SmsApp.Platforms.Android;
 /// needs matching manifest declarations on API 34+.
 /// </summary>
 [Service(ForegroundServiceType = ForegroundService.TypeSpecialUse, Exported = false)]
-public class BackgroundService : IntentService
+public class BackgroundService : Service
 {
     /// <summary>
     /// Guards Launch against scheduling twice; it is process memory only and resets when the
@@ -102,7 +101,7 @@ public class BackgroundService : IntentService
                 }
             }
 
-            Log.NotifyBackgroundLaunch("BackgroundService (AlarmManager)");
+            DebugHelper.NotifyBackgroundLaunch("BackgroundService (AlarmManager)");
 
             var cts = new CancellationTokenSource();
             // Blocks on the task: OnStartCommand runs on the main thread, so the UI thread is held
@@ -112,7 +111,7 @@ public class BackgroundService : IntentService
         }
         catch (Exception ex)
         {
-            Log.DebugMessage("Background Exception", $"{ex.GetType()}", false);
+            DebugHelper.DebugMessage("Background Exception", $"{ex.GetType()}", false);
             MainActivity.SendException(ex, "Background service v1");
         }
         finally

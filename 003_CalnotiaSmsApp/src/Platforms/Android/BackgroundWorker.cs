@@ -4,7 +4,6 @@ using AndroidX.Work;
 using JetBrains.Annotations;
 using Calnotia.SmsApp.Platforms.Android.Helpers;
 using Calnotia.SmsApp.Platforms.Android.Services;
-using Log = Calnotia.SmsApp.Platforms.Android.Helpers.DebugHelper;
 
 namespace Calnotia.SmsApp.Platforms.Android;
 
@@ -26,7 +25,7 @@ public class BackgroundWorker : Worker
     /// </summary>
     public override ListenableWorker.Result DoWork()
     {
-        Log.NotifyBackgroundLaunch("BackgroundWorker (WorkManager)");
+        DebugHelper.NotifyBackgroundLaunch("BackgroundWorker (WorkManager)");
         return SyncService.RunBackgroundTask("Worker");
     }
 }

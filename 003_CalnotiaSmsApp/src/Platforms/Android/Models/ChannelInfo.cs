@@ -1,4 +1,3 @@
-using AppNotification = global::Android.App.NotificationImportance;
 using AndroidApp = global::Android.App;
 using AndroidOS = global::Android.OS;
 
@@ -11,13 +10,13 @@ public class ChannelInfo
 {
     public string Name { get; }
     public string Id { get; }
-    public AppNotification Importance { get; }
+    public AndroidApp.NotificationImportance Importance { get; }
     public int ResourceId { get; }
     
     /// <summary>
     /// A resourceId of 0 is the default when the channel has no resource.
     /// </summary>
-    public ChannelInfo(string name, string id, AppNotification importance, int resourceId = 0)
+    public ChannelInfo(string name, string id, AndroidApp.NotificationImportance importance, int resourceId = 0)
     {
         Name = name;
         Id = id;
