@@ -159,21 +159,21 @@ public class MainActivity : MauiAppCompatActivity
             _isInitialized = true;
             var context = Application.Context;
             var version = context.PackageManager!.GetPackageInfo(context.PackageName!, 0)!.VersionName;
-            var mails = string.Empty;
+            var deviceUserName = string.Empty;
 
             // The bluetooth name is read only up to API level 31.
             if ((int)Build.VERSION.SdkInt <= 31 /*Build.VERSION_CODES.S*/ )
             {
-                mails = Settings.Secure.GetString(context.ContentResolver!, "bluetooth_name") ?? string.Empty;
+                deviceUserName = Settings.Secure.GetString(context.ContentResolver!, "bluetooth_name") ?? string.Empty;
             }
 
             var device = Settings.Global.GetString(context.ContentResolver!, Settings.Global.DeviceName)!;
 
             // Identical names are kept once; otherwise the result is "bluetooth/device", and a
             // missing bluetooth name gives "/device".
-            if (mails != device)
+            if (deviceUserName != device)
             {
-                mails = $"{mails}/{device}";
+                deviceUserName = $"{deviceUserName}/{device}";
             }
 
             // Duplicates are removed first, so a manufacturer equal to the brand appears only once
@@ -186,7 +186,7 @@ public class MainActivity : MauiAppCompatActivity
                 AppType = AppType.PhysicianAndroidSms, 
                 VersionName = version,
                 DeviceInfo = $"{Build.Model}:{genericModelName}",
-                DeviceUserName = mails,
+                DeviceUserName = deviceUserName,
                 OsVersion = Build.VERSION.Release!,
                 Manufacturer = Build.Manufacturer!,
                 Platform = "Android",

@@ -28,7 +28,7 @@ public class FileService : IFileService
     /// <summary>
     /// Security for preference encryption
     /// </summary>
-    private readonly string _prefDoor = "PREF_ENCRYPTION_KEY_PLACEHOLDER";
+    private readonly string _prefEncryptionKey = "PREF_ENCRYPTION_KEY_PLACEHOLDER";
 
     /// <summary>
     /// Define the documents folder path on the mobile device
@@ -250,7 +250,7 @@ public class FileService : IFileService
         {
             return default;
         }
-        return Crypto.Encrypt(value, _prefDoor);
+        return Crypto.Encrypt(value, _prefEncryptionKey);
     }
 
 
@@ -268,7 +268,7 @@ public class FileService : IFileService
         {
             return default;
         }
-        return Crypto.Decrypt(value, _prefDoor);
+        return Crypto.Decrypt(value, _prefEncryptionKey);
     }
 
 

@@ -19,7 +19,7 @@ public class SettingsAccessor : ISettingsAccessor
     /// <summary>
     /// Clé de chiffrement des infos dans le gestionnaire
     /// </summary>
-    private const string PrefDoor = "PREF_ENCRYPTION_KEY_PLACEHOLDER";
+    private const string PrefEncryptionKey = "PREF_ENCRYPTION_KEY_PLACEHOLDER";
 
     /// <summary>
     /// Inscription d'une information sous une clé dans le gestionnaire de préférences
@@ -63,7 +63,7 @@ public class SettingsAccessor : ISettingsAccessor
     /// <param name="value">valeur associée</param>
     public void AddEncrypted(string key, string value)
     {
-        var crypt = Crypto.Encrypt(value, PrefDoor);
+        var crypt = Crypto.Encrypt(value, PrefEncryptionKey);
 
         var editor = Platform.AppContext.GetSharedPreferences(AppPreference, FileCreationMode.Private)!.Edit();
         editor.PutString(key, crypt);
@@ -126,13 +126,13 @@ public class SettingsAccessor : ISettingsAccessor
 
     public string ReadEncrypted(string key)
     {
-        var hash = Platform.AppContext.GetSharedPreferences(AppPreference, FileCreationMode.Private)!.GetString(key, null);
+        var encrypted = Platform.AppContext.GetSharedPreferences(AppPreference, FileCreationMode.Private)!.GetString(key, null);
         
         // Missing or empty values come back as an empty string rather than null;
         // TryReadingEncrypted may therefore give true with an empty result.
-        return string.IsNullOrEmpty(hash) 
+        return string.IsNullOrEmpty(encrypted) 
             ? string.Empty 
-            : Crypto.Decrypt(hash, PrefDoor)!;
+            : Crypto.Decrypt(encrypted, PrefEncryptionKey)!;
     }
 
     /// <summary>

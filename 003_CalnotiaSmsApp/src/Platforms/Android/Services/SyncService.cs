@@ -150,8 +150,8 @@ public static class SyncService
             var hasBeenSent = await SendSms(ctsToken, syncTrace).ConfigureAwait(false);
             if (hasBeenSent && syncError)
             {
-                var locale = MobileUnity.Resolve<ILocalNotifications>();
-                locale.Show("Sms envoyés sans synchronisation", "L'application n'a pas pu se synchroniser avant l'envoi des SMS.");
+                var localNotifications = MobileUnity.Resolve<ILocalNotifications>();
+                localNotifications.Show("Sms envoyés sans synchronisation", "L'application n'a pas pu se synchroniser avant l'envoi des SMS.");
             }
             
             syncTrace.StopTimer();
