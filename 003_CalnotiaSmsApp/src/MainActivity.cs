@@ -162,7 +162,7 @@ public class MainActivity : MauiAppCompatActivity
             var deviceUserName = string.Empty;
 
             // The bluetooth name is read only up to API level 31.
-            if ((int)Build.VERSION.SdkInt <= 31 /*Build.VERSION_CODES.S*/ )
+            if (Build.VERSION.SdkInt <= BuildVersionCodes.S)
             {
                 deviceUserName = Settings.Secure.GetString(context.ContentResolver!, "bluetooth_name") ?? string.Empty;
             }

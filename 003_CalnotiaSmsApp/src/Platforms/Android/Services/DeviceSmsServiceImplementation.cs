@@ -267,8 +267,7 @@ public class DeviceSmsServiceImplementation : IDeviceSmsService
             var signalStrength = ((TelephonyManager)Platform.AppContext.GetSystemService(Context.TelephonyService)).SignalStrength;
             if (signalStrength == null)
                 return false;
-            int strengh = signalStrength.Level;
-            return strengh > 0;
+            return signalStrength.Level > 0;
         }
         catch (Exception e)
         {

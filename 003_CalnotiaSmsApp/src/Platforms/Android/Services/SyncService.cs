@@ -341,7 +341,7 @@ public static class SyncService
         var cm = (ConnectivityManager)Platform.AppContext.GetSystemService(AndroidApp.Service.ConnectivityService);
         // API 23 added ActiveNetwork and capabilities; older levels fall back to the deprecated
         // NetworkInfo check.
-        if ((int)AndroidOS.Build.VERSION.SdkInt >= 23)
+        if (AndroidOS.Build.VERSION.SdkInt >= AndroidOS.BuildVersionCodes.M)
         {
             var activeNetwork = cm?.ActiveNetwork;
             if (activeNetwork is null)

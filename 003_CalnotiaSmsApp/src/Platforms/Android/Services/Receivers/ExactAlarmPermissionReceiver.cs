@@ -13,7 +13,7 @@ namespace Calnotia.SmsApp.Platforms.Android.Services.Receivers
         {
             // CanScheduleExactAlarms exists from API 31 only; on older levels the broadcast is
             // ignored.
-            if ((int)global::Android.OS.Build.VERSION.SdkInt >= 31)
+            if (global::Android.OS.Build.VERSION.SdkInt >= global::Android.OS.BuildVersionCodes.S)
             {
                 var alarmManager = (AlarmManager)context.GetSystemService(Context.AlarmService);
                 if (alarmManager?.CanScheduleExactAlarms() == true)
