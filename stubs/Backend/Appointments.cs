@@ -1,4 +1,4 @@
-// Stands in for the backend's appointment, agenda and SMS routes (shared/gaps/api.md §2.2, §2.5), which can't be had here.
+// Stands in for the backend's appointment, agenda and SMS routes, which can't be had here.
 using System.Globalization;
 using System.Text.Json.Nodes;
 

@@ -1,5 +1,5 @@
 // Stands in for the backend's notes, notifications, documents, motives, assets, prescribers, prescriptions and bridge
-// routes (shared/gaps/api.md §1, §2.4, §2.6-2.8, §2.11-2.12), which can't be had here.
+// routes, which can't be had here.
 using System.Text.Json.Nodes;
 
 namespace Backend

@@ -1,4 +1,4 @@
-// Stands in for the backend's patient, patients-SMS and beneficiary routes (shared/gaps/api.md §2.3, §2.13, §2.14), which can't be had here.
+// Stands in for the backend's patient, patients-SMS and beneficiary routes, which can't be had here.
 using System.Security.Cryptography;
 using System.Text.Json.Nodes;
 
@@ -128,7 +128,7 @@ namespace Backend
             var o = Store.Out(r);
             o["qf"] ??= new JsonArray();
             var p = PatientOut(db.Find("patients", r.I("paid"))) ?? new JsonObject { ["i"] = r.I("paid"), ["pn"] = new JsonArray() };
-            // A removed relation reaches the client only as a deleted patient (api.md §0.2).
+            // A removed relation reaches the client only as a deleted patient.
             if (r.B("_deleted") || db.Find("patients", r.I("paid")) is null) p["id"] = true;
             o["pa"] = p;
             return o;

@@ -1,4 +1,4 @@
-// Stands in for the practice app's REST backend (routes and rules in shared/gaps/api.md), which can't be had here.
+// Stands in for the practice app's REST backend, which can't be had here.
 // ASP.NET Core minimal API bound to 127.0.0.1. It starts from a seed file (users with a password, offices,
 // patients, appointments...) and answers only from what it holds and what it is sent.
 //   dotnet run --project stubs/Backend -- --urls http://127.0.0.1:5080 --seed stubs/Backend/seed.example.json --data /tmp/backend-data
@@ -48,7 +48,7 @@ namespace Backend
             this.pageSize = pageSize;
         }
 
-        /// <summary>One request at a time; the token is required except on the anonymous routes (api.md §4.6).</summary>
+        /// <summary>One request at a time; the token is required except on the anonymous routes.</summary>
         public void Use(WebApplication app)
         {
             app.Use(async (c, next) =>
@@ -69,7 +69,7 @@ namespace Backend
                             await Err(401, "Session expirée, veuillez vous reconnecter").ExecuteAsync(c);
                             return;
                         }
-                        // Sliding lifetime: the background sync reuses the token for a long time (api.md §4.3).
+                        // Sliding lifetime: the background sync reuses the token for a long time.
                         db.Rows("tokens").First(t => t.S("t") == token)["exp"] = Store.F(Store.Now + TokenLife);
                         c.Items["user"] = user;
                     }
@@ -132,7 +132,7 @@ namespace Backend
 
         public static IResult J(JsonNode node, int status = 200) => Results.Content(Store.Json(node), "application/json", Encoding.UTF8, status);
 
-        /// <summary>Error envelope of api.md §0.5; MessageType 9 = Error.</summary>
+        /// <summary>Error envelope; MessageType 9 = Error.</summary>
         public static IResult Err(int status, string message, IEnumerable<string> messages = null)
         {
             var list = new JsonArray((messages ?? new[] { message }).Select(m => (JsonNode)new JsonObject { ["Message"] = m, ["MessageType"] = 9 }).ToArray());
@@ -204,7 +204,7 @@ namespace Backend
                 .OrderBy(Store.Lmd).ThenBy(r => r.I("i")).ToList();
 
         /// <summary>
-        /// One page (api.md §0.4): the rows of the boundary second, then up to pageSize newer rows, never splitting a
+        /// One page: the rows of the boundary second, then up to pageSize newer rows, never splitting a
         /// second; "b" (ShouldRetry) tells that newer rows remain, and such a page is never empty.
         /// </summary>
         JsonObject Page(List<JsonObject> rows, DateTime from, Func<JsonObject, JsonObject> shape)

@@ -1,4 +1,4 @@
-// Stands in for the practice app's backend store (the server behind shared/gaps/api.md), which can't be had here.
+// Stands in for the practice app's backend store, which can't be had here.
 // Holds every table in memory as JSON documents with the clients' wire keys ([JsonProperty] names of the
 // 001 models) and writes them to <data>/store.json after each change; uploaded files go to <data>/files/.
 using System.Globalization;
@@ -153,7 +153,7 @@ namespace Backend
 
         // ---------- dates and values ----------
 
-        /// <summary>Server clock: practice-local wall time, whole seconds (api.md §0.3).</summary>
+        /// <summary>Server clock: practice-local wall time, whole seconds.</summary>
         public static DateTime Now
         {
             get { var n = DateTime.Now; return new DateTime(n.Year, n.Month, n.Day, n.Hour, n.Minute, n.Second); }
