@@ -6,8 +6,8 @@ public interface IMotiveWebService:IWebServiceBase
 {
     Task<IEnumerable<Motive>> Get();
     /// <summary>
-    /// Incremental fetch: lmd is a last-modified date and count limits how many records are
-    /// returned.
+    /// Incremental fetch: lastUpdatedDate is a last-modified date and count limits how many records
+    /// are returned.
     /// </summary>
-    Task<IEnumerable<Motive>> Get(DateTime lmd, int count);
+    Task<IEnumerable<Motive>> Get(DateTime lastUpdatedDate, int count);
 }

@@ -23,11 +23,11 @@ namespace LannoTix.Core.WebServices
         }
 
         /// <summary>
-        /// The answer is always the whole list; lmd and count only tell the server what the device holds.
+        /// The answer is always the whole list; lastUpdatedDate and count only tell the server what the device holds.
         /// </summary>
-        public async Task<IEnumerable<Motive>> Get(DateTime lmd, int count)
+        public async Task<IEnumerable<Motive>> Get(DateTime lastUpdatedDate, int count)
         {
-            var result = await Client.Get<IEnumerable<Motive>>($"{MotiveEndPoint}?lmd={lmd:u}&count={count}");
+            var result = await Client.Get<IEnumerable<Motive>>($"{MotiveEndPoint}?lmd={lastUpdatedDate:u}&count={count}");
             SetRestServiceResult();
             return result;
         }

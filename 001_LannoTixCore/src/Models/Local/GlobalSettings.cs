@@ -69,7 +69,7 @@ namespace LannoTix.Core.Models.Local
         public DateTime? LastNewVersionNotification { get; set; }
         
         [JsonProperty(PropertyName = "lnvn1")]
-        public DateTime? LastNewVersionNotification1 { get; set; }
+        public DateTime? LastNewVersionDeviceNotification { get; set; }
         
         [JsonProperty(PropertyName = "ri")]
         public int RandomId { get; set; }
@@ -143,7 +143,7 @@ namespace LannoTix.Core.Models.Local
             {
                 return ShouldNotifyNewVersionBase();
             }
-            return ShouldNotifyNewVersion1();
+            return ShouldNotifyNewVersionByDeviceNotification();
         }
         /// <summary>
         /// True at most once per local calendar day; the date is saved before returning so a
@@ -169,23 +169,23 @@ namespace LannoTix.Core.Models.Local
             Save();
             return true;
         }
-        private bool ShouldNotifyNewVersion1()
+        private bool ShouldNotifyNewVersionByDeviceNotification()
         {
             var now = DateTime.Now.Date;
-            if (!LastNewVersionNotification1.HasValue)
+            if (!LastNewVersionDeviceNotification.HasValue)
             {
-                LastNewVersionNotification1 = now;
+                LastNewVersionDeviceNotification = now;
                 Save();
                 return true;
             }
 
-            var lastNVNDate = LastNewVersionNotification1.Value;
+            var lastNVNDate = LastNewVersionDeviceNotification.Value;
             if (lastNVNDate.Date == now)
             {
                 return false;
             }
 
-            LastNewVersionNotification1 = now;
+            LastNewVersionDeviceNotification = now;
             Save();
             return true;
         }

@@ -1169,11 +1169,11 @@ namespace LannoTix.Core.ViewModels.Agenda
 
             // One extra day is added to the upper bound because appointmentTo is a midnight date
             // and slots on that last day start after it.
-            var appointmentTo2 = appointmentTo.AddDays(1);
+            var dayAfterAppointmentTo = appointmentTo.AddDays(1);
 
             foreach (var infoAppointment in SerieInfo.Appointments)
             {
-                if (infoAppointment.StartDateTime < appointmentFrom || infoAppointment.StartDateTime > appointmentTo2 || infoAppointment.PhysicianId != physicianId)
+                if (infoAppointment.StartDateTime < appointmentFrom || infoAppointment.StartDateTime > dayAfterAppointmentTo || infoAppointment.PhysicianId != physicianId)
                 {
                     continue;
                 }

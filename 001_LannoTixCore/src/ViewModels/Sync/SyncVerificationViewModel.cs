@@ -16,22 +16,22 @@ namespace LannoTix.Core.ViewModels.Sync
     public class SyncVerificationViewModel : ViewModelBase
     {
         /// <summary>
-        /// The underscore fields without the 1 suffix are filled on a worker thread in Initialize;
-        /// the bound properties are only set afterwards, back on the caller's context.
+        /// The _detected fields are filled on a worker thread in Initialize; the bound properties
+        /// are only set afterwards, back on the caller's context.
         /// </summary>
-        private bool _hasDriver;
-        private bool _canReadData;
-        private bool _hasOledbDrivers;
-        private bool _hasOdbcDrivers;
+        private bool _detectedHasDriver;
+        private bool _detectedCanReadData;
+        private bool _detectedHasOledbDrivers;
+        private bool _detectedHasOdbcDrivers;
         private string _error;
         private readonly Func<Task> _retryAction;
         private SoftwareSource _softwareSource;
         /// <summary>
-        /// The fields with the 1 suffix back the bound properties and are only written through
-        /// their setters so that change notifications are raised.
+        /// The fields below back the bound properties and are only written through their setters
+        /// so that change notifications are raised.
         /// </summary>
-        private bool _hasDriver1;
-        private bool _canReadData1;
+        private bool _hasDriver;
+        private bool _canReadData;
         private bool _showDownloadButton;
         private bool _showUploadButton;
         private bool _isSuccess;
@@ -42,29 +42,29 @@ namespace LannoTix.Core.ViewModels.Sync
         private string _text;
         private string _softwareMessage;
         private UploadDataFilesViewModel _uploadViewModel;
-        private bool _hasOledbDrivers1;
-        private bool _hasOdbcDrivers1;
+        private bool _hasOledbDrivers;
+        private bool _hasOdbcDrivers;
 
         public bool HasDriver
         {
-            get => _hasDriver1;
+            get => _hasDriver;
             set
             {
-                if (_hasDriver1 == value)
+                if (_hasDriver == value)
                     return;
-                _hasDriver1 = value;
+                _hasDriver = value;
                 RaisePropertyChanged();
             }
         }
 
         public bool CanReadData
         {
-            get => _canReadData1;
+            get => _canReadData;
             set
             {
-                if (_canReadData1 == value)
+                if (_canReadData == value)
                     return;
-                _canReadData1 = value;
+                _canReadData = value;
                 RaisePropertyChanged();
             }
         }
@@ -191,24 +191,24 @@ namespace LannoTix.Core.ViewModels.Sync
 
         public bool HasOledbDrivers
         {
-            get => _hasOledbDrivers1;
+            get => _hasOledbDrivers;
             set
             {
-                if (_hasOledbDrivers1 == value)
+                if (_hasOledbDrivers == value)
                     return;
-                _hasOledbDrivers1 = value;
+                _hasOledbDrivers = value;
                 RaisePropertyChanged();
             }
         }
 
         public bool HasOdbcDrivers
         {
-            get => _hasOdbcDrivers1;
+            get => _hasOdbcDrivers;
             set
             {
-                if (_hasOdbcDrivers1 == value)
+                if (_hasOdbcDrivers == value)
                     return;
-                _hasOdbcDrivers1 = value;
+                _hasOdbcDrivers = value;
                 RaisePropertyChanged();
             }
         }
@@ -249,10 +249,10 @@ namespace LannoTix.Core.ViewModels.Sync
                     _softwareSource = engine.SoftwareSource;
                     // When the data can be read, the driver checks are skipped because a driver is
                     // clearly present.
-                    _canReadData = engine.CanReadPatientData(out _error);
-                    if (_canReadData)
+                    _detectedCanReadData = engine.CanReadPatientData(out _error);
+                    if (_detectedCanReadData)
                     {
-                        _hasDriver = true;
+                        _detectedHasDriver = true;
                         return;
                     }
 
@@ -260,16 +260,16 @@ namespace LannoTix.Core.ViewModels.Sync
                     {
                         case SoftwareSource.Vega:
                         case SoftwareSource.Kine4000:
-                            _hasOledbDrivers = bridgeService.HasOledbDrivers();
-                            _hasOdbcDrivers = bridgeService.HasOdbcDrivers();
+                            _detectedHasOledbDrivers = bridgeService.HasOledbDrivers();
+                            _detectedHasOdbcDrivers = bridgeService.HasOdbcDrivers();
                             // Vega and Kine4000 need both the OLE DB and the ODBC driver; either
                             // one missing counts as no driver.
-                            _hasDriver = _hasOledbDrivers && _hasOdbcDrivers;
+                            _detectedHasDriver = _detectedHasOledbDrivers && _detectedHasOdbcDrivers;
                             break;
                         case SoftwareSource.KineMax:
                             // KineMax needs no extra driver, so only the read result decides
                             // success.
-                            _hasDriver = true;
+                            _detectedHasDriver = true;
                             break;
                     }
                 });
@@ -278,10 +278,10 @@ namespace LannoTix.Core.ViewModels.Sync
                 SetSoftwareName(_softwareSource);
                 // Copying the worker results into the bound properties happens after the await, so
                 // change notifications are raised from the caller's context.
-                HasOdbcDrivers = _hasOdbcDrivers;
-                HasOledbDrivers = _hasOledbDrivers;
+                HasOdbcDrivers = _detectedHasOdbcDrivers;
+                HasOledbDrivers = _detectedHasOledbDrivers;
 
-                HasDriver = _hasDriver;
+                HasDriver = _detectedHasDriver;
                 ShowDownloadButton = !HasDriver;
                 // The "extra components" text and the download button are only shown for Vega; for
                 // other sources without a driver the flow falls into the read-error branch.
@@ -296,7 +296,7 @@ namespace LannoTix.Core.ViewModels.Sync
                 else
                 {
                     ShowDownloadButton = false;
-                    CanReadData = _canReadData;
+                    CanReadData = _detectedCanReadData;
                     // Success needs both a driver and readable data, e.g. KineMax with a read
                     // failure gives HasDriver true but IsSuccess false.
                     IsSuccess = HasDriver && CanReadData;

@@ -19,7 +19,7 @@ namespace LannoTix.Core.Models.Api.Appointments
     /// </summary>
     public class ManyRdvModel : PropertyNotification, IAppointmentPrescriptions, IPrescriberModel
     {
-        private bool mwj;
+        private bool _sendMail;
 
         /// <summary>
         /// Only for creating new rdv
@@ -27,20 +27,20 @@ namespace LannoTix.Core.Models.Api.Appointments
         [JsonProperty(PropertyName = "a")]
         public bool SendMail
         {
-            get { return mwj; }
+            get { return _sendMail; }
             set
             {
-                if (mwj == value)
+                if (_sendMail == value)
                 {
                     return;
                 }
 
-                mwj = value;
+                _sendMail = value;
                 RaisePropertyChanged("SendMail");
             }
         }
 
-        private bool mwk;
+        private bool _sendSms;
 
         /// <summary>
         /// Only for creating new rdv
@@ -48,20 +48,20 @@ namespace LannoTix.Core.Models.Api.Appointments
         [JsonProperty(PropertyName = "b")]
         public bool SendSms
         {
-            get { return mwk; }
+            get { return _sendSms; }
             set
             {
-                if (mwk == value)
+                if (_sendSms == value)
                 {
                     return;
                 }
 
-                mwk = value;
+                _sendSms = value;
                 RaisePropertyChanged("SendSms");
             }
         }
 
-        private bool mwl;
+        private bool _canPatientConfirm;
 
         /// <summary>
         /// Set the rdv as available for confirmation
@@ -69,15 +69,15 @@ namespace LannoTix.Core.Models.Api.Appointments
         [JsonProperty(PropertyName = "c")]
         public bool CanPatientConfirm
         {
-            get { return mwl; }
+            get { return _canPatientConfirm; }
             set
             {
-                if (mwl == value)
+                if (_canPatientConfirm == value)
                 {
                     return;
                 }
 
-                mwl = value;
+                _canPatientConfirm = value;
                 RaisePropertyChanged("CanPatientConfirm");
             }
         }
@@ -86,25 +86,25 @@ namespace LannoTix.Core.Models.Api.Appointments
         /// Defaults to true, unlike the other flags. A fresh instance therefore sends "d": true
         /// unless the caller clears it.
         /// </summary>
-        private bool mwm = true;
+        private bool _isRdvConfirmed = true;
 
         [JsonProperty(PropertyName = "d")]
         public bool IsRdvConfirmed
         {
-            get { return mwm; }
+            get { return _isRdvConfirmed; }
             set
             {
-                if (mwm == value)
+                if (_isRdvConfirmed == value)
                 {
                     return;
                 }
 
-                mwm = value;
+                _isRdvConfirmed = value;
                 RaisePropertyChanged("IsRdvConfirmed");
             }
         }
 
-        private string mwn;
+        private string _lastName;
 
         /// <summary>
         /// Last & First name of the patient
@@ -112,22 +112,22 @@ namespace LannoTix.Core.Models.Api.Appointments
         [JsonProperty(PropertyName = "e")]
         public string LastName
         {
-            get { return mwn; }
+            get { return _lastName; }
             set
             {
                 // Ordinal comparison, so a change only in letter case still notifies, and null and
                 // an empty string count as different values.
-                if (string.Equals(mwn, value, StringComparison.Ordinal))
+                if (string.Equals(_lastName, value, StringComparison.Ordinal))
                 {
                     return;
                 }
 
-                mwn = value;
+                _lastName = value;
                 RaisePropertyChanged("LastName");
             }
         }
 
-        private string mwo;
+        private string _firstName;
 
         /// <summary>
         /// FirstName of the patient
@@ -135,20 +135,20 @@ namespace LannoTix.Core.Models.Api.Appointments
         [JsonProperty(PropertyName = "f")]
         public string FirstName
         {
-            get { return mwo; }
+            get { return _firstName; }
             set
             {
-                if (string.Equals(mwo, value, StringComparison.Ordinal))
+                if (string.Equals(_firstName, value, StringComparison.Ordinal))
                 {
                     return;
                 }
 
-                mwo = value;
+                _firstName = value;
                 RaisePropertyChanged("FirstName");
             }
         }
 
-        private string mwp;
+        private string _email;
 
         /// <summary>
         /// Email of the patient
@@ -156,15 +156,15 @@ namespace LannoTix.Core.Models.Api.Appointments
         [JsonProperty(PropertyName = "g")]
         public string Email
         {
-            get { return mwp; }
+            get { return _email; }
             set
             {
-                if (string.Equals(mwp, value, StringComparison.Ordinal))
+                if (string.Equals(_email, value, StringComparison.Ordinal))
                 {
                     return;
                 }
 
-                mwp = value;
+                _email = value;
                 RaisePropertyChanged("Email");
             }
         }
@@ -173,27 +173,27 @@ namespace LannoTix.Core.Models.Api.Appointments
         /// Starts as an empty instance so a fresh object never sends a null phone number. The
         /// setter still accepts null.
         /// </summary>
-        private PhoneNumber mwq = new PhoneNumber();
+        private PhoneNumber _phoneNumber = new PhoneNumber();
         /// <summary>
         /// Phone number of the patient
         /// </summary>
         [JsonProperty(PropertyName = "h")]
         public PhoneNumber PhoneNumber
         {
-            get { return mwq; }
+            get { return _phoneNumber; }
             set
             {
-                if (Equals(mwq, value))
+                if (Equals(_phoneNumber, value))
                 {
                     return;
                 }
 
-                mwq = value;
+                _phoneNumber = value;
                 RaisePropertyChanged("PhoneNumber");
             }
         }
 
-        private string mwr;
+        private string _address;
 
         /// <summary>
         /// Address of the patient
@@ -201,20 +201,20 @@ namespace LannoTix.Core.Models.Api.Appointments
         [JsonProperty(PropertyName = "i")]
         public string Address
         {
-            get { return mwr; }
+            get { return _address; }
             set
             {
-                if (string.Equals(mwr, value, StringComparison.Ordinal))
+                if (string.Equals(_address, value, StringComparison.Ordinal))
                 {
                     return;
                 }
 
-                mwr = value;
+                _address = value;
                 RaisePropertyChanged("Address");
             }
         }
 
-        private string mws;
+        private string _city;
 
         /// <summary>
         /// City of the patient
@@ -222,20 +222,20 @@ namespace LannoTix.Core.Models.Api.Appointments
         [JsonProperty(PropertyName = "j")]
         public string City
         {
-            get { return mws; }
+            get { return _city; }
             set
             {
-                if (string.Equals(mws, value, StringComparison.Ordinal))
+                if (string.Equals(_city, value, StringComparison.Ordinal))
                 {
                     return;
                 }
 
-                mws = value;
+                _city = value;
                 RaisePropertyChanged("City");
             }
         }
 
-        private string mwt;
+        private string _zipcode;
 
         /// <summary>
         /// Zipcode of the patient
@@ -243,15 +243,15 @@ namespace LannoTix.Core.Models.Api.Appointments
         [JsonProperty(PropertyName = "k")]
         public string Zipcode
         {
-            get { return mwt; }
+            get { return _zipcode; }
             set
             {
-                if (string.Equals(mwt, value, StringComparison.Ordinal))
+                if (string.Equals(_zipcode, value, StringComparison.Ordinal))
                 {
                     return;
                 }
 
-                mwt = value;
+                _zipcode = value;
                 RaisePropertyChanged("Zipcode");
             }
         }
@@ -260,7 +260,7 @@ namespace LannoTix.Core.Models.Api.Appointments
         /// Holds a PhoneNumberConstants value as a plain int. Any int is accepted here and sent as
         /// is.
         /// </summary>
-        private int mwu;
+        private int _phoneType;
 
         /// <summary>
         /// PhoneNumberConstants type
@@ -268,20 +268,20 @@ namespace LannoTix.Core.Models.Api.Appointments
         [JsonProperty(PropertyName = "l")]
         public int PhoneType
         {
-            get { return mwu; }
+            get { return _phoneType; }
             set
             {
-                if (mwu == value)
+                if (_phoneType == value)
                 {
                     return;
                 }
 
-                mwu = value;
+                _phoneType = value;
                 RaisePropertyChanged("PhoneType");
             }
         }
 
-        private bool mwv;
+        private bool _isNewPatient;
 
         /// <summary>
         /// if the patient is a new patient
@@ -290,15 +290,15 @@ namespace LannoTix.Core.Models.Api.Appointments
         [JsonProperty(PropertyName = "m")]
         public bool IsNewPatient
         {
-            get { return mwv; }
+            get { return _isNewPatient; }
             set
             {
-                if (mwv == value)
+                if (_isNewPatient == value)
                 {
                     return;
                 }
 
-                mwv = value;
+                _isNewPatient = value;
                 RaisePropertyChanged("IsNewPatient");
             }
         }
@@ -307,7 +307,7 @@ namespace LannoTix.Core.Models.Api.Appointments
         /// Stays null when no existing patient is referenced. Equals on the boxed nullable treats
         /// two nulls as equal, so null to null raises nothing.
         /// </summary>
-        private int? mww;
+        private int? _patientId;
 
         /// <summary>
         /// Reference of an existing patient
@@ -315,20 +315,20 @@ namespace LannoTix.Core.Models.Api.Appointments
         [JsonProperty(PropertyName = "n")]
         public int? Patient_Id
         {
-            get { return mww; }
+            get { return _patientId; }
             set
             {
-                if (Equals(mww, value))
+                if (Equals(_patientId, value))
                 {
                     return;
                 }
 
-                mww = value;
+                _patientId = value;
                 RaisePropertyChanged("Patient_Id");
             }
         }
 
-        private string mwx;
+        private string _description;
 
         /// <summary>
         /// Description of the rdv
@@ -336,15 +336,15 @@ namespace LannoTix.Core.Models.Api.Appointments
         [JsonProperty(PropertyName = "o")]
         public string Description
         {
-            get { return mwx; }
+            get { return _description; }
             set
             {
-                if (string.Equals(mwx, value, StringComparison.Ordinal))
+                if (string.Equals(_description, value, StringComparison.Ordinal))
                 {
                     return;
                 }
 
-                mwx = value;
+                _description = value;
                 RaisePropertyChanged("Description");
             }
         }
@@ -353,7 +353,7 @@ namespace LannoTix.Core.Models.Api.Appointments
         /// List&lt;T&gt; does not override Equals, so only assigning a different list instance
         /// notifies. Adding to or removing from the current list raises nothing.
         /// </summary>
-        private List<AssetSelectionApi> mwy;
+        private List<AssetSelectionApi> _assets;
 
         /// <summary>
         /// Inform the selected assets for the rdv
@@ -361,15 +361,15 @@ namespace LannoTix.Core.Models.Api.Appointments
         [JsonProperty(PropertyName = "p")]
         public List<AssetSelectionApi> Assets
         {
-            get { return mwy; }
+            get { return _assets; }
             set
             {
-                if (Equals(mwy, value))
+                if (Equals(_assets, value))
                 {
                     return;
                 }
 
-                mwy = value;
+                _assets = value;
                 RaisePropertyChanged("Assets");
             }
         }
@@ -378,7 +378,7 @@ namespace LannoTix.Core.Models.Api.Appointments
         /// Same rule as Assets: only a new list instance raises PropertyChanged, not changes to its
         /// items.
         /// </summary>
-        private List<AppointmentSelectedModel> mwz;
+        private List<AppointmentSelectedModel> _appointments;
 
         /// <summary>
         /// Appointments to book
@@ -386,15 +386,15 @@ namespace LannoTix.Core.Models.Api.Appointments
         [JsonProperty(PropertyName = "q")]
         public List<AppointmentSelectedModel> Appointments
         {
-            get { return mwz; }
+            get { return _appointments; }
             set
             {
-                if (Equals(mwz, value))
+                if (Equals(_appointments, value))
                 {
                     return;
                 }
 
-                mwz = value;
+                _appointments = value;
                 RaisePropertyChanged("Appointments");
             }
         }
@@ -403,7 +403,7 @@ namespace LannoTix.Core.Models.Api.Appointments
         /// Arrays compare by reference here, so writing into the current array raises no
         /// notification.
         /// </summary>
-        private int[] mxa;
+        private int[] _icons;
 
         /// <summary>
         /// Inform the different desktop where the rdv should appear
@@ -411,15 +411,15 @@ namespace LannoTix.Core.Models.Api.Appointments
         [JsonProperty(PropertyName = "r")]
         public int[] Icons
         {
-            get { return mxa; }
+            get { return _icons; }
             set
             {
-                if (Equals(mxa, value))
+                if (Equals(_icons, value))
                 {
                     return;
                 }
 
-                mxa = value;
+                _icons = value;
                 RaisePropertyChanged("Icons");
             }
         }
@@ -428,7 +428,7 @@ namespace LannoTix.Core.Models.Api.Appointments
         /// DateTime equality compares ticks only. A value that differs only in Kind counts as equal
         /// and is not stored.
         /// </summary>
-        private DateTime? mxb;
+        private DateTime? _birthDate;
 
         /// <summary>
         /// If the patient not exist
@@ -436,20 +436,20 @@ namespace LannoTix.Core.Models.Api.Appointments
         [JsonProperty(PropertyName = "s")]
         public DateTime? BirthDate
         {
-            get { return mxb; }
+            get { return _birthDate; }
             set
             {
-                if (Equals(mxb, value))
+                if (Equals(_birthDate, value))
                 {
                     return;
                 }
 
-                mxb = value;
+                _birthDate = value;
                 RaisePropertyChanged("BirthDate");
             }
         }
 
-        private List<MotiveSelectionApi> mxc;
+        private List<MotiveSelectionApi> _motives;
 
         /// <summary>
         /// All motives for the selection of the agenda
@@ -457,20 +457,20 @@ namespace LannoTix.Core.Models.Api.Appointments
         [JsonProperty(PropertyName = "t")]
         public List<MotiveSelectionApi> Motives
         {
-            get { return mxc; }
+            get { return _motives; }
             set
             {
-                if (Equals(mxc, value))
+                if (Equals(_motives, value))
                 {
                     return;
                 }
 
-                mxc = value;
+                _motives = value;
                 RaisePropertyChanged("Motives");
             }
         }
 
-        private bool mxd;
+        private bool _isAtHome;
 
         /// <summary>
         /// Inform if the rdv take place at the patient's home
@@ -478,15 +478,15 @@ namespace LannoTix.Core.Models.Api.Appointments
         [JsonProperty(PropertyName = "u")]
         public bool IsAtHome
         {
-            get { return mxd; }
+            get { return _isAtHome; }
             set
             {
-                if (mxd == value)
+                if (_isAtHome == value)
                 {
                     return;
                 }
 
-                mxd = value;
+                _isAtHome = value;
                 RaisePropertyChanged("IsAtHome");
             }
         }
@@ -494,7 +494,7 @@ namespace LannoTix.Core.Models.Api.Appointments
         /// <summary>
         /// Defaults to 0 and is sent as 0 when never set.
         /// </summary>
-        private int mxe;
+        private int _newDuration;
 
         /// <summary>
         /// For modify the duration of an existing rdv
@@ -502,20 +502,20 @@ namespace LannoTix.Core.Models.Api.Appointments
         [JsonProperty(PropertyName = "v")]
         public int NewDuration
         {
-            get { return mxe; }
+            get { return _newDuration; }
             set
             {
-                if (mxe == value)
+                if (_newDuration == value)
                 {
                     return;
                 }
 
-                mxe = value;
+                _newDuration = value;
                 RaisePropertyChanged("NewDuration");
             }
         }
 
-        private Prescription mxf;
+        private Prescription _prescription;
 
         /// <summary>
         /// The prescription ids if they set one
@@ -523,20 +523,20 @@ namespace LannoTix.Core.Models.Api.Appointments
         [JsonProperty(PropertyName = "w")]
         public Prescription Prescription
         {
-            get { return mxf; }
+            get { return _prescription; }
             set
             {
-                if (Equals(mxf, value))
+                if (Equals(_prescription, value))
                 {
                     return;
                 }
 
-                mxf = value;
+                _prescription = value;
                 RaisePropertyChanged("Prescription");
             }
         }
 
-        private bool mxg;
+        private bool _isNewPrescription;
 
         /// <summary>
         /// Tel that the Prescription is new and need to create it
@@ -544,15 +544,15 @@ namespace LannoTix.Core.Models.Api.Appointments
         [JsonProperty(PropertyName = "x")]
         public bool IsNewPrescription
         {
-            get { return mxg; }
+            get { return _isNewPrescription; }
             set
             {
-                if (mxg == value)
+                if (_isNewPrescription == value)
                 {
                     return;
                 }
 
-                mxg = value;
+                _isNewPrescription = value;
                 RaisePropertyChanged("IsNewPrescription");
             }
         }
@@ -560,7 +560,7 @@ namespace LannoTix.Core.Models.Api.Appointments
         /// <summary>
         /// Only a different list instance raises PropertyChanged.
         /// </summary>
-        private List<int> mxh;
+        private List<int> _prescriptionIds;
 
         /// <summary>
         /// Prescription links FacilityValue
@@ -568,20 +568,20 @@ namespace LannoTix.Core.Models.Api.Appointments
         [JsonProperty(PropertyName = "y")]
         public List<int> PrescriptionIds
         {
-            get { return mxh; }
+            get { return _prescriptionIds; }
             set
             {
-                if (Equals(mxh, value))
+                if (Equals(_prescriptionIds, value))
                 {
                     return;
                 }
 
-                mxh = value;
+                _prescriptionIds = value;
                 RaisePropertyChanged("PrescriptionIds");
             }
         }
 
-        private bool mxi;
+        private bool _isNewPrescriber;
 
         /// <summary>
         /// flag for if an existing patient need creation of a new prescriber
@@ -589,20 +589,20 @@ namespace LannoTix.Core.Models.Api.Appointments
         [JsonProperty(PropertyName = "z")]
         public bool IsNewPrescriber
         {
-            get { return mxi; }
+            get { return _isNewPrescriber; }
             set
             {
-                if (mxi == value)
+                if (_isNewPrescriber == value)
                 {
                     return;
                 }
 
-                mxi = value;
+                _isNewPrescriber = value;
                 RaisePropertyChanged("IsNewPrescriber");
             }
         }
 
-        private Prescriber mxj;
+        private Prescriber _prescriber;
 
         /// <summary>
         /// The prescriber if they set one
@@ -610,15 +610,15 @@ namespace LannoTix.Core.Models.Api.Appointments
         [JsonProperty(PropertyName = "a0")]
         public Prescriber Prescriber
         {
-            get { return mxj; }
+            get { return _prescriber; }
             set
             {
-                if (Equals(mxj, value))
+                if (Equals(_prescriber, value))
                 {
                     return;
                 }
 
-                mxj = value;
+                _prescriber = value;
                 RaisePropertyChanged("Prescriber");
             }
         }
@@ -626,7 +626,7 @@ namespace LannoTix.Core.Models.Api.Appointments
         /// <summary>
         /// Defaults to 0 and is always sent, even when Prescriber is null.
         /// </summary>
-        private int mxk;
+        private int _prescriberId;
 
         /// <summary>
         /// The id of the prescriber
@@ -634,15 +634,15 @@ namespace LannoTix.Core.Models.Api.Appointments
         [JsonProperty(PropertyName = "a1")]
         public int PrescriberId
         {
-            get { return mxk; }
+            get { return _prescriberId; }
             set
             {
-                if (mxk == value)
+                if (_prescriberId == value)
                 {
                     return;
                 }
 
-                mxk = value;
+                _prescriberId = value;
                 RaisePropertyChanged("PrescriberId");
             }
         }
@@ -650,7 +650,7 @@ namespace LannoTix.Core.Models.Api.Appointments
         /// Marked JsonIgnore, so this list stays on the device and is never sent or read under any
         /// key.
         /// </summary>
-        private List<PrescriptionBooking> mxl;
+        private List<PrescriptionBooking> _prescriptions;
 
         /// <summary>
         /// Prescriptions for display in notifications
@@ -658,15 +658,15 @@ namespace LannoTix.Core.Models.Api.Appointments
         [JsonIgnore]
         public List<PrescriptionBooking> Prescriptions
         {
-            get { return mxl; }
+            get { return _prescriptions; }
             set
             {
-                if (Equals(mxl, value))
+                if (Equals(_prescriptions, value))
                 {
                     return;
                 }
 
-                mxl = value;
+                _prescriptions = value;
                 RaisePropertyChanged("Prescriptions");
             }
         }
