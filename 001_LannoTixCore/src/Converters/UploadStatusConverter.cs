@@ -12,7 +12,7 @@ public class UploadStatusConverter : IValueConverter
     /// need a label here.
     /// </summary>
     public object Convert( object value, Type targetType, object parameter, CultureInfo culture ) =>
-        value is UploadStatus status ? (object)( status switch
+        value is UploadStatus status ? ( status switch
         {
             UploadStatus.None => "En attente.",
             UploadStatus.Uploading => "Envoi en cours...",

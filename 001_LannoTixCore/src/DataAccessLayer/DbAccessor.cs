@@ -135,7 +135,7 @@ public class DbAccessor
             var splitName = file.Split('/');
             var fileName = splitName[^1];
 
-            var fileSize = fileService.GetFileSize(file);
+            fileService.GetFileSize(file);
 
             // Files that are not stores, and stores of the current version, are skipped. Any other
             // "db-v" name, such as "db-v8-x.dat", is deleted.

@@ -54,7 +54,7 @@ namespace LannoTix.Core.WebServices
                     break;
             }
 
-            var response = await Client.PostJson<object>(PushTokenEndPoint, tokenModel);
+            await Client.PostJson<object>(PushTokenEndPoint, tokenModel);
             SetRestServiceResult();
             return IsSuccess;
         }
@@ -62,7 +62,7 @@ namespace LannoTix.Core.WebServices
         public async Task<bool> Delete(string token)
         {
             // Removal is keyed by the token string alone.
-            var response = await Client.Delete<object>($"{PushTokenEndPoint}?token={token}");
+            await Client.Delete<object>($"{PushTokenEndPoint}?token={token}");
             SetRestServiceResult();
             return IsSuccess;
         }

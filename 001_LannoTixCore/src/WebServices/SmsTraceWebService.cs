@@ -18,7 +18,7 @@ namespace LannoTix.Core.WebServices
         /// </summary>
         public async Task<bool> Push(SmsBulkLog model)
         {
-            var response = await Client.PostJson<object>(SmsTraceEndPoint, model);
+            await Client.PostJson<object>(SmsTraceEndPoint, model);
             SetRestServiceResult();
 
             return IsSuccess;

@@ -43,7 +43,7 @@ namespace LannoTix.Core.WebServices
                     var url = AccessPoint.ApiName[apiAccessPoint];
                     var httpResponse = await client.PostAsync(url, jContent);
                     
-                    var jsonRes = await httpResponse.Content.ReadAsStringAsync();
+                    await httpResponse.Content.ReadAsStringAsync();
                     return httpResponse;
                 }
             }

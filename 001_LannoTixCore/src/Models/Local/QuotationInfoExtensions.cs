@@ -29,9 +29,7 @@ namespace LannoTix.Core.Models.Local
         {
             lock (TraceLock)
             {
-                // The cast forces a reference comparison, bypassing any == overload on
-                // QuotationInfo.
-                if ((object)Current != null) return true;
+                if (Current != null) return true;
 
                 var fileService = MobileUnity.Resolve<IFileService>();
 
@@ -59,7 +57,7 @@ namespace LannoTix.Core.Models.Local
                 {
                 }
 
-                if ((object)Current == null)
+                if (Current == null)
                 {
                     Current = new QuotationInfo();
                 }

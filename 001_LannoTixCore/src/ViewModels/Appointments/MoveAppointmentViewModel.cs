@@ -30,7 +30,7 @@ public class MoveAppointmentViewModel : PageViewModelBase
         get => _appointment;
         set
         {
-            if (object.Equals((object)_appointment, (object)value))
+            if (object.Equals(_appointment, value))
                 return;
             _appointment = value;
             // HourFormat and DateFormat are computed from Appointment, so they are raised here for
@@ -113,7 +113,7 @@ public class MoveAppointmentViewModel : PageViewModelBase
         get => _appointmentCheckDtos;
         set
         {
-            if (object.Equals((object)_appointmentCheckDtos, (object)value))
+            if (object.Equals(_appointmentCheckDtos, value))
                 return;
             _appointmentCheckDtos = value;
             this.RaisePropertyChanged("AppointmentCheckDtos");

@@ -57,7 +57,7 @@ public class NewAppointmentViewModel : PageViewModelBase, IHaveRefreshCommand
         get => _motives;
         set
         {
-            if (Equals((object)_motives, (object)value)) return;
+            if (Equals(_motives, value)) return;
             _motives = value;
             RaisePropertyChanged("Motives");
         }
@@ -68,7 +68,7 @@ public class NewAppointmentViewModel : PageViewModelBase, IHaveRefreshCommand
         get => _assets;
         set
         {
-            if (Equals((object)_assets, (object)value)) return;
+            if (Equals(_assets, value)) return;
             _assets = value;
             RaisePropertyChanged("Assets");
         }
@@ -450,7 +450,7 @@ public class NewAppointmentViewModel : PageViewModelBase, IHaveRefreshCommand
 
             if (!restService.IsSuccess)
             {
-                MessageBox.SetMessage((IWebServiceBase)restService);
+                MessageBox.SetMessage(restService);
                 return false;
             }
 
