@@ -52,7 +52,7 @@ namespace LannoTix.Core.Repositories
 
                 // Offline, or refreshed within the last two minutes without force, this returns
                 // the local copy. Tests skip the throttle.
-                if (!_connectivity.IsConnected || (!force && (now - _lastRefresh).TotalMinutes <= 2 && !App.IsTesting))
+                if (!_connectivity.IsConnected || (!force && (now - _lastRefresh).TotalMinutes <= AppConfigMobile.RepositoryCacheDelay && !App.IsTesting))
                     return localMotives;
 
                 IEnumerable<Motive>? motives;

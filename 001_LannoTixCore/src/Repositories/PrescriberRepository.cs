@@ -75,7 +75,7 @@ namespace LannoTix.Core.Repositories
                 {
                     // Unforced refreshes within two minutes of the last one are skipped, e.g. a
                     // call at 10:01 after one at 10:00; tests always refresh.
-                    if ((date - _lastRefresh).TotalMinutes <= 2d && !App.IsTesting)
+                    if ((date - _lastRefresh).TotalMinutes <= AppConfigMobile.RepositoryCacheDelay && !App.IsTesting)
                     {
                         return _prescriberWebService;
                     }

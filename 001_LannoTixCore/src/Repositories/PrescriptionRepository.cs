@@ -53,7 +53,7 @@ namespace LannoTix.Core.Repositories
                     // Unforced calls within two minutes of the last refresh skip the web call
                     // unless the app is under test. _lastRefresh is static, so this window is
                     // shared by every instance.
-                    if ((now - _lastRefresh).TotalMinutes <= 2 && !App.IsTesting)
+                    if ((now - _lastRefresh).TotalMinutes <= AppConfigMobile.RepositoryCacheDelay && !App.IsTesting)
                     {
                         return _prescriptionWebService;
                     }

@@ -93,7 +93,7 @@ internal class SituationPS
     public bool IsCarteFournisseur()
     {
         return CodeConventionnel == CodeConventionnel.Test
-               || CodeSpecialite == (CodeSpecialite)99
+               || CodeSpecialite == CodeSpecialite.Test
                || CodeZoneTarifaire == 99
                || CodeZoneIK == (CodeZoneIK)99
                || CodeZoneIK == (CodeZoneIK)9;
