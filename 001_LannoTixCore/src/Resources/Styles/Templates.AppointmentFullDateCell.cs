@@ -6,7 +6,7 @@ using Microsoft.Maui.Controls;
 
 public partial class Templates : global::Microsoft.Maui.Controls.ResourceDictionary
 {
-    private sealed partial class atn
+    private sealed partial class AppointmentFullDateCellTemplate
     {
         /// <summary>
         /// Builds one appointment row: a separator line, then a four-row grid whose first column is
@@ -137,14 +137,14 @@ public partial class Templates : global::Microsoft.Maui.Controls.ResourceDiction
             motives.SetBinding(BindableLayout.ItemsSourceProperty, new Binding("Motives"));
             // Each reason and asset item gets its own template instance sharing this one's root
             // and parentValues, so lookups inside them resolve against the same dictionary.
-            BindableLayout.SetItemTemplate(motives, new DataTemplate(() => new ato { root = root, parentValues = parentValues }.LoadDataTemplate()));
+            BindableLayout.SetItemTemplate(motives, new DataTemplate(() => new MotiveRelationTemplate { root = root, parentValues = parentValues }.LoadDataTemplate()));
             grid.Children.Add(motives);
 
             StackLayout assets = new StackLayout();
             Grid.SetRow(assets, 3);
             Grid.SetColumn(assets, 1);
             assets.SetBinding(BindableLayout.ItemsSourceProperty, new Binding("Assets"));
-            BindableLayout.SetItemTemplate(assets, new DataTemplate(() => new atp { root = root, parentValues = parentValues }.LoadDataTemplate()));
+            BindableLayout.SetItemTemplate(assets, new DataTemplate(() => new AssetRelationTemplate { root = root, parentValues = parentValues }.LoadDataTemplate()));
             grid.Children.Add(assets);
 
             content.Children.Add(grid);

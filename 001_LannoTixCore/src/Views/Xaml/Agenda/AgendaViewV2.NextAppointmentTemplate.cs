@@ -12,7 +12,7 @@ public partial class AgendaViewV2 : ContentPageBase
 	/// <summary>
 	/// Crée le DataTemplate pour un élément de l'agenda.
 	/// </summary>
-	private static DataTemplate LoadDataTemplate()
+	private static DataTemplate CreateNextAppointmentTemplate()
 	{
 		// Each item gets its own spans, so bindings never share them.
 		return new DataTemplate(() =>

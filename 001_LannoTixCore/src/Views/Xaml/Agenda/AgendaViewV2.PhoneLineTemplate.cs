@@ -8,7 +8,7 @@ namespace LannoTix.Core.Views.Xaml.Agenda;
 
 public partial class AgendaViewV2 : ContentPageBase
 {
-	private sealed partial class vw
+	private sealed partial class PhoneLineTemplate
 	{
 		internal object LoadDataTemplate()
 		{

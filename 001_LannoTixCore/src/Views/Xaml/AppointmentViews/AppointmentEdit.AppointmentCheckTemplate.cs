@@ -3,14 +3,14 @@ namespace LannoTix.Core.Views.Xaml.AppointmentViews;
 
 public partial class AppointmentEdit : global::Microsoft.Maui.Controls.ContentPage
 {
-private sealed partial class sx
+private sealed partial class AppointmentCheckTemplate
 {
 internal object LoadDataTemplate()
 {
-AppointmentCheckView pttl = new AppointmentCheckView();
+AppointmentCheckView appointmentCheckView = new AppointmentCheckView();
 // A fresh scope per item keeps its element names apart from other items.
-NameScope pttlScope = new NameScope();
-NameScope.SetNameScope(pttl, pttlScope); return pttl;
+NameScope nameScope = new NameScope();
+NameScope.SetNameScope(appointmentCheckView, nameScope); return appointmentCheckView;
 }
 }
 }

@@ -16,7 +16,7 @@ namespace LannoTix.Core.Views.Xaml.Billing
 {
     public partial class ReadVitaleView : global::Microsoft.Maui.Controls.ContentView, global::LannoTix.Core.Interfaces.Billing.IContentPage
     {
-        private sealed partial class ry
+        private sealed partial class BeneficiaireCardTemplate
         {
             /// <summary>
             /// Builds one beneficiary card. The checkbox sits in the auto column and the tappable
@@ -90,7 +90,7 @@ namespace LannoTix.Core.Views.Xaml.Billing
                 var errorTemplate = new DataTemplate();
                 // The nested template gets this card's elements ahead of the inherited chain, so
                 // resources inside each error row still resolve up to the page root.
-                var errorTemplateLoader = new rz
+                var errorTemplateLoader = new ErrorTemplate
                 {
                     parentValues = new object[] { errorTemplate, errorsLayout, contentGrid, border, grid }.Concat(parentValues).ToArray(),
                     root = root

@@ -8,7 +8,7 @@ namespace LannoTix.Core.Views.Xaml.CreateAccount;
 
 public partial class PhysicianAccountCreation
 {
-    private Label LoadDataTemplate()
+    private Label LoadErrorTemplate()
     {
         var label_error = new Label();
         // Path "." binds the text to the list item itself, so each entry is shown as it is.

@@ -183,7 +183,7 @@ public partial class PhysicianAccountCreation : ContentPage
 		var phoneEntry = CreateEntry("Téléphone pro", new Binding("PhoneNumber"));
 		phoneEntry.SetValue(FrameEntry.KeyboardProperty, Keyboard.Telephone);
 		identityForm.Children.Add(phoneEntry);
-		identityForm.Children.Add(CreateErrorList(LoadDataTemplate));
+		identityForm.Children.Add(CreateErrorList(LoadErrorTemplate));
 		Step1.Children.Add(new Border { Style = formBorderStyle, Content = identityForm });
 
 		Step1ContinueButton = CreatePrimaryButton("Continuer");
@@ -217,7 +217,7 @@ public partial class PhysicianAccountCreation : ContentPage
 		passwordEntry.SetValue(FrameEntry.IsPasswordProperty, true);
 		passwordEntry.SetValue(FrameEntry.ShowHideKeyboardButtonProperty, true);
 		credentialsForm.Children.Add(passwordEntry);
-		credentialsForm.Children.Add(CreateErrorList(LoadDataTemplate));
+		credentialsForm.Children.Add(CreateErrorList(LoadErrorTemplate));
 		Step2.Children.Add(new Border { Style = formBorderStyle, Content = credentialsForm });
 
 		Step2ContinueButton = CreatePrimaryButton("Continuer");
@@ -253,7 +253,7 @@ public partial class PhysicianAccountCreation : ContentPage
 		countryPicker.SetValue(FramePicker.PlaceholderProperty, "Pays");
 		countryPicker.SetBinding(FramePicker.SelectedItemProperty, new Binding("SelectedCountry"));
 		locationForm.Children.Add(countryPicker);
-		locationForm.Children.Add(CreateErrorList(LoadDataTemplate));
+		locationForm.Children.Add(CreateErrorList(LoadErrorTemplate));
 		Step3.Children.Add(new Border { Style = formBorderStyle, Content = locationForm });
 
 		Step3ContinueButton = CreatePrimaryButton("Continuer");
@@ -399,7 +399,7 @@ public partial class PhysicianAccountCreation : ContentPage
 			HorizontalTextAlignment = TextAlignment.Center,
 			Text = "Votre compte n'a pu être créé pour les raisons suivantes :"
 		});
-		Error.Children.Add(CreateErrorList(LoadDataTemplate));
+		Error.Children.Add(CreateErrorList(LoadErrorTemplate));
 		ErrorContinueButton = CreatePrimaryButton("Modifier");
 		Error.Children.Add(ErrorContinueButton);
 		ErrorCancelButton = CreateSecondaryButton("Fermer");

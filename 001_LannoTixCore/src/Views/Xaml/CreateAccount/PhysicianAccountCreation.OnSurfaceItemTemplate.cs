@@ -6,7 +6,7 @@ namespace LannoTix.Core.Views.Xaml.CreateAccount {
     /// </summary>
     public partial class PhysicianAccountCreation : global::Microsoft.Maui.Controls.ContentPage {
 
-        private sealed partial class qk {
+        private sealed partial class OnSurfaceItemTemplate {
             /// <summary>
             /// Each call builds a new label, so list items never share one view.
             /// </summary>

@@ -8,7 +8,7 @@ namespace LannoTix.Core.Views.Xaml.CreateAccount;
 
 public partial class PhysicianAccountCreation : ContentPage
 {
-	private sealed partial class ql
+	private sealed partial class SectionTitleTemplate
 	{
 		internal object LoadDataTemplate()
 		{

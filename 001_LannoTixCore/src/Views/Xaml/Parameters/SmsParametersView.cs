@@ -70,7 +70,7 @@ public partial class SmsParametersView : ScrollView, IWrappedView
 		await ViewModel.Send();
 	}
 
-	private sealed partial class md
+	private sealed partial class SimMappingTemplate
 	{
 		internal object LoadDataTemplate()
 		{

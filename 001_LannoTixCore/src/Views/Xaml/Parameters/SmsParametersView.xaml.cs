@@ -192,7 +192,7 @@ public partial class SmsParametersView : ScrollView, IWrappedView
         var simMappingLayout = new StackLayout();
         simMappingLayout.SetBinding(VisualElement.IsVisibleProperty, "SendOfficeReminder");
         simMappingLayout.SetBinding(BindableLayout.ItemsSourceProperty, "SimMapping");
-        simMappingLayout.SetValue(BindableLayout.ItemTemplateProperty, new DataTemplate(new md().LoadDataTemplate));
+        simMappingLayout.SetValue(BindableLayout.ItemTemplateProperty, new DataTemplate(new SimMappingTemplate().LoadDataTemplate));
         reminderSection.Children.Add(simMappingLayout);
 
         mainLayout.Children.Add(reminderSection);
