@@ -111,7 +111,7 @@ public class SwipeDateLayout : Microsoft.Maui.Controls.Compatibility.Layout<View
         var tapRecognizer = new TapGestureRecognizer();
         tapRecognizer.Tapped += (_, e) =>
         {
-            if ((e as TappedEventArgs)?.GetPosition(this) is { } position)
+            if (e?.GetPosition(this) is { } position)
                 LocatedTappedRecognizerOnTapped((float)position.X, (float)position.Y);
         };
         GestureRecognizers.Add(tapRecognizer);
@@ -361,8 +361,7 @@ public class SwipeDateLayout : Microsoft.Maui.Controls.Compatibility.Layout<View
         // cells that layout needs on the widest screen.
         for (var i = 0; i <= App.MaxWidth+120 ; i += ChildWidth)
         {
-            var dv = new DateInfoView(new DateInfo(currentDate));
-            Children.Add(dv);
+            Children.Add(new DateInfoView(new DateInfo(currentDate)));
         }
     }
 

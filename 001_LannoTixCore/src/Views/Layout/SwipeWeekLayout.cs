@@ -401,8 +401,7 @@ public partial class SwipeWeekLayout : Microsoft.Maui.Controls.Layout, ILayoutMa
         // This creates 10 views, and arrangement uses the first 8.
         for (var i = 0; i <= 9 ; i++)
         {
-            var dv = new DateInfoView(new DateInfo(currentDate));
-            Add(dv);
+            Add(new DateInfoView(new DateInfo(currentDate)));
         }
     }
 

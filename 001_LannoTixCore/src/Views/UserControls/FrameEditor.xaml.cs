@@ -16,7 +16,7 @@ public partial class FrameEditor : Grid
     {
         InitializeComponent();
 
-        var sprec = new SpeechRecognizerWrapper(PermissionPanel, InnerEditor, MicButton);
+        new SpeechRecognizerWrapper(PermissionPanel, InnerEditor, MicButton);
     }
     protected override void OnPropertyChanged(string? propertyName = null)
     {

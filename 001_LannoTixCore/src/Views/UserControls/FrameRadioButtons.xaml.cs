@@ -90,11 +90,10 @@ public partial class FrameRadioButtons : Grid
                 List<PickerItem> items = this.Items;
                 if (items == null || !items.Any<PickerItem>())
                 {
-                    List<CheckBoxLabel> checkboxes = this._checkboxes;
                     // Detach the handlers from the old boxes before dropping the list, so boxes
                     // that are no longer shown cannot write back into SelectedItem.
-                    checkboxes?.ForEach((Action<CheckBoxLabel>) (x => x.Toggled -= new EventHandler<ToggledEventArgs>(this.CheckBoxOnToggled)));
-                    this._checkboxes = (List<CheckBoxLabel>) null;
+                    this._checkboxes?.ForEach(x => x.Toggled -= this.CheckBoxOnToggled);
+                    this._checkboxes = null;
                     // Having nothing to choose hides the whole control, caption included. The
                     // panel was already cleared above.
                     this.IsVisible = false;
@@ -108,12 +107,12 @@ public partial class FrameRadioButtons : Grid
                     {
                         Text = $" {pickerItem.DisplayValue}",
                         IsRadio = true,
-                        IsToggled = this.SelectedItem?.ToString() == ((object) pickerItem.Key)?.ToString(),
+                        IsToggled = this.SelectedItem?.ToString() == pickerItem.Key?.ToString(),
                         Key = pickerItem.Key
                     };
-                    checkBoxLabel.Toggled += new EventHandler<ToggledEventArgs>(this.CheckBoxOnToggled);
+                    checkBoxLabel.Toggled += this.CheckBoxOnToggled;
                     this._checkboxes.Add(checkBoxLabel);
-                    this.ContentPanel.Add((IView) checkBoxLabel);
+                    this.ContentPanel.Add(checkBoxLabel);
                 }
                 break;
         }
@@ -134,13 +133,12 @@ public partial class FrameRadioButtons : Grid
 
     private void SelectCheckBox(object text)
     {
-        List<CheckBoxLabel> checkboxes = this._checkboxes;
-        if (checkboxes == null || !checkboxes.Any<CheckBoxLabel>())
+        if (this._checkboxes == null || !this._checkboxes.Any<CheckBoxLabel>())
     return;
         // Keys and the target are compared through their string forms, so keys of different types
         // with equal text count as a match. A null key matches a null target, since both sides are
         // then null.
-        this._checkboxes.ForEach((Action<CheckBoxLabel>) (x => x.IsToggled = x.Key?.ToString() == text?.ToString()));
+        this._checkboxes.ForEach(x => x.IsToggled = x.Key?.ToString() == text?.ToString());
     }
 
     public List<PickerItem> Items
@@ -150,9 +148,9 @@ public partial class FrameRadioButtons : Grid
         {
             // Reference equality for lists, so assigning the same list instance again does not
             // rebuild the boxes.
-            if (Equals((object) this.Items, (object) value))
+            if (Equals(this.Items, value))
         return;
-            this.SetValue(FrameRadioButtons.ItemsProperty, (object) value);
+            this.SetValue(FrameRadioButtons.ItemsProperty, value);
             this.OnPropertyChanged(nameof (Items));
         }
     }
@@ -178,7 +176,7 @@ public partial class FrameRadioButtons : Grid
         {
             if (string.Equals(this.Placeholder, value, StringComparison.Ordinal))
         return;
-            this.SetValue(FrameRadioButtons.PlaceholderProperty, (object) value);
+            this.SetValue(FrameRadioButtons.PlaceholderProperty, value);
             this.OnPropertyChanged(nameof (Placeholder));
         }
     }
@@ -191,7 +189,7 @@ public partial class FrameRadioButtons : Grid
         {
             if (this.PlaceholderIcon == value)
         return;
-            this.SetValue(FrameRadioButtons.PlaceholderIconProperty, (object) value);
+            this.SetValue(FrameRadioButtons.PlaceholderIconProperty, value);
             this.OnPropertyChanged(nameof (PlaceholderIcon));
         }
     }

@@ -31,13 +31,13 @@ public partial class SplitView : ContentPage
     {
         get
         {
-            return (View)((BindableObject)this).GetValue(SplitView.PageMenuProperty);
+            return (View)this.GetValue(SplitView.PageMenuProperty);
         }
         set
         {
-            if (object.Equals((object)this.PageMenu, (object)value))
+            if (object.Equals(this.PageMenu, value))
                 return;
-            ((BindableObject)this).SetValue(SplitView.PageMenuProperty, (object)value);
+            this.SetValue(SplitView.PageMenuProperty, value);
             this.OnPropertyChanged("PageMenu");
         }
     }
@@ -96,7 +96,7 @@ public partial class SplitView : ContentPage
         else
         {
             value = new T();
-            this._cacheView.Add(key, (View)value);
+            this._cacheView.Add(key, value);
         }
         await this.SetView<T>(value, menuItemToSelect);
     }
@@ -110,10 +110,10 @@ public partial class SplitView : ContentPage
         this.SetSelectedItem(menuItemToSelect);
         IWrappedView? currentView = this._currentView;
         if (currentView != null)
-            ((Microsoft.Maui.Controls.Layout)this.RightPanel).Children.Remove((IView)(View)currentView);
-        ((BindableObject)this.RightPanel).BindingContext = ((BindableObject)(View)view).BindingContext;
-        ((Microsoft.Maui.Controls.Layout)this.RightPanel).Children.Insert(0, (IView)(View)view);
-        this._currentView = (IWrappedView)view;
+            this.RightPanel.Children.Remove((View)currentView);
+        this.RightPanel.BindingContext = view.BindingContext;
+        this.RightPanel.Children.Insert(0, view);
+        this._currentView = view;
         Title = _currentView.Title;
         await this.PanelOnDisappearing(currentView);
         await this.PanelOnAppearing(_currentView);

@@ -17,7 +17,7 @@ public partial class SyncView : SplitView
         {
             this._isInitialized = true;
             // The menu item is passed the same way a tap passes its sender.
-            await this.SetView<PatientDebtsView>((View)this.PatientToBillItem);
+            await this.SetView<PatientDebtsView>(this.PatientToBillItem);
         }
         base.OnAppearing();
     }

@@ -356,7 +356,7 @@ public partial class SerieInfoView : PopupPage
         var errorLabel = new Label();
         errorLabel.SetBinding(Label.TextProperty, new Binding("ErrorMessage"));
         var errorColor = new MaterialExtension { Color = MaterialColorEnum.Red };
-        errorLabel.TextColor = ((IMarkupExtension<Color>)errorColor).ProvideValue(null);
+        errorLabel.TextColor = errorColor.ProvideValue(null);
         errorLabel.SetBinding(VisualElement.IsVisibleProperty, new Binding("ErrorMessage", converter: (IValueConverter)Resource("EmptyStringToCollapseConverter")));
         mainGrid.Children.Add(errorLabel);
 

@@ -90,7 +90,7 @@ public partial class MoveAppointmentView : ContentPage
     private async void FrameEntry_OnTextChanged(object sender, TextChangedEventArgs e)
     {
         // The parsed value is not used; any text change, even non-numeric, triggers a re-check.
-        int.TryParse(((Entry)sender).Text, out var time);
+        int.TryParse(((Entry)sender).Text, out _);
 
         if (this._moveAppointmentViewModel != null)
         {

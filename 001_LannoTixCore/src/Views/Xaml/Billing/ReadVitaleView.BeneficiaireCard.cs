@@ -148,7 +148,7 @@ namespace LannoTix.Core.Views.Xaml.Billing
             private Color ProvideMaterial(MaterialColorEnum color, params object[] targets)
             {
                 var material = new MaterialExtension { Color = color };
-                return ((IMarkupExtension<Color>)material).ProvideValue(CreateServiceProvider(Label.TextColorProperty, targets));
+                return material.ProvideValue(CreateServiceProvider(Label.TextColorProperty, targets));
             }
         }
     }

@@ -31,7 +31,7 @@ namespace LannoTix.Core.Views.Xaml.Billing
                 };
                 // Colour is read as each label is built and stored as a plain value, so later
                 // palette changes don't reach existing labels.
-                label.TextColor = ((IMarkupExtension<Color>)material).ProvideValue(null);
+                label.TextColor = material.ProvideValue(null);
 
                 return label;
             });

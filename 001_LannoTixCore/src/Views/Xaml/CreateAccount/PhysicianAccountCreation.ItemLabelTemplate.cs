@@ -23,7 +23,7 @@ namespace LannoTix.Core.Views.Xaml.CreateAccount
                 };
                 // No XAML parser runs here, so the markup extension is invoked directly with a
                 // fresh service provider.
-                label.SetValue(Label.TextColorProperty, ((IMarkupExtension<Color>)material).ProvideValue(new XamlServiceProvider()));
+                label.SetValue(Label.TextColorProperty, material.ProvideValue(new XamlServiceProvider()));
 
                 return label;
             });

@@ -429,7 +429,7 @@ public partial class PhysicianAccountCreation : ContentPage
 	private static Color MaterialColor(MaterialColorEnum color)
 	{
 		// The extension is called with a null service provider.
-		return ((IMarkupExtension<Color>)new MaterialExtension { Color = color }).ProvideValue(null);
+		return new MaterialExtension { Color = color }.ProvideValue(null);
 	}
 
 	private static Label CreateTitle(string text)

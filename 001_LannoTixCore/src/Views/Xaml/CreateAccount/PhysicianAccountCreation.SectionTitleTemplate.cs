@@ -22,7 +22,7 @@ public partial class PhysicianAccountCreation : ContentPage
 			};
 			// Resolved once to a fixed Color, so later changes to the on-surface colour won't
 			// reach this label.
-			label.SetValue(Label.TextColorProperty, ((IMarkupExtension<Color>)material).ProvideValue(null));
+			label.SetValue(Label.TextColorProperty, material.ProvideValue(null));
 
 			return label;
 		}

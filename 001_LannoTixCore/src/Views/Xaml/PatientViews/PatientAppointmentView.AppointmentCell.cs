@@ -199,7 +199,7 @@ public partial class PatientAppointmentView : ContentPageBase
 	{
 		// Resolves the Material colour once, while the cell is built, instead of through XAML
 		// markup. No service provider is passed in.
-		return ((IMarkupExtension<Color>)new MaterialExtension { Color = color }).ProvideValue(null);
+		return new MaterialExtension { Color = color }.ProvideValue(null);
 	}
 
 	/// <summary>
