@@ -81,7 +81,7 @@ public partial class PhysicianAccountCreation : ContentPage
 			Setters =
 			{
 				new Setter { Property = VisualElement.BackgroundColorProperty, Value = Colors.Transparent },
-				new Setter { Property = Microsoft.Maui.Controls.Frame.BorderColorProperty, Value = MaterialColor((MaterialColorEnum)235) },
+				new Setter { Property = Microsoft.Maui.Controls.Frame.BorderColorProperty, Value = MaterialColor(MaterialColorEnum.Grey100) },
 				new Setter { Property = Microsoft.Maui.Controls.Frame.PaddingProperty, Value = new Thickness(2) },
 				new Setter { Property = View.MarginProperty, Value = new Thickness(20, 0, 20, 0) }
 			}
@@ -158,7 +158,7 @@ public partial class PhysicianAccountCreation : ContentPage
 			HorizontalOptions = LayoutOptions.Center
 		};
 		PageIcon.SetValue(AwesomeLabelV6.IconProperty, (AwesomeCharV6)2464);
-		PageIcon.SetValue(AwesomeLabelV6.AwesomeStyleProperty, (AwesomeStyleV6)3);
+		PageIcon.SetValue(AwesomeLabelV6.AwesomeStyleProperty, AwesomeStyleV6.Light);
 		IconContainer.Children.Add(PageIcon);
 		Header.Children.Add(IconContainer);
 
@@ -339,11 +339,11 @@ public partial class PhysicianAccountCreation : ContentPage
 
 		var successIcon = new AwesomeSpanV6();
 		successIcon.SetValue(AwesomeSpanV6.IconProperty, (AwesomeCharV6)1388);
-		successIcon.SetValue(AwesomeSpanV6.AwesomeStyleProperty, (AwesomeStyleV6)3);
+		successIcon.SetValue(AwesomeSpanV6.AwesomeStyleProperty, AwesomeStyleV6.Light);
 		Success.Children.Add(new Label
 		{
 			FontSize = 24,
-			TextColor = MaterialColor((MaterialColorEnum)131),
+			TextColor = MaterialColor(MaterialColorEnum.Green500),
 			HorizontalOptions = LayoutOptions.Center,
 			FormattedText = new FormattedString
 			{
