@@ -99,7 +99,7 @@ public partial class FrameEditor : Grid
     public AwesomeCharV6 PlaceholderIcon
     {
         // A null or non-icon stored value reads as Weather.Umbrella.
-        get => GetValue(PlaceholderIconProperty) is not AwesomeCharV6 wert ? Weather.Umbrella : wert;
+        get => GetValue(PlaceholderIconProperty) is not AwesomeCharV6 icon ? Weather.Umbrella : icon;
         set
         {
             if (PlaceholderIcon == value) return;

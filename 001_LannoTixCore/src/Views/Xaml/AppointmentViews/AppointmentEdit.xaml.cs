@@ -42,9 +42,9 @@ public partial class AppointmentEdit : ContentPage
 
     private async void SelectPatientButton_OnClicked(object sender, EventArgs e)
     {
-        var intent = new PatientsListView(PatientCallBack);
-        intent.SetViewModel(new PatientsViewModel());
-        await Navigation.PushModalAsync(intent);
+        var patientsListView = new PatientsListView(PatientCallBack);
+        patientsListView.SetViewModel(new PatientsViewModel());
+        await Navigation.PushModalAsync(patientsListView);
     }
 
     private async Task PatientCallBack(Patient patient)
