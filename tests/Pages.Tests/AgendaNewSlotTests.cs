@@ -18,7 +18,7 @@ using static Pages.Tests.Session;
 namespace Pages.Tests
 {
     /// <summary>
-    /// The agenda's way in to a new slot (NewSlotDispatcher and its forms) and its date bar (issue 20),
+    /// The agenda's way in to a new slot (NewSlotDispatcher and its forms) and its date bar,
     /// driven through the pages' handlers and gestures on the stand-in phone's main thread; no server.
     /// </summary>
     public class AgendaNewSlotTests

@@ -15,7 +15,7 @@ using static Pages.Tests.Session;
 namespace Pages.Tests
 {
     /// <summary>
-    /// The three pages the first commit named but lacked (issue 6): each built as its caller builds it,
+    /// The three pages the first commit named but lacked: each built as its caller builds it,
     /// on the stand-in phone's main thread and the local store after a login; no server (APP_URL names
     /// a closed local port).
     /// </summary>

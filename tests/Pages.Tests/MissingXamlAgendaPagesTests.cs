@@ -24,11 +24,11 @@ using static Pages.Tests.Session;
 namespace Pages.Tests
 {
     /// <summary>
-    /// The pages whose XAML was missing (issue 8, part a): each built as its caller builds it, on the
+    /// The agenda and appointment pages whose XAML was missing: each built as its caller builds it, on the
     /// stand-in phone's main thread after a login, showing what its code-behind reads from the local
     /// store, and one handler acting on its view model.
     /// </summary>
-    public class MissingXamlPagesATests
+    public class MissingXamlAgendaPagesTests
     {
         private static Appointment At(int id, int hour, AppointmentStatus status) => new()
         {

@@ -22,10 +22,10 @@ using Xunit;
 namespace WebServices.Tests
 {
     /// <summary>
-    /// The part-2 clients (agenda, motives, assets, notes, notifications, documents, beneficiaries, prescribers,
+    /// The other clients (agenda, motives, assets, notes, notifications, documents, beneficiaries, prescribers,
     /// prescriptions, tutorials) against stubs/Backend, started as Server starts it but from the seed below.
     /// </summary>
-    public class Part2ClientsTests
+    public class OtherClientsTests
     {
         static readonly DateTime Tomorrow = DateTime.Today.AddDays(1);
 
@@ -242,7 +242,7 @@ namespace WebServices.Tests
             App.IsTesting = true;
             MobileUnity.RegisterInstance<IConnectivityService>(new Online());
             MobileUnity.RegisterInstance(DispatchProxy.Create<IFileService, Files>());
-            var dir = Directory.CreateTempSubdirectory("webservices-part2-").FullName;
+            var dir = Directory.CreateTempSubdirectory("webservices-other-").FullName;
             File.WriteAllText(Path.Combine(dir, "seed.json"), Seed.Replace("$M", Server.Martin).Replace("$D", Server.Durand));
             var app = Backend.Program.Create(new[] { "--urls", AppConfigMobile.BaseUrl.TrimEnd('/'), "--seed", Path.Combine(dir, "seed.json"), "--data", Path.Combine(dir, "store"), "--page-size", pageSize.ToString() });
             await app.StartAsync();

@@ -27,11 +27,11 @@ using static Pages.Tests.Session;
 namespace Pages.Tests
 {
     /// <summary>
-    /// The pages whose XAML was missing (issue 8, part b), each built as its caller builds it, on the
+    /// The other pages whose XAML was missing, each built as its caller builds it, on the
     /// stand-in phone's main thread, after a login (services, user settings, local store): the
     /// elements its code-behind reads are there and bound, and one handler acts on its view model.
     /// </summary>
-    public class MissingXamlPagesBTests
+    public class MissingXamlOtherPagesTests
     {
         [Fact]
         public async Task SmsParametersPageShowsTheStoredSettingsAndSavesThePractitionersSims()
