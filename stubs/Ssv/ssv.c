@@ -2,7 +2,7 @@
  * Remplaçant de la bibliothèque des Services SESAM-Vitale (ssvw64.dll) et des lecteurs de cartes.
  *
  * Stands in for the SESAM-Vitale services library the app declares in
- * 001_LannoTixCore/src/Library/VitaleSSVInterop.cs (SSV_* functions, same signatures), and for the
+ * LannoTix.Core/src/Library/VitaleSSVInterop.cs (SSV_* functions, same signatures), and for the
  * card readers it talks to. Built by stubs/Ssv/Ssv.csproj as libssvw64.dll.so, the file name that
  * [DllImport("ssvw64.dll")] finds on Linux.
  *
