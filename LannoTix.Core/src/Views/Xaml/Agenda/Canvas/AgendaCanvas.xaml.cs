@@ -61,6 +61,11 @@ public class AgendaCanvas : SKCanvasView
 
     private void Initialize()
     {
+        // AgendaInfoModel is built once, on the first refresh or paint, so later changes to the
+        // user settings do not alter rows or hours here.
+        if (_isInitialize)
+            return;
+        _isInitialize = true;
         UserSettings settings = UserSettings.Current;
         _agendaInfo = new AgendaInfoModel(settings);
 
@@ -81,13 +86,7 @@ public class AgendaCanvas : SKCanvasView
 
     public void Refresh()
     {
-        // AgendaInfoModel is built once, on the first refresh, so later changes to the user
-        // settings do not alter rows or hours here.
-        if (_isInitialize == false)
-        {
-            _isInitialize = true;
-            Initialize();
-        }
+        Initialize();
 
         InvalidateSurface();
     }
@@ -98,11 +97,7 @@ public class AgendaCanvas : SKCanvasView
         // away from zero.
         _nbColumns = AppointmentsInfo?.Any() == true ? AppointmentsInfo.Count : 1;
 
-        if (_isInitialize == false)
-        {
-            _isInitialize = true;
-            Initialize();
-        }
+        Initialize();
 
         e.Surface.Canvas.Clear();
         // The grid must run first: it sets the scaling factor and the column width that the slot
