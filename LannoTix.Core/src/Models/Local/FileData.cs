@@ -44,17 +44,9 @@ namespace LannoTix.Core.Models.Local
                 using (var stream = this.GetStream())
                 {
                     var buffer = new byte[stream.Length];
-                    // A single Read may return fewer bytes than asked for.
-                    int offset = 0;
-                    while (offset < buffer.Length)
-                    {
-                        int read = stream.Read(buffer, offset, buffer.Length - offset);
-                        if (read == 0)
-                        {
-                            break;
-                        }
-                        offset += read;
-                    }
+                    // A single Read may return fewer bytes than asked for; ReadAtLeast reads until the
+                    // buffer is full or the stream ends.
+                    stream.ReadAtLeast(buffer, buffer.Length, throwOnEndOfStream: false);
                     return buffer;
                 }
             }
