@@ -205,10 +205,10 @@ namespace LannoTix.Core.ViewModels.Sync
                     string lastName = localPatient.LastName?.RemoveDiacritics().Replace(" ", "").Replace("-", "").ToUpper();
                     var exactSearch = firstName + lastName;
 
-                    // First pass: same local reference, or exact normalised full name. The first
-                    // match wins, so duplicates in the remote list resolve to whichever comes
-                    // first.
-                    Patient? patientFromDb = patientsFromDb.FirstOrDefault(x => x.LocalRef == localPatient.LocalRef || x.ExactSearch == exactSearch);
+                    // First pass: same local reference, or exact normalised full name of a remote
+                    // patient not yet linked to a local reference. The first match wins, so
+                    // duplicates in the remote list resolve to whichever comes first.
+                    Patient? patientFromDb = patientsFromDb.FirstOrDefault(x => x.LocalRef == localPatient.LocalRef || string.IsNullOrEmpty(x.LocalRef) && x.ExactSearch == exactSearch);
                     if (patientFromDb is not null)
                     {
                         // Setting RemoteId is what marks the patient as an update. Writing
