@@ -367,6 +367,28 @@ namespace WebServices.Tests
         }
 
         [Fact]
+        public async Task A_prescription_saved_unchanged_from_its_edit_page_keeps_its_place_and_origin()
+        {
+            await using var server = await Server.Start();
+            await SignedInApp(server);
+            var prescriptions = new PrescriptionWebService(Server.Rest());
+            await prescriptions.Edit(new PrescriptionModel { Prescription = new Prescription { Title = "Entorse", PatientId = 1, Place = Calnotia.Billing.Models.Enums.LieuExecution.Etablissement,
+                PlaceIdentifier = "750100042", OriginePrescription = Calnotia.Billing.Models.Enums.OriginePrescription.MedecinTraitant }, PrescriptionVersion = PrescriptionVersion.V1 });
+            await MobileUnity.Resolve<LannoTix.Core.Repositories.PrescriptionRepository>().Refresh(true);
+            var id = (await DbAccessor.Current.GetAllAsync<Prescription>()).Single(x => x.Title == "Entorse").Id;
+
+            // La page d'édition (son modèle est interne) : chargée pour cette ordonnance, « Modifier » sans rien changer.
+            var type = typeof(App).Assembly.GetType("LannoTix.Core.ViewModels.Prescriptions.PrescriptionEditViewModel");
+            var edit = Activator.CreateInstance(type);
+            await (Task)type.GetMethod("Initialize", new[] { typeof(int) }).Invoke(edit, new object[] { id });
+            Assert.True(await (Task<bool>)type.GetMethod("Validate").Invoke(edit, null));
+
+            var saved = (await prescriptions.LastFrom(default)).Single(x => x.Id == id);
+            Assert.Equal((Calnotia.Billing.Models.Enums.LieuExecution.Etablissement, "750100042", Calnotia.Billing.Models.Enums.OriginePrescription.MedecinTraitant),
+                (saved.Place, saved.PlaceIdentifier, saved.OriginePrescription));
+        }
+
+        [Fact]
         public async Task The_sms_summaries_rows_come_selected_in_the_sms_app()
         {
             await using var server = await Server.Start();

@@ -35,8 +35,10 @@ public class PrescriptionViewModel : PropertyNotification
             Id = model.Id;
             Title = model.Title;
             Note = model.Note;
-            // Place, PlaceIdentifier and OriginePrescription are not loaded from the model, so
-            // they start null even when the model has values.
+            // The Place and OriginePrescription pickers are not loaded from the model, so they
+            // start null even when the model has values; the edit page selects them once its
+            // picker lists exist.
+            PlaceIdentifier = model.PlaceIdentifier;
             Icons = model.Icons;
             Color = model.Color;
             // LastAppointmentDate and AppointmentCount are read here but never written back by
@@ -385,10 +387,11 @@ public class PrescriptionViewModel : PropertyNotification
         _prescription.Start = Start;
         _prescription.End = End;
         _prescription.IsBlocked = IsBlocked;
-        // Only the picker keys are stored, so a null picker clears the value on the model.
-        _prescription.Place = Place?.Key;
+        // Only the picker keys are stored: the empty entry, whose key is null, clears the value,
+        // while a picker never loaded (null) leaves the model's value as it was.
+        _prescription.Place = Place != null ? Place.Key : _prescription.Place;
         _prescription.PlaceIdentifier = PlaceIdentifier;
-        _prescription.OriginePrescription = OriginePrescription?.Key;
+        _prescription.OriginePrescription = OriginePrescription != null ? OriginePrescription.Key : _prescription.OriginePrescription;
         // An empty quotation leaves the model's existing value unchanged instead of clearing it. A
         // non-empty one is stored in upper case using the current culture.
         if (!string.IsNullOrEmpty(Quotation))
