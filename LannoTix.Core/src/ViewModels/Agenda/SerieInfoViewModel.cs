@@ -175,12 +175,13 @@ namespace LannoTix.Core.ViewModels.Agenda
                 IsBusy = true;
                 await RefreshMotives();
                 Assets = await AppointmentHelper.GetAllAssetsBooking(false);
+                // Marked loaded only once both loads succeed, so a failed first load is retried on
+                // the next call.
+                _isLoaded = true;
             }
             finally
             {
                 IsBusy = false;
-                // Marked loaded in finally, so a failed first load is not retried on later calls.
-                _isLoaded = true;
             }
         }
 
