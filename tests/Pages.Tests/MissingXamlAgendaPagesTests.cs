@@ -155,6 +155,21 @@ namespace Pages.Tests
         }
 
         [Fact]
+        public async Task CalendarMarksAHolidayAmongThePreviousMonthsDaysAfterGoingBackAMonth()
+        {
+            await Login("calendrier");
+            var calendar = OnMainThread(() => new CalendarView());
+            var first = (Button)calendar.FindByName<Grid>("DaysContainer").Children[0];
+            OnMainThread(() => calendar.CurrentDate = new DateTime(2027, 5, 10));
+            await Until(() => first.Text == "26");
+
+            // Avril 2027 commence un jeudi : ses premières cases sont les 29, 30 et 31 mars, le 29 étant le lundi de Pâques.
+            Call(calendar, "PreviousMonthButton_OnClicked", calendar, EventArgs.Empty);
+            await Until(() => first.Text == "29");
+            Assert.Equal(LannoTix.Core.Views.Theme.HolidayColor, first.BackgroundColor);
+        }
+
+        [Fact]
         public async Task AgendaCanvasPaintsAnAppointmentWhereItsSlotIsWhenLaidOut()
         {
             await Login("grille");

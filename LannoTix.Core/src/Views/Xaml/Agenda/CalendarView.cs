@@ -327,8 +327,8 @@ public partial class CalendarView : ContentView
         // A 28-day February starting on a Monday fills exactly four rows (0 + 28), and in that
         // case both extra rows stay hidden.
         DaysContainer1.IsVisible = offset + daysInMonth > 28;
-        RefreshPreviousMonthItems(date, offset);
         RefreshCurrentMonthItems(date, offset, daysInMonth);
+        RefreshPreviousMonthItems(date, offset);
         RefreshNextMonthItems(date, offset, daysInMonth);
     }
 
@@ -344,8 +344,8 @@ public partial class CalendarView : ContentView
         var lastDay = firstDay.AddMonths(1).AddDays(7);
         firstDay = firstDay.AddMonths(-1).AddDays(21);
         var holidaysFound = HolidaysHelper.NextHolidays(_region, firstDay, lastDay).ToList();
-        // The holidays are rebuilt here, but RefreshPreviousMonthItems has already run against the
-        // previous set. Leading cells therefore see the holidays of the month shown before.
+        // Rebuilt before RefreshPreviousMonthItems and RefreshNextMonthItems run, so the leading and
+        // trailing cells see this window's holidays.
         _holidays = holidaysFound.Select(x => (x.Date.Month << 5) + x.Date.Day).ToArray();
 
         for (var i = 0; i < daysInMonth; i++)
