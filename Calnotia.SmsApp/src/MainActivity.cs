@@ -289,9 +289,9 @@ public class MainActivity : MauiAppCompatActivity
 
     private static void HandleAndroidException(object? sender, RaiseThrowableEventArgs e)
     {
-        // Marking the exception as handled keeps the runtime from ending the process through this
-        // path.
-        e.Handled = true;
+        // Left unhandled, so the runtime ends the app as for any uncaught exception; the report
+        // saved below is shown at the next start.
+        e.Handled = false;
 
         try
         {

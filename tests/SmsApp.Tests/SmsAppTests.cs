@@ -53,6 +53,27 @@ namespace SmsApp.Tests
         }
 
         [Fact]
+        public void An_exception_on_the_main_thread_is_saved_for_the_next_start_and_ends_the_app()
+        {
+            Host.Start();
+            var boom = new InvalidOperationException("boom");
+            try
+            {
+                Phone.MainLoop.Post(() => throw boom);
+                Phone.MainLoop.WaitIdle(Host.Timeout);
+
+                Assert.True(CrashReportService.HasPendingCrashReport());
+                Assert.Contains(boom, Phone.MainLoop.Crashes);
+            }
+            finally
+            {
+                CrashReportService.ClearCrashReport();
+                lock (Phone.MainLoop.Crashes)
+                    Phone.MainLoop.Crashes.Remove(boom);
+            }
+        }
+
+        [Fact]
         public void The_sms_alarm_sets_its_next_alarm_when_it_goes_off()
         {
             SmsAlarmReceiver.IsLaunched = false;
