@@ -24,10 +24,15 @@ namespace LannoTix.Core.Android.Handlers
         protected override void OnElementChanged(ElementChangedEventArgs<LocalShapeView> e)
         {
             base.OnElementChanged(e);
-            // The native Shape is built only on first attachment; a swap to a new element or a
-            // detach leaves _shape unchanged.
+            // The native Shape is built only on first attachment; a swap to a new element points it
+            // at that element and redraws it, and a detach leaves _shape unchanged.
             if (e.OldElement != null || Element == null)
             {
+                if (_shape != null && Element != null)
+                {
+                    _shape.ShapeView = Element;
+                    _shape.PostInvalidate();
+                }
                 return;
             }
             // The shape gets the screen density and a reference to the element it draws.
